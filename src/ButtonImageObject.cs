@@ -1,0 +1,8 @@
+using UnityEngine;
+
+/// <summary>
+/// Adds nothing to ColliderCallbackObject.
+/// </summary>
+public class ButtonImageObject : ColliderCallbackObject 
+{
+}

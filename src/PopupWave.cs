@@ -1,0 +1,107 @@
+using UnityEngine;
+using System.Collections;
+
+public class PopupWave : BaseWindow {
+	
+	private GenericCallback<string> _callback;
+	private UISprite _graphic;
+	
+	private string _id;
+	private bool _hasStarted = false;
+	private float newTimeScale;
+	
+	//----------------------------------------------------------
+	// Unity 
+	//----------------------------------------------------------
+	
+	private void FixedUpdate() {
+		if(!_hasStarted){
+			return;
+		}
+		// The slowdown is applied lazily here rather than in _OnOpen, so it only starts once the
+		// popup is opened and is reapplied if something else changed the time scale.
+		if(Time.timeScale != newTimeScale){
+			_UpdateTimeScale();
+		}
+		_id = DataGlobals.Instance.GetRandomCharacterId();
+		// A skipped frame keeps the previous face and _id, so the id reported on back is always
+		// one that was last shown.
+		if(_id == "noble00" || _id == "noble01" || _id == "crier00" || _id == "pollster00" || _id == "plebian00" || _id == "plebian01" || _id == "king00" || _id == "queen00") return;//don't display non-face human characters
+		_graphic.spriteName = DataGlobals.Instance.GetCharacterDataById(_id).face_sprite;
+	}
+
+	private void _UpdateTimeScale(){
+		Time.timeScale = newTimeScale;
+		Time.fixedDeltaTime /= PlayerGlobals.Instance.GetSlotSlowdownRate();
+		Time.maximumDeltaTime /= PlayerGlobals.Instance.GetSlotSlowdownRate();
+	}
+	private void _ResetTimeScale(){
+		// Only undoes the slowdown if it is still the one applied, so the deltas are not
+		// multiplied twice or after another script reset the scale.
+		if (Time.timeScale == newTimeScale) {
+			Time.timeScale = 1;
+			Time.fixedDeltaTime *= PlayerGlobals.Instance.GetSlotSlowdownRate();
+			Time.maximumDeltaTime *= PlayerGlobals.Instance.GetSlotSlowdownRate();
+		}
+	}
+	
+	//----------------------------------------------------------
+	// Public methods
+	//----------------------------------------------------------
+	
+	public void SetBackCallback(GenericCallback<string> cb) {
+		_callback = cb;
+	}
+	
+	//----------------------------------------------------------
+	// Protected
+	//----------------------------------------------------------
+	
+	public override void _OnAwake() {
+		_graphic = transform.Find("Face/Sprite").GetComponent<UISprite>();
+		
+	}
+	
+	public override void _OnOpen() {
+		_hasStarted = true;
+		_backButton.isEnabled = true;
+		base._OnOpen();
+	}
+	
+	private IEnumerator _DelayCloseAndCallback() {
+		yield return new WaitForSeconds(1.5f);
+		
+		// No null check: only reached from _OnBack when _callback was set.
+		_callback(_id);
+		yield return new WaitForSeconds(0.5f);
+		GuiGlobals.Instance.CloseAllWindows();
+		GuiGlobals.Instance.UnpauseShop();
+		
+	}
+	
+	public override void _OnBack() {
+		// Reset before stopping the spin, otherwise the game would stay slowed after the popup
+		// closes.
+		_ResetTimeScale();
+		_hasStarted = false;
+		if(_callback != null) {
+			StartCoroutine("_DelayCloseAndCallback");
+		} else {
+			GuiGlobals.Instance.CloseAllWindows();
+			GuiGlobals.Instance.UnpauseShop();
+		}
+	}	
+	
+	//----------------------------------------------------------
+	// Private
+	//----------------------------------------------------------
+	private void OnEnable(){
+		// The target scale is taken from whatever scale is active when enabled. With a rate of 4
+		// and scale 1, the spin runs at 0.25 and fixedDeltaTime is divided by 4 too, keeping
+		// physics steps per real second unchanged.
+		newTimeScale = Time.timeScale / PlayerGlobals.Instance.GetSlotSlowdownRate();
+	}
+	private void OnDisable() {
+		_hasStarted = false;
+	}
+}
