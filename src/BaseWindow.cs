@@ -3,10 +3,11 @@ using UnityEngine;
 /// <summary>
 /// Base of every window. Unity's events call the hooks that subclasses override: Awake runs
 /// _OnAwake and then _OnStart, so a window finds its children once, and then the window starts
-/// closed, as the scene holds it. Open shows the window and runs _OnOpen; Close runs _OnClose,
-/// whose base hides the window. The optional "BackButton" and "OkButton" children both lead to
-/// _OnBack, which takes the window off GuiGlobals' stack, or simply closes it when the window was
-/// opened without AddToStack.
+/// closed, as the scene holds it. The back and OK buttons are found before _OnAwake, since not every
+/// subclass calls the base. Open shows the window and runs _OnOpen, whose base shows it too (for
+/// windows opened through their own Open overload); Close runs _OnClose, whose base hides it. The
+/// optional "BackButton" and "OkButton" children both lead to _OnBack, which takes the window off
+/// GuiGlobals' stack, or simply closes it when the window was opened without AddToStack.
 /// </summary>
 public class BaseWindow : MonoBehaviour
 {
@@ -14,13 +15,6 @@ public class BaseWindow : MonoBehaviour
 	protected UIButton _okButton;
 
 	private void Awake()
-	{
-		_OnAwake();
-		_OnStart();
-		gameObject.SetActive(false);
-	}
-
-	public virtual void _OnAwake()
 	{
 		Transform back = transform.Find("BackButton");
 		if (back != null)
@@ -34,6 +28,13 @@ public class BaseWindow : MonoBehaviour
 			_okButton = ok.GetComponent<UIButton>();
 			EventDelegate.Add(_okButton.onClick, _OnOk);
 		}
+		_OnAwake();
+		_OnStart();
+		gameObject.SetActive(false);
+	}
+
+	public virtual void _OnAwake()
+	{
 	}
 
 	public virtual void _OnStart()
@@ -53,6 +54,7 @@ public class BaseWindow : MonoBehaviour
 
 	public virtual void _OnOpen()
 	{
+		gameObject.SetActive(true);
 	}
 
 	public virtual void _OnClose()

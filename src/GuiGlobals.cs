@@ -484,7 +484,7 @@ public class GuiGlobals
 		return _panelTopMenu.UpdateSpecialButtons(uId);
 	}
 
-	public bool UpdateSpecialEvent(string msg, bool show)
+	public bool UpdateSpecialEvent(string msg, bool show = false)
 	{
 		// The return value tells whether the top panel exists, and CheckDayEvents relies on it.
 		if (_panelTopMenu != null)
@@ -1107,6 +1107,7 @@ public class GuiGlobals
 
     public void ShowBadgeCollection()
     {
+        _containerCollectionsPane.ShowMenu(Constants.CollectionButton.Badges);
     }
 
 	public void ShowLessSimpleMessage(string s, string sprite = "chest00", string t = "A Thing Happened!", bool b = true, VoidCallback onClose = null)

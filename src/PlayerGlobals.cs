@@ -309,7 +309,7 @@ public class PlayerGlobals
         _bonusPolishRate = 0f;
 
 
-        _binSellPercent = 0f;
+        _binSellPercent = 0.5f;
     }
 
     private void _ResetValues()
@@ -866,7 +866,7 @@ public class PlayerGlobals
                         string[] grabDeets = grabDate[0].Split('-');
                         if (grabDeets.Length == 3)
                         {
-                            GameTimeObject parsedBadgeDate = new GameTimeObject(int.Parse(grabDeets[0]), int.Parse(grabDeets[1]), int.Parse(grabDeets[2]));
+                            GameTimeObject parsedBadgeDate = new GameTimeObject(int.Parse(grabDeets[2]), int.Parse(grabDeets[0]), int.Parse(grabDeets[1]));
                             if (Constants.GetBadgeEnum(grabDate[1]) != Constants.Badge.Not_Found && !IsBadgeUnlocked(Constants.GetBadgeEnum(grabDate[1])))
                             {
                                 this._unlockedBadges.Add(parsedBadgeDate, grabDate[1]);
@@ -3735,7 +3735,7 @@ public class PlayerGlobals
 
     public float GetBinSellPercent()
     {
-        return 0.5f;
+        return this._binSellPercent;
     }
 
     public float GetPlebianDiscountTolerance()
@@ -4175,7 +4175,7 @@ public class PlayerGlobals
     /// the whole save to slotNumber. The manager read below comes from the existing entry, so it is
     /// kept; a new entry gets none.
     /// </summary>
-    public void SaveShopData(int slotNumber)
+    public void SaveShopData(int slotNumber = 0)
     {
         WorldDataObject newShop = new WorldDataObject();
         bool hasData = false;

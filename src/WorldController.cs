@@ -847,10 +847,11 @@ public class WorldController : MonoBehaviour
         }
         else
         {
-			// The new cells are claimed first and the origin cells freed second. Afterwards the
+			// The origin cells are freed first and the new cells claimed second, so cells the two
+			// footprints share stay held. Afterwards the
 			// stored grid point is updated, so that later frees use the new location.
-			_MakeGridNonempty(script, _pointPos.x, _pointPos.y);
 			_MakeGridEmpty(script, pointOrigin.x, pointOrigin.y);
+			_MakeGridNonempty(script, _pointPos.x, _pointPos.y);
 			script.SetGridPoint(_pointPos);
 			_locationOk = true;
         }
@@ -2076,7 +2077,7 @@ public class WorldController : MonoBehaviour
 		}
 
 		// If item has been marked up too high, refuse to buy
-		if (item.GetPercent() > PlayerGlobals.Instance.GetMaxPercentSellRate(true))
+		if (item.GetPercent() * 100f > PlayerGlobals.Instance.GetMaxPercentSellRate(true))
 		{
 			character.ContinueMoving(Constants.Emotions.Shock);
 			_purchaseInProgress = false;

@@ -1,0 +1,109 @@
+using UnityEngine;
+using System.Collections.Generic;
+
+/// <summary>
+/// Fills the bulk bin from storage: a stored entry moves one into the bin, a bin entry moves one
+/// back. The adjust pane sets the share of an item's price that the bin sells it for.
+/// </summary>
+public class ContainerBulkBinInventory : BaseWindow
+{
+	public GameObject SellableItem;
+
+	private UIGrid _storageGrid;
+	private UIGrid _binGrid;
+	private GameObject _adjustPane;
+	private UILabel _percentLabel;
+
+	public override void _OnAwake()
+	{
+		_storageGrid = transform.Find("Panel_StorageScrollview/Grid").GetComponent<UIGrid>();
+		_binGrid = transform.Find("Panel_BinScrollview/Grid").GetComponent<UIGrid>();
+		_adjustPane = transform.Find("Adjust").gameObject;
+		_percentLabel = _adjustPane.transform.Find("Percent").GetComponent<UILabel>();
+		_AddButton("Adjust/LowerButton", "-10%", _OnLower);
+		_AddButton("Adjust/RaiseButton", "+10%", _OnRaise);
+		_AddButton("ReturnButton", "Return all", _OnReturnAll);
+		base._OnAwake();
+		_backButton.transform.Find("Label").GetComponent<UILabel>().text = "Back";
+		_okButton.gameObject.SetActive(false);
+	}
+
+	private void _AddButton(string path, string caption, EventDelegate.Callback onClick)
+	{
+		Transform button = transform.Find(path);
+		button.Find("Label").GetComponent<UILabel>().text = caption;
+		EventDelegate.Add(button.GetComponent<UIButton>().onClick, onClick);
+	}
+
+	public override void _OnOpen()
+	{
+		base._OnOpen();
+		ShowAdjust(false);
+		_Refresh();
+	}
+
+	public void ShowAdjust(bool b)
+	{
+		_adjustPane.SetActive(b);
+		_percentLabel.text = string.Format("Bin items sell for {0}% of their price", Mathf.RoundToInt(PlayerGlobals.Instance.GetBinSellPercent() * 100));
+	}
+
+	private void _Refresh()
+	{
+		HelperGlobals.Instance.DestroyAllChildren(_storageGrid.transform);
+		HelperGlobals.Instance.DestroyAllChildren(_binGrid.transform);
+		foreach (string id in PlayerGlobals.Instance.GetStoredItems())
+		{
+			_AddItem(_storageGrid, id, _OnStoredClick);
+		}
+		foreach (KeyValuePair<string, int> pair in PlayerGlobals.Instance.GetBulkBinItems())
+		{
+			_AddItem(_binGrid, pair.Key, _OnBinClick).SetBinQty();
+		}
+		_storageGrid.Reposition();
+		_binGrid.Reposition();
+	}
+
+	private ButtonObjectSellableItem _AddItem(UIGrid grid, string id, CustomCallbackStringIntFloat onClick)
+	{
+		EquipmentData data = DataGlobals.Instance.GetEquipmentById(id);
+		GameObject child = NGUITools.AddChild(grid.gameObject, SellableItem);
+		child.name = id;
+		ButtonObjectSellableItem item = child.GetComponent<ButtonObjectSellableItem>();
+		item.Initialize(id, data.name, 0f, data.GetCost().ToString(), data.sprite, Constants.RewardCategory.Equipment, onClick);
+		return item;
+	}
+
+	private void _OnStoredClick(string id, int level, float dur)
+	{
+		PlayerGlobals.Instance.AddBinItems(id, 1);
+		_Refresh();
+	}
+
+	private void _OnBinClick(string id, int level, float dur)
+	{
+		if (PlayerGlobals.Instance.DoesBinItemStillExist(id) && PlayerGlobals.Instance.RemoveBinItems(id, 1))
+		{
+			PlayerGlobals.Instance.AddItemToStorage(id, 1);
+		}
+		_Refresh();
+	}
+
+	private void _OnReturnAll()
+	{
+		PlayerGlobals.Instance.ReturnAllBinItems();
+		_Refresh();
+	}
+
+	private void _OnLower()
+	{
+		PlayerGlobals.Instance.SetBinSellPercentBy(-0.1f);
+		ShowAdjust(true);
+	}
+
+	private void _OnRaise()
+	{
+		PlayerGlobals.Instance.SetBinSellPercentBy(0.1f);
+		ShowAdjust(true);
+	}
+}

@@ -1,0 +1,48 @@
+using UnityEngine;
+
+/// <summary>
+/// Lists the player's shops with their managers; picking one opens the manager choice for it.
+/// </summary>
+public class ContainerSelectWorld : BaseWindow
+{
+	public GameObject WorldButton;
+	private UIGrid _grid;
+
+	public override void _OnAwake()
+	{
+		_grid = transform.Find("Grid").GetComponent<UIGrid>();
+		transform.Find("Title").GetComponent<UILabel>().text = "Which shop needs a manager?";
+
+		base._OnAwake();
+		_backButton.transform.Find("Label").GetComponent<UILabel>().text = "Back";
+		_okButton.gameObject.SetActive(false);
+	}
+
+	public override void _OnOpen()
+	{
+		HelperGlobals.Instance.DestroyAllChildren(_grid.transform);
+		foreach (WorldDataObject world in PlayerGlobals.Instance.GetAllTheWorlds())
+		{
+			GameObject go = NGUITools.AddChild(_grid.gameObject, WorldButton);
+			go.name = world.worldId;
+			CharacterData manager = (world.manager != null) ? DataGlobals.Instance.GetCharacterDataById(world.manager) : null;
+			go.transform.Find("Label").GetComponent<UILabel>().text = string.Format("{0} ({1})\nManager: {2}", world.displayName,
+				DataGlobals.Instance.GetWorldDataById(world.worldId).name, (manager != null) ? manager.name : "none");
+
+			EventDelegate eventDelegate = new EventDelegate(this, "_OnWorldClick");
+			eventDelegate.parameters[0].value = world.worldId;
+			go.GetComponent<UIButton>().onClick.Add(eventDelegate);
+		}
+		_grid.repositionNow = true;
+		GuiGlobals.Instance.AddToStack(this);
+		base._OnOpen();
+	}
+
+	private void _OnWorldClick(string worldId)
+	{
+		_OnBack();
+		ContainerSelectManager selectManager = GuiGlobals.Instance.GetUICameraTransform().Find("Container_Center/Container_SelectManager").GetComponent<ContainerSelectManager>();
+		selectManager.SetWorld(worldId);
+		GuiGlobals.Instance.ShowSelectManager();
+	}
+}

@@ -1,0 +1,1 @@
+public delegate void CustomCallbackStringIntFloat(string id, int level, float durability);

@@ -1,0 +1,1 @@
+public delegate void GenericCallbackTriple<T>(T first, T second, T third);
