@@ -203,7 +203,7 @@ public class CustomerCharacterObject : CharacterObject
 		_star.SetActive(false);
 		Constants.HeroClass heroClass = GetHeroClass();
 		if (PlayerGlobals.Instance.CheckCharacterUnlocks(heroClass) || PlayerGlobals.Instance.CheckActionUnlocks(heroClass) ||
-			PlayerGlobals.Instance.TryCompleteHeroQuest(Constants.GetHeroClassString(heroClass)))
+			PlayerGlobals.Instance.TryCompleteHeroQuest(_id))
 			ForceShowEmotion(Constants.Emotions.Happy);
 		else
 			ShowText(string.Format("Hi {0}!", PlayerGlobals.Instance.GetPlayerName()), 2f);

@@ -105,8 +105,10 @@ public class CutsceneController : MonoBehaviour
         }
 
 	    // Run as a coroutine so the scene can pace itself with waits instead of blocking the
-	    // frame.
-	    StartCoroutine(_DisplayMessage(msg));
+	    // frame. ButtonTownMap sends the king and queen only for their quest scenes.
+	    if (_companionId == "king00") StartCoroutine(PlayerGlobals.Instance.IsQuestUnlocked(Constants.UnlockId.unlock_crystal_info) ? _DisplayKingsEnding() : _DisplayKingsMessage());
+	    else if (_companionId == "queen00") StartCoroutine(PlayerGlobals.Instance.IsQuestUnlocked(Constants.UnlockId.unlock_spaceship_info) ? _DisplayQueensEnding() : _DisplayQueensMessage());
+	    else StartCoroutine(_DisplayMessage(msg));
 	}
 	
 	private IEnumerator _DisplayMessage(string msg)

@@ -1994,8 +1994,8 @@ public class WorldController : MonoBehaviour
 		// non character unlock quest cases, as such desried spawn character
 		// if player is managing, don't spawn generic citizens to reduce clutter
 		// if player is on a quest, and not a workless hero do not spawn any citizens on screen
-		if (!PlayerGlobals.Instance.IsOnScreen(data.hero_class, data.gender) && !PlayerGlobals.Instance.IsHeroOnQuest(Constants.GetHeroClassString(data.hero_class)) &&
-			!PlayerGlobals.Instance.IsHeroManaging(Constants.GetHeroClassString(data.hero_class)) && (GuiGlobals.Instance.GetDaytimePercent() < 0.85f))
+		if (!PlayerGlobals.Instance.IsOnScreen(data.hero_class, data.gender) && !PlayerGlobals.Instance.IsHeroOnQuest(id) &&
+			!PlayerGlobals.Instance.IsHeroManaging(id) && (GuiGlobals.Instance.GetDaytimePercent() < 0.85f))
 		{
 			// if a tutorial has not been completed to introduce the player to the special character
 			if (!PlayerGlobals.Instance.IsQuestUnlocked(questId))
