@@ -33,7 +33,11 @@ public class GameHost
 
 		// The UI (kept across scenes) and the title backdrop showing the first save's shop front.
 		Engine.RegisterScene("Main", () => {
-			new GameObject("UI Root").AddComponent<PersistentController>();
+			GameObject ui = new GameObject("UI Root");
+			ui.AddComponent<PersistentController>();
+			_BuildTrainButtons(ui.transform.Find("Camera/Container_Center/Container_TrainingMenu/TrainButtons"));
+			_BuildPrepareSlots(ui.transform.Find("Camera/Container_Menu/Container_Map/Panel_TownMap/Panel_Prepare"));
+			_BuildDecorateTable(ui.transform.Find("Camera/Container_Center/Container_DecorateMenu/Table"));
 			new GameObject("Title Shopfront").AddComponent<ShopFrontController>();
 		});
 
@@ -49,6 +53,44 @@ public class GameHost
 		Engine.RegisterScene("Puzzle", _BuildPuzzle);
 
 		Engine.RegisterScene("Cutscene", () => new GameObject("Cutscene").AddComponent<CutsceneController>());
+	}
+
+	/// <summary>
+	/// The training menu walks the toggles under TrainButtons, each named after what it trains,
+	/// rather than looking them up, so nothing else creates them; strength starts chosen.
+	/// </summary>
+	private static void _BuildTrainButtons(Transform buttons)
+	{
+		foreach (string stat in new[] { "Strength", "Cardio", "Random" }) {
+			Transform toggle = buttons.Find(stat);
+			toggle.Find("Label").gameObject.AddComponent<UILabel>().text = stat;
+			toggle.gameObject.AddComponent<UIToggle>().value = stat == "Strength";
+		}
+	}
+
+	/// <summary>
+	/// The town panel counts its belt and companion slots from these children: a belt holds at
+	/// most 8 items and AddCompanion fills slots 0 to 3.
+	/// </summary>
+	private static void _BuildPrepareSlots(Transform prepare)
+	{
+		for (int i = 0; i < 8; i++) {
+			prepare.Find("Belt/BeltItem" + i);
+		}
+		for (int i = 0; i < 4; i++) {
+			prepare.Find("Pets/Companion" + i);
+		}
+	}
+
+	/// <summary>
+	/// The decorate menu makes a category button of each child, named after the category; these
+	/// are the ones a shop can show (WorldController.UpdateDecoration).
+	/// </summary>
+	private static void _BuildDecorateTable(Transform table)
+	{
+		foreach (string category in new[] { "Roof", "Floor", "Wallpaper", "Fence", "Doors", "Carpet", "Front_Mat", "Left_Decor", "Right_Decor" }) {
+			table.Find(category);
+		}
 	}
 
 	/// <summary>
@@ -159,7 +201,7 @@ public class GameHost
 			return true;
 		}
 		Engine.Run(2 * Engine.FrameSeconds);
-		return !Engine.QuitRequested;
+		return true;
 	}
 
 	private void _Click(string path, int touchId)

@@ -178,9 +178,8 @@ public class ButtonCrop : MonoBehaviour
 
 	public bool InitFromLoad(CropStruct cropData)
 	{
-		// This checks the current struct rather than cropData, so the loaded data is accepted as
-		// given.
-		if(_cropInfo == null) return false;
+		// A null cropData is refused and the current struct is kept.
+		if(cropData == null) return false;
 
 		_cropInfo = cropData;
 

@@ -98,8 +98,8 @@ public class ButtonGameSlot : MonoBehaviour
 			return;
 		}
 
-		// Slot numbers 10 and above keep whatever display they already had.
-		if(saveNum >= 10) return;
+		// Slot numbers above 10 keep whatever display they already had.
+		if(saveNum > 10) return;
 		
 		_labels.text = string.Format("[ffed00]{0}[-]", msg);
 		_name.text = d.Name;

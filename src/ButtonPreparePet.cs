@@ -15,8 +15,15 @@ public class ButtonPreparePet : MonoBehaviour
 	private GenericCallback<ButtonPreparePet> _addCallback;
 	private GenericCallback<ButtonPreparePet> _removeCallback;
 
+	/// <summary>
+	/// The slots sit in the closed prepare pane, so the town panel fills them before their Awake.
+	/// </summary>
 	private void Awake()
 	{
+		if (_button != null)
+		{
+			return;
+		}
 		_button = GetComponent<UIButton>();
 		EventDelegate.Add(_button.onClick, _OnAddClick);
 		_removeButton = transform.Find("RemoveButton").GetComponent<UIButton>();
@@ -48,6 +55,7 @@ public class ButtonPreparePet : MonoBehaviour
 	/// </summary>
 	public void SetText(string id, string name, string sprite, string desc)
 	{
+		Awake();
 		_id = id;
 		_name.text = name;
 		_sprite.spriteName = sprite;

@@ -13,8 +13,15 @@ public class ButtonPrepareScreen : MonoBehaviour
 	private string _id;
 	private GenericCallback<string> _callback;
 
+	/// <summary>
+	/// The slots sit in the closed prepare pane, so the town panel fills them before their Awake.
+	/// </summary>
 	private void Awake()
 	{
+		if (_button != null)
+		{
+			return;
+		}
 		_button = GetComponent<UIButton>();
 		EventDelegate.Add(_button.onClick, _OnClick);
 		_name = transform.Find("Label").GetComponent<UILabel>();
@@ -29,6 +36,7 @@ public class ButtonPrepareScreen : MonoBehaviour
 
 	public void SetText(string id, string name, string sprite, string desc)
 	{
+		Awake();
 		_id = id;
 		_name.text = name;
 		_sprite.spriteName = sprite;

@@ -382,6 +382,7 @@ public class ButtonTownMap : BaseWindow
 		        _yourBagButton.gameObject.SetActive(true);
 	            _UpdateBagText();
 		    }
+		    else _yourBagButton.gameObject.SetActive(false);
 		
 			// Buttons are rebuilt on every open, so old ones are destroyed first to avoid
 			// duplicates.
@@ -500,7 +501,8 @@ public class ButtonTownMap : BaseWindow
                 PlayerGlobals.Instance.ResetCompanionId("king00");
                 GuiGlobals.Instance.ShowTransition(_ShowCutscene);
             }
-            else if (!PlayerGlobals.Instance.IsQuestUnlocked(Constants.UnlockId.finish_queens_quest) && PlayerGlobals.Instance.IsQuestUnlocked(Constants.UnlockId.unlock_spaceship_info))
+            // The queen comes back once the 500,000 gold for her ship has been amassed.
+            else if (!PlayerGlobals.Instance.IsQuestUnlocked(Constants.UnlockId.finish_queens_quest) && PlayerGlobals.Instance.IsQuestUnlocked(Constants.UnlockId.unlock_spaceship_info) && PlayerGlobals.Instance.GetGold() >= 500000)
             {
                 PlayerGlobals.Instance.ResetCompanionId("queen00");
                 GuiGlobals.Instance.ShowTransition(_ShowCutscene);
@@ -777,7 +779,28 @@ public class ButtonTownMap : BaseWindow
 
     protected void _LoadYourShop()
     {
+        // On the decoration contest day the shop may be shown to the judge instead of selling.
+        EventStruct today = GuiGlobals.Instance.GetTodaysEvent();
+        if (today != null && today.EventType == Constants.EventCategory.Decoration)
+        {
+            GuiGlobals.Instance.ShowSimpleOptionMessage("Today is the decoration contest! Show this shop to the judge?", true, _LoadShopContest, _LoadShop);
+            return;
+        }
         _LoadShop();
+    }
+
+    protected void _LoadShopContest()
+    {
+        UnityEngine.SceneManagement.SceneManager.LoadScene("Shop");
+        StartCoroutine(_OnLevelWasLoadedContest());
+    }
+
+    private IEnumerator _OnLevelWasLoadedContest()
+    {
+        yield return null;
+        Close();
+        GuiGlobals.Instance.StartDecorationContest();
+        GuiGlobals.Instance.HideWorldMap();
     }
     
     private void _UpdateBagText()
@@ -813,7 +836,7 @@ public class ButtonTownMap : BaseWindow
     	{
     		for (int j=0; j<cols; j++)
     		{
-    			GameObject bag		        = NGUITools.AddChild(_goBag, BagPreviewGrid.gameObject);
+    			GameObject bag		        = NGUITools.AddChild(_goBag, BagPreviewGrid != null ? BagPreviewGrid.gameObject : null); // an empty template makes a plain tile
     			bag.transform.localPosition = new Vector3(i*size,j*size,0) + center;
     			UISprite tile               = bag.GetComponent<UISprite>();
     			type                        = (Constants.GridTileType)pattern[i,j];
@@ -844,6 +867,7 @@ public class ButtonTownMap : BaseWindow
     protected void _OnYourBagClick()
     {
         _yourBagArrow.SetActive(false);
+        PlayerGlobals.Instance.CompleteTutorial("bag_tutorial");
         GuiGlobals.Instance.ShowMessageOverlay(string.Empty,false);
 
         HelperGlobals.Instance.DestroyAllChildren(_bagGrid.transform);

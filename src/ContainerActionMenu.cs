@@ -87,7 +87,11 @@ public class ContainerActionMenu : BaseWindow
 
 	private void _OnPolish()
 	{
-		GuiGlobals.Instance.SetPolishMode(!GuiGlobals.Instance.IsPolishMode());
+		bool polish = !GuiGlobals.Instance.IsPolishMode();
+		GuiGlobals.Instance.SetPolishMode(polish);
+		// Polish off leaves mode None, where UnpauseShop refuses; selling goes on in Sell mode.
+		if (!polish)
+			GuiGlobals.Instance.SetMode(Constants.MenuButton.Sell);
 		Close();
 	}
 }

@@ -61,6 +61,7 @@ public class ContainerBankMenu : BaseWindow
 		if (PlayerGlobals.Instance.GetOwedAmount() <= 0)
 		{
 			PlayerGlobals.Instance.Unlock(Constants.UnlockId.Pay_Off_Student_Loan);
+			GuiGlobals.Instance.UpdateOwed(0);
 		}
 		_UpdateInfo();
 	}

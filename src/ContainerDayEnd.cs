@@ -58,6 +58,12 @@ public class ContainerDayEnd : BaseWindow
         _buttonSummaryLabel.text = OTHER_SHOPS;
         
         _availableClasses = new List<string>();
+
+        // captions the scene gave them; OK and Back both leave, so only Back shows
+        _nextDay.transform.Find("Label").GetComponent<UILabel>().text = "Next Day";
+        _expand.transform.Find("Label").GetComponent<UILabel>().text = "Expand Shop";
+        _backButton.transform.Find("Label").GetComponent<UILabel>().text = "Leave Shop";
+        _okButton.gameObject.SetActive(false);
 	}
     /// <summary>
     /// The button label doubles as the toggle state, so its text must stay equal to one of the two
@@ -166,7 +172,7 @@ public class ContainerDayEnd : BaseWindow
             int nextWeek = curWeek + 1;
 
             int indexWeek = curWeek;
-            if (PlayerGlobals.Instance.GetGameTime().Day == 6)
+            if (PlayerGlobals.Instance.GetGameTime().Day % 7 == 6)
             {
                 //next week since new week
                 indexWeek = nextWeek;
@@ -288,9 +294,9 @@ public class ContainerDayEnd : BaseWindow
                         if (skill.GetVariables()[0] == "money")
                         {
                             _otherSummary += (int)manager.gender == 0 ? "His " : "Her ";
-                            // The tip amount is only displayed and is not added to gold or to
-                            // allG.
-                            _otherSummary += string.Format("skill earned you extra tips! You received an additional [FFD035]{0} G[-]", Random.Range(100, 500 * world.worldLevel));
+                            // The tip is added to allG, which is paid out below.
+                            int tip = Random.Range(100, 500 * world.worldLevel); allG += tip;
+                            _otherSummary += string.Format("skill earned you extra tips! You received an additional [FFD035]{0} G[-]", tip);
                         }
                         else
                         {
@@ -349,6 +355,7 @@ public class ContainerDayEnd : BaseWindow
                 }
             }
         }
+        else { _profitTransform.gameObject.SetActive(false); }
 
         //show new days stuff!
         if (_availableClasses.Count > 0)

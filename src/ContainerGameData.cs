@@ -20,6 +20,8 @@ public class ContainerGameData : BaseWindow
         // Slots are rebuilt on every open, so old buttons must be cleared first or both lists
         // would show.
         HelperGlobals.Instance.DestroyAllChildren(_grid.transform);
+        // The new slots wake (find their labels) only under an active window.
+        gameObject.SetActive(true);
 
         if (state == Constants.GameData.Save)
         {
@@ -220,6 +222,11 @@ public class ContainerGameData : BaseWindow
         // and shown while saving.
         _forceRestart = transform.Find("Panel/BackButton").GetComponent<UIButton>();
         EventDelegate.Add(_forceRestart.onClick, _OnBack);
+        _forceRestart.transform.Find("Label").GetComponent<UILabel>().text = "Back";
+        _backButton.transform.Find("Label").GetComponent<UILabel>().text = "Back";
+        UIButton mainMenu = transform.Find("Panel/MainMenuButton").GetComponent<UIButton>();
+        mainMenu.transform.Find("Label").GetComponent<UILabel>().text = "Main Menu";
+        EventDelegate.Add(mainMenu.onClick, OnClickMainMenu);
 
         base._OnStart();
     }

@@ -153,9 +153,9 @@ public class ContainerMapScroll : BaseWindow
                         UnlockData unlockData = DataGlobals.Instance.GetUnlockData(data.unlock);
                         if(unlockData == null)
                         {
-                            // This returns from the whole method, so later worlds, the special
-                            // event text and base._OnOpen are skipped for this open.
-                            return;
+                            // Skips only this world; later worlds, the special event text and
+                            // base._OnOpen still run.
+                            continue;
                         }
 
                         string desc = unlockData.desc;

@@ -3,7 +3,8 @@ using System.Collections.Generic;
 
 /// <summary>
 /// The merchant's shop: the unlocked consumables and seeds at the merchant's price (skills and a
-/// merchant sale lower it). Buying puts the item in storage.
+/// merchant sale lower it). Buying puts the item in storage. Once adoptions are unlocked she also
+/// has pets, one of each to a player, and once shops can be decorated, decorations.
 /// </summary>
 public class ContainerMerchantMenu : BaseWindow
 {
@@ -38,7 +39,75 @@ public class ContainerMerchantMenu : BaseWindow
 			child.name = pair.Key;
 			child.GetComponent<ButtonRecipe>().SetInfo(pair.Key, data.name, string.Format("{0}G", PlayerGlobals.Instance.GetUpdatedMerchStoreCost(data.GetCost())), data.sprite, _OnBuy, _OnHover);
 		}
+		foreach (KeyValuePair<string, PetData> pair in DataGlobals.Instance.GetPets())
+		{
+			if (!PlayerGlobals.Instance.IsQuestUnlocked(pair.Value.unlock))
+			{
+				continue;
+			}
+			GameObject child = NGUITools.AddChild(_grid.gameObject, MerchItem);
+			child.name = pair.Key;
+			child.GetComponent<ButtonRecipe>().SetInfo(pair.Key, pair.Value.name, string.Format("{0}G", PlayerGlobals.Instance.GetUpdatedMerchStoreCost(pair.Value.GetCost())), pair.Value.sprite, _OnAdopt, _OnHoverPet);
+		}
+		// decorations for the shop once it can be decorated, each bought once
+		foreach (KeyValuePair<string, DecorationData> pair in DataGlobals.Instance.GetDecorations())
+		{
+			if (!PlayerGlobals.Instance.IsQuestUnlocked(Constants.UnlockId.Decorate_Shops) || !PlayerGlobals.Instance.IsQuestUnlocked(pair.Value.unlock) ||
+				PlayerGlobals.Instance.DoesDecorationExist(pair.Key))
+			{
+				continue;
+			}
+			GameObject child = NGUITools.AddChild(_grid.gameObject, MerchItem);
+			child.name = pair.Key;
+			child.GetComponent<ButtonRecipe>().SetInfo(pair.Key, pair.Value.name, string.Format("{0}G", PlayerGlobals.Instance.GetUpdatedMerchStoreCost(pair.Value.GetCost())), pair.Value.sprite, _OnBuyDecoration, _OnHoverDecoration);
+		}
 		_grid.Reposition();
+	}
+
+	private void _OnHoverPet(string id)
+	{
+		PetData data = DataGlobals.Instance.GetPetDataById(id);
+		_info.text = string.Format("[FFCF34]{0}[-]{1}\n{2}\nPet Power: {3}", data.name, PlayerGlobals.Instance.DoesPetExist(id) ? " (yours)" : string.Empty, data.desc, data.power);
+	}
+
+	/// <summary>
+	/// AddPet refuses a pet already owned, with its own message.
+	/// </summary>
+	private void _OnAdopt(string id)
+	{
+		PetData data = DataGlobals.Instance.GetPetDataById(id);
+		int cost = PlayerGlobals.Instance.GetUpdatedMerchStoreCost(data.GetCost());
+		if (!PlayerGlobals.Instance.HasEnoughGold(cost))
+		{
+			_info.text = "You don't have enough money :(";
+			return;
+		}
+		if (PlayerGlobals.Instance.AddPet(id))
+		{
+			PlayerGlobals.Instance.SubtractGold(cost);
+			_info.text = string.Format("{0} is yours! Take it along from the prepare screen.", data.name);
+		}
+	}
+
+	private void _OnHoverDecoration(string id)
+	{
+		HelperGlobals.Instance.UpdateDecorationText(_info, DataGlobals.Instance.GetDecorationData(id));
+	}
+
+	/// <summary>
+	/// A bought decoration leaves the list and waits in the decorate menu.
+	/// </summary>
+	private void _OnBuyDecoration(string id)
+	{
+		DecorationData data = DataGlobals.Instance.GetDecorationData(id);
+		if (!PlayerGlobals.Instance.SubtractGold(PlayerGlobals.Instance.GetUpdatedMerchStoreCost(data.GetCost())))
+		{
+			_info.text = "You don't have enough money :(";
+			return;
+		}
+		PlayerGlobals.Instance.AddDecoration(id);
+		_OnOpen();
+		_info.text = string.Format("Bought {0}! Put it up from the decorate menu.", data.name);
 	}
 
 	private void _OnHover(string id)

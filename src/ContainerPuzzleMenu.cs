@@ -68,6 +68,14 @@ public class ContainerPuzzleMenu : BaseWindow
 		if (power != null)
 		{
 			HeroScript.Instance.m_Augments.Add(power);
+			// as with a belt item, entries other than attack and defense heal by their value
+			foreach (KeyValuePair<Constants.ConsumeType, int> entry in power.GetAugmentTable())
+			{
+				if (entry.Key != Constants.ConsumeType.Attack && entry.Key != Constants.ConsumeType.Defense)
+				{
+					HeroScript.Instance.ChangeHealth(-entry.Value);
+				}
+			}
 		}
 	}
 

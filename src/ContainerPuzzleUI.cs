@@ -105,6 +105,11 @@ public class ContainerPuzzleUI : BaseWindow
         _lblTutorial = _paneTutorial.transform.Find("Label").GetComponent<UILabel>();
         _spriteTutorial = _paneTutorial.transform.Find("Sprite").GetComponent<UISprite>();
         _lblBuff = _paneInfo.transform.Find("Accents/BG_TopLeft/Buff").GetComponent<UILabel>();
+        _paneRewards.SetActive(false);
+        _paneTreasure.SetActive(false);
+        _paneTutorial.SetActive(false);
+        _backButton.gameObject.SetActive(false);
+        _okButton.gameObject.SetActive(false);
     }
 
     /// <summary>

@@ -42,6 +42,11 @@ public class ContainerStartMenu : BaseWindow
 
 	private void _OnLoadGameClick()
 	{
+		// Cloud saves are copied into the save folder first, so the slot list shows them.
+		foreach (string file in HelperGlobals.Instance.GetCloudSaves().Keys)
+		{
+			HelperGlobals.Instance.LoadFromSteamCloud(file);
+		}
 		GuiGlobals.Instance.OpenLoadData();
 	}
 

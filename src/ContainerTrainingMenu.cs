@@ -154,6 +154,8 @@ public class ContainerTrainingMenu : BaseWindow
 
 	private void _OnWeaponUnequip()
 	{
+		PlayerGlobals.Instance.ResetSelfWeapon();
+		RefreshWeapon();
 	}
 
 	public void RefreshWeapon()
@@ -178,6 +180,8 @@ public class ContainerTrainingMenu : BaseWindow
 	}
 	private void _OnArmorUnequip()
 	{
+		PlayerGlobals.Instance.ResetSelfArmor();
+		RefreshArmor();
 	}
 	public void RefreshArmor()
 	{

@@ -35,6 +35,13 @@ public class CustomerCharacterObject : CharacterObject
 		_isSpecial = isSpecial;
 		_isCalled = isCalled;
 		_isScripted = isScripted;
+		// A hero back from a finished mission comes in starred, to be clicked for its rewards.
+		if (!isSpecial && !isScripted && PlayerGlobals.Instance._missionItems.Exists(m => m.heroId == id && m.daysLeft <= 0) &&
+			!PlayerGlobals.Instance.IsOnScreen(_data.hero_class, _data.gender))
+		{
+			_isSpecial = isSpecial = true;
+			PlayerGlobals.Instance.AddHeroToScreen(_data.hero_class, _data.gender);
+		}
 		_star.SetActive(isSpecial);
 		_SetGraphicFromData();
 		GetComponent<BoxCollider>().size = new Vector3(16f, 32f, 1f);
@@ -205,8 +212,45 @@ public class CustomerCharacterObject : CharacterObject
 		if (PlayerGlobals.Instance.CheckCharacterUnlocks(heroClass) || PlayerGlobals.Instance.CheckActionUnlocks(heroClass) ||
 			PlayerGlobals.Instance.TryCompleteHeroQuest(_id))
 			ForceShowEmotion(Constants.Emotions.Happy);
-		else
+		else if (!_TakePoll() && !_OfferMission())
 			ShowText(string.Format("Hi {0}!", PlayerGlobals.Instance.GetPlayerName()), 2f);
+	}
+
+	/// <summary>
+	/// The pollster asks a question the player has not answered yet; false when none is left.
+	/// </summary>
+	private bool _TakePoll()
+	{
+		string pollId = (GetHeroClass() == Constants.HeroClass.Pollster) ? DataGlobals.Instance.GetUnansweredPollId() : null;
+		if (pollId == null)
+			return false;
+		System.Collections.Generic.List<string> poll = DataGlobals.Instance.GetPoll(pollId);
+		GuiGlobals.Instance.ShowSimpleToggleMessage(pollId, poll[0], poll[1], poll[2], poll[3], poll[4], "Take a Poll!", _data.face_sprite, _OnPollClosed);
+		return true;
+	}
+
+	private void _OnPollClosed(string pollId, int choice)
+	{
+		if (choice > 0)
+			PlayerGlobals.Instance.AddChoice(pollId);
+	}
+
+	/// <summary>
+	/// A hero with a mission, not away nor managing a shop, asks to be sent on it; false when none.
+	/// </summary>
+	private bool _OfferMission()
+	{
+		string missionId = DataGlobals.Instance.GetMissionIdByHero(_id);
+		if (missionId == null || PlayerGlobals.Instance.IsHeroOnQuest(_id) || PlayerGlobals.Instance.IsHeroManaging(_id))
+			return false;
+		string reward = string.Empty;
+		foreach (System.Collections.Generic.KeyValuePair<string, int> entry in DataGlobals.Instance.GetMissionById(missionId).RewardTable)
+			reward += string.Format("{0}{1} x{2}", (reward.Length > 0) ? ", " : string.Empty, DataGlobals.Instance.GetEquipmentById(entry.Key).name, entry.Value);
+		GuiGlobals.Instance.ShowMissionMessage(missionId, _data.face_sprite, reward, () => {
+			if (PlayerGlobals.Instance.SendHeroOnMission(_id, missionId))
+				ShowText("Off I go!", 2f);
+		});
+		return true;
 	}
 
 	private Vector3 _InFrontOf(Transform t)

@@ -105,9 +105,12 @@ public class CutsceneController : MonoBehaviour
         }
 
 	    // Run as a coroutine so the scene can pace itself with waits instead of blocking the
-	    // frame. ButtonTownMap sends the king and queen only for their quest scenes.
-	    if (_companionId == "king00") StartCoroutine(PlayerGlobals.Instance.IsQuestUnlocked(Constants.UnlockId.unlock_crystal_info) ? _DisplayKingsEnding() : _DisplayKingsMessage());
-	    else if (_companionId == "queen00") StartCoroutine(PlayerGlobals.Instance.IsQuestUnlocked(Constants.UnlockId.unlock_spaceship_info) ? _DisplayQueensEnding() : _DisplayQueensMessage());
+	    // frame. The king and queen play their quest scenes on the steps ButtonTownMap sends them for.
+	    PlayerGlobals p = PlayerGlobals.Instance;
+	    if (_companionId == "king00" && !p.IsQuestUnlocked(Constants.UnlockId.unlock_crystal_info)) StartCoroutine(_DisplayKingsMessage());
+	    else if (_companionId == "king00" && p.IsQuestUnlocked(Constants.UnlockId.obtain_crystal_4) && !p.IsQuestUnlocked(Constants.UnlockId.finish_kings_quest)) StartCoroutine(_DisplayKingsEnding());
+	    else if (_companionId == "queen00" && !p.IsQuestUnlocked(Constants.UnlockId.unlock_spaceship_info)) StartCoroutine(_DisplayQueensMessage());
+	    else if (_companionId == "queen00" && !p.IsQuestUnlocked(Constants.UnlockId.finish_queens_quest)) StartCoroutine(_DisplayQueensEnding());
 	    else StartCoroutine(_DisplayMessage(msg));
 	}
 	

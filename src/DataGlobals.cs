@@ -485,9 +485,34 @@ public class DataGlobals
 		return _Find(_pets, id);
 	}
 
+	public Dictionary<string, PetData> GetPets()
+	{
+		return _pets;
+	}
+
+	public Dictionary<string, DecorationData> GetDecorations()
+	{
+		return _decorations;
+	}
+
 	public MissionData GetMissionById(string id)
 	{
 		return _Find(_missions, id);
+	}
+
+	/// <summary>
+	/// The mission the hero can be sent on, or null.
+	/// </summary>
+	public string GetMissionIdByHero(string heroId)
+	{
+		foreach (KeyValuePair<string, MissionData> m in _missions)
+		{
+			if (m.Value.GetHeroId() == heroId)
+			{
+				return m.Key;
+			}
+		}
+		return null;
 	}
 
 	public ConversationData GetCoversationData(string id)
@@ -591,6 +616,29 @@ public class DataGlobals
 			}
 		}
 		return n;
+	}
+
+	/// <summary>
+	/// The first poll the player has not answered yet, or null.
+	/// </summary>
+	public string GetUnansweredPollId()
+	{
+		foreach (string poll in _texts["polls"])
+		{
+			if (!PlayerGlobals.Instance.IsChoiceUnlocked(poll))
+			{
+				return poll;
+			}
+		}
+		return null;
+	}
+
+	/// <summary>
+	/// A poll's question, then each option followed by its response.
+	/// </summary>
+	public List<string> GetPoll(string id)
+	{
+		return _texts[id];
 	}
 	#endregion
 

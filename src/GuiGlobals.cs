@@ -825,7 +825,10 @@ public class GuiGlobals
 
     public void EnableShop(Constants.DungeonEffect cat)
     {
-        _worldController.EnableShop(cat, true);
+        // No shop is loaded when the first seed comes from a dungeon; the shop shows the farm when
+        // it starts.
+        if (_worldController != null)
+            _worldController.EnableShop(cat, true);
         
     }
 
@@ -1261,12 +1264,12 @@ public class GuiGlobals
 			HelperGlobals.Instance.SendMessage("SOMEONE WANTS TO SAY SOMETHING BUT ITS NULL!", Constants.DebugType.Message);
 			return;
 		}
-		// Builds a 2D Toolkit inline colour code in front of the text: ^c, three characters taken
-		// from the hex string, and a fixed alpha digit f. The hex string must be at least six
-		// characters long.
+		// Builds a 2D Toolkit inline colour code in front of the text: ^c, the high digit of each of
+		// R, G and B from the hex string, and a fixed alpha digit f. The hex string must be at least
+		// six characters long.
 		string hexcode = HelperGlobals.Instance.ColorToHex(color);
 		// changes color
-		msg = string.Format( "^c{0}{1}{2}f{3}", hexcode[0], hexcode[2], hexcode[5], msg );
+		msg = string.Format( "^c{0}{1}{2}f{3}", hexcode[0], hexcode[2], hexcode[4], msg );
 		_container2DUI.CreateNewText(msg, position, time, false);
 	}
 

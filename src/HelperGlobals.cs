@@ -66,6 +66,12 @@ public class HelperGlobals
 
     public void SendMessage(string message, Constants.DebugType type = Constants.DebugType.Message)
     {
+        switch (type)
+        {
+            case Constants.DebugType.Error: _SendError(message); break;
+            case Constants.DebugType.Warning: _SendWarning(message); break;
+            default: Debug.Log(message); break;
+        }
     }
     private void _SendError(string msg)
     {
@@ -89,7 +95,7 @@ public class HelperGlobals
             return null;
         }
 
-        Vector3 globalPos = obj.TransformPoint(obj.position);
+        Vector3 globalPos = obj.position;
         // The local position is computed before reparenting, because assigning parent changes what
         // localPosition is measured against.
         Vector3 localPos = parent.InverseTransformPoint(globalPos);
@@ -120,23 +126,25 @@ public class HelperGlobals
     }
 
     /// <summary>
-    /// Expects six hex digits with no leading '#', e.g. "e68f8f" gives (230, 143, 143, 255).
-    /// Shorter input throws in Substring, extra characters are ignored, and alpha is always 255.
+    /// Expects six hex digits with no leading '#', e.g. "e68f8f" gives (230, 143, 143, 255), or
+    /// eight with the alpha last. Shorter input throws in Substring; alpha is 255 when not given.
     /// </summary>
     public Color32 HexToColor(string hex)
     {
         byte r = byte.Parse(hex.Substring(0, 2), System.Globalization.NumberStyles.HexNumber);
         byte g = byte.Parse(hex.Substring(2, 2), System.Globalization.NumberStyles.HexNumber);
         byte b = byte.Parse(hex.Substring(4, 2), System.Globalization.NumberStyles.HexNumber);
-        return new Color32(r, g, b, 255);
+        byte a = (hex.Length >= 8) ? byte.Parse(hex.Substring(6, 2), System.Globalization.NumberStyles.HexNumber) : (byte)255;
+        return new Color32(r, g, b, a);
     }
 
     /// <summary>
-    /// RGB only; alpha is dropped. Output is uppercase, e.g. (230, 143, 143) gives "E68F8F".
+    /// RGB, plus the alpha only when it is not opaque (hidden hair keeps its colour). Output is
+    /// uppercase, e.g. (230, 143, 143) gives "E68F8F".
     /// </summary>
     public string ColorToHex(Color32 c)
     {
-        return c.r.ToString("X2") + c.g.ToString("X2") + c.b.ToString("X2");
+        return c.r.ToString("X2") + c.g.ToString("X2") + c.b.ToString("X2") + ((c.a < 255) ? c.a.ToString("X2") : string.Empty);
     }
 
     /*

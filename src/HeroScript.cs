@@ -258,7 +258,7 @@ public class HeroScript : MonoBehaviour {
 	}
 	
 	/// <summary>
-	/// Here the Defense entries add to the multiplier, as Def_Multiplier does. Example: base 2,
+	/// Defense entries add to the base, as Attack entries do in GetTotalDamage. Example: base 2,
 	/// defence bonus 1, Def_Flat 3 gives 2 * 1 * 1 + 3 = 5, clamped to 0..999.
 	/// </summary>
 	public float GetTotalDefense() {
@@ -284,7 +284,7 @@ public class HeroScript : MonoBehaviour {
 							flatAddition += returnFloat * (entry.Value / 100f);
 							break;
 						case Constants.ConsumeType.Defense:
-							multiplier += entry.Value;
+							returnFloat += entry.Value;
 							break;
 						default:
 							break;

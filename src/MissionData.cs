@@ -25,6 +25,11 @@ public class MissionData
 		return _title;
 	}
 
+	public string GetHeroId()
+	{
+		return _heroId;
+	}
+
 	public string GetHeroName()
 	{
 		return DataGlobals.Instance.GetCharacterDataById(_heroId).name;

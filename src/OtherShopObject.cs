@@ -36,6 +36,9 @@ public class OtherShopObject : MonoBehaviour
 			{
 				ButtonCrop plot = transform.Find("Plots/Crop" + i).GetComponent<ButtonCrop>();
 				plot.transform.localPosition = new Vector3((i - PLOTS / 2) * 18f + 9f, -40f, 0f);
+				// the plot and its wet soil, which ButtonCrop shows and hides
+				plot.GetComponent<tk2dSlicedSprite>().SetSprite("plot00");
+				plot.transform.Find("Water").GetComponent<tk2dSlicedSprite>().SetSprite("water00");
 				plot.SetParentShop(this);
 				_plots.Add(plot);
 			}

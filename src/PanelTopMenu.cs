@@ -27,6 +27,8 @@ public class PanelTopMenu : BaseWindow
 		_eventLabel = transform.Find("Event/Label").GetComponent<UILabel>();
 		_phaseLabel = transform.Find("Phase/Label").GetComponent<UILabel>();
 		_AddButton("Settings", "Settings", _OnSettingsClick);
+		// the settings window beside it wakes with the panel, as in the scene, and applies the stored sound and music choices
+		transform.parent.Find("SettingsWindow").GetComponent<SettingsWindow>();
 
 		_specialButtons = new Dictionary<Constants.UnlockId, UIButton>();
 		_specialButtons.Add(Constants.UnlockId.Manage_Shops, _AddButton("Special/Managers", "Managers", _OnManagersClick));
@@ -55,6 +57,7 @@ public class PanelTopMenu : BaseWindow
 			return;
 		}
 		UpdateDateDisplay();
+		_UpdateOwed();
 		foreach (Constants.UnlockId id in _specialButtons.Keys)
 		{
 			UpdateSpecialButtons(id);
@@ -84,6 +87,18 @@ public class PanelTopMenu : BaseWindow
 	public void SetOwed(int n)
 	{
 		_owedLabel.text = (n > 0) ? string.Format("Payment due: [ffcc33]{0:n0}[-] G", n) : "No payment due";
+	}
+
+	/// <summary>
+	/// This week's payment as the day-end report reckons it, so a new or loaded game shows it too.
+	/// </summary>
+	private void _UpdateOwed()
+	{
+		List<int> curve = DataGlobals.Instance.GetLoanCurve();
+		int week = PlayerGlobals.Instance.GetCurrentWeek() + ((PlayerGlobals.Instance.GetGameTime().Day % 7 == 6) ? 1 : 0);
+		EventStruct today = GuiGlobals.Instance.GetTodaysEvent();
+		bool paidToday = today != null && today.EventType == Constants.EventCategory.Payment;
+		SetOwed((PlayerGlobals.Instance.GetOwedAmount() > 0 && !paidToday && week < curve.Count) ? curve[week] : 0);
 	}
 
 	/// <summary>

@@ -1006,8 +1006,10 @@ public class PlayerGlobals
         // StreamWriter replaces any existing file for this slot.
         StreamWriter writer = new StreamWriter(rootDir + fileName);
         //save file contents
-        writer.Write(save + HelperGlobals.Instance.SimpleEncryptDecrypt(jsonString));
+        string contents = save + HelperGlobals.Instance.SimpleEncryptDecrypt(jsonString);
+        writer.Write(contents);
         writer.Close();
+        HelperGlobals.Instance.SaveToSteamCloud(fileName, contents);
     }
 
 
@@ -1509,7 +1511,7 @@ public class PlayerGlobals
     }
     public int GetCharmBonus()
     {
-        int baseValue = _CalculateLevelFromExperience(GetCharmBonusRaw()-1) + DataGlobals.Instance.GetDecorationData(DataGlobals.Instance.FindOutfitIdBySprite(this._characterData.clothingId)).GetCharmPoints();
+        int baseValue = _CalculateLevelFromExperience(GetCharmBonusRaw()) + DataGlobals.Instance.GetDecorationData(DataGlobals.Instance.FindOutfitIdBySprite(this._characterData.clothingId)).GetCharmPoints();
 
         return baseValue + CheckSpecialEventPrices("dungeon_buff_charm");
     }
@@ -1518,7 +1520,7 @@ public class PlayerGlobals
     /// </summary>
     public int GetGoldBonus()
     {
-        int baseValue = _CalculateLevelFromExperience(GetGoldBonusRaw()-1) + DataGlobals.Instance.GetDecorationData(DataGlobals.Instance.FindOutfitIdBySprite(this._characterData.clothingId)).GetGoldPoints();
+        int baseValue = _CalculateLevelFromExperience(GetGoldBonusRaw()) + DataGlobals.Instance.GetDecorationData(DataGlobals.Instance.FindOutfitIdBySprite(this._characterData.clothingId)).GetGoldPoints();
         return baseValue;
     }
     public int GetDefBonusFlat()
@@ -2099,7 +2101,7 @@ public class PlayerGlobals
     }
 
     /// <summary>
-    /// Adds game seconds and rolls over to a new year once more than 336 days have passed. At most
+    /// Adds game seconds and rolls over to a new year once 336 days have passed (days run 0 to 335). At most
     /// one year is added per call. Example: 20220 seconds is 337 days, so the year goes up by one
     /// and the timestamp becomes 20220 % 20160 = 60, which is day 1.
     /// </summary>
@@ -2108,7 +2110,7 @@ public class PlayerGlobals
         this._timestamp += addedSeconds;
 
         //for wraped around years
-        if (this._GetDaysElapsedThisYear() > this._GetDaysInAYear())
+        if (this._GetDaysElapsedThisYear() >= this._GetDaysInAYear())
         {
             this._yearsPassed++;
             this._timestamp = this._timestamp % this._GetSecondsPerYear();
@@ -2926,8 +2928,8 @@ public class PlayerGlobals
 
 
 
-        // This runs after the ranking above, so it replaces whatever badge was picked there.
-        if(HasBeatenGame() && _unlockedContests.Count > 4)
+        // This runs after the ranking above, so it replaces whatever badge was picked there, except Legend.
+        if(badge != Constants.Badge.Legend && HasBeatenGame() && _unlockedContests.Count > 4)
         {
             badge = Constants.Badge.Virtuoso;
         }
@@ -3071,6 +3073,7 @@ public class PlayerGlobals
         if (!this._unlocks.Contains(id) && this.IsQuestUnlocked(data.GetPrerequisite()))
         {
             this._unlocks.Add(id);
+            GuiGlobals.Instance.UpdateSpecialButtons(id);
 
             UnlockData revealData = DataGlobals.Instance.GetUnlockData(id);
             // Conversation reveals show the conversation, with graphic replacing its sprite when
@@ -3740,7 +3743,7 @@ public class PlayerGlobals
 
     public float GetPlebianDiscountTolerance()
     {
-        float baseValue = 0.5f + this._ReturnApplicableSkillValue("plebian_tolerance", "percent_rate");
+        float baseValue = 0.5f + this._ReturnApplicableSkillValue("plebian_tolerance", "percent_rate") * 0.01f;
         baseValue = UnityEngine.Random.Range(baseValue - 0.25f, baseValue + 0.15f);//aim for mostly good
         return Mathf.Clamp(baseValue, 0.05f, 0.95f);
     }
@@ -4202,7 +4205,7 @@ public class PlayerGlobals
 
         newShop.worldId = this._currentWorld;
         // For a world saved for the first time, the entry is not in the list yet, so the name
-        // comes from GuiGlobals' shop name.
+        // comes from the one set before (SetWorldName), else GuiGlobals' shop name.
         newShop.displayName = this.GetWorldName();
         newShop.worldLevel = GuiGlobals.Instance.GetCurrentWorldLevel();
         newShop.manager = this.GetCurrentManager();
@@ -4259,7 +4262,7 @@ public class PlayerGlobals
         {
             return newShop.displayName;
         }
-        return GuiGlobals.Instance.GetShopName();
+        return (worldName == _currentWorld && _currentTempName != null) ? _currentTempName : GuiGlobals.Instance.GetShopName();
     }
 
     public void SetWorldName(string name)
@@ -4571,7 +4574,7 @@ public class PlayerGlobals
     /// <summary>
     /// Stacks are capped at 99. A full stack rejects the add. An add that would overflow fills to
     /// 99, drops the rest and still returns true (95 + 10 → 99). The first successful add ever also
-    /// resets the tips and grants the default bag; on later adds, the first seed unlocks the farm.
+    /// resets the tips and grants the default bag; the first seed unlocks the farm.
     /// </summary>
     public bool AddItemToStorage(string id, int count = 1)
     {
@@ -4598,7 +4601,7 @@ public class PlayerGlobals
             HelperGlobals.Instance.SendMessage(Constants.UnlockId.Obtained_First_Item.ToString(), Constants.DebugType.Message);
         }
 
-        else if (!this.HasSeenTutorial("obtained_first_seed"))
+        if (!this.HasSeenTutorial("obtained_first_seed"))
         {
             EquipmentData eData = DataGlobals.Instance.GetEquipmentById(id);
             if (eData.secondary_category == "seed")
@@ -5308,8 +5311,12 @@ public class PlayerGlobals
 
     public float SubtractAffinityPoints(string heroClass, float n = 0.25f)
     {
-        
-        return 0;
+        if (!this._affinityPoints.ContainsKey(heroClass))
+        {
+            return 0;
+        }
+        this._affinityPoints[heroClass] = Mathf.Max(0f, this._affinityPoints[heroClass] - n);
+        return this._affinityPoints[heroClass];
     }
 
     /// <summary>
@@ -6145,7 +6152,7 @@ public class PlayerGlobals
     }
 
     /// <summary>
-    /// Needs at least one base item, each ingredient × qty, and the discounted craft cost × qty in
+    /// Needs the base item × qty, each ingredient × qty, and the discounted craft cost × qty in
     /// gold.
     /// </summary>
     public bool HasCraftIngredients(string id, int qty)
@@ -6155,7 +6162,7 @@ public class PlayerGlobals
         {
             return false;
         }
-        if (this.GetStoredItemQuantity(data.base_item) <= 0)
+        if (this.GetStoredItemQuantity(data.base_item) < qty)
         {
             return false;
         }

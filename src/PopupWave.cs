@@ -23,10 +23,11 @@ public class PopupWave : BaseWindow {
 		if(Time.timeScale != newTimeScale){
 			_UpdateTimeScale();
 		}
-		_id = DataGlobals.Instance.GetRandomCharacterId();
+		string id = DataGlobals.Instance.GetRandomCharacterId();
 		// A skipped frame keeps the previous face and _id, so the id reported on back is always
 		// one that was last shown.
-		if(_id == "noble00" || _id == "noble01" || _id == "crier00" || _id == "pollster00" || _id == "plebian00" || _id == "plebian01" || _id == "king00" || _id == "queen00") return;//don't display non-face human characters
+		if(id == "noble00" || id == "noble01" || id == "crier00" || id == "pollster00" || id == "plebian00" || id == "plebian01" || id == "king00" || id == "queen00") return;//don't display non-face human characters
+		_id = id;
 		_graphic.spriteName = DataGlobals.Instance.GetCharacterDataById(_id).face_sprite;
 	}
 

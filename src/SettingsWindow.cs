@@ -36,9 +36,12 @@ public class SettingsWindow : BaseWindow {
 		// Reflects the actual screen state, not the saved pref, so the toggle is correct after
 		// startup.
 		_toggleFullscreen.value = Screen.fullScreen;
+		// GuiGlobals starts out fullscreen; a windowed start from the pref must reach it too
+		GuiGlobals.Instance.ToggleFullscreen(Screen.fullScreen);
 		EventDelegate.Add(_toggleFullscreen.onChange, _OnFullscreenToggle);
 		
 		_toggleSounds = _panelSettings.transform.Find ("SoundToggle").GetComponent<UIToggle> ();
+		_toggleSounds.value = GuiGlobals.Instance.IsSoundOn();
 		// Prefs are applied before onChange handlers are added, so loading them does not write
 		// them back or log a toggle.
 		if (PlayerPrefs.HasKey ("SoundOn")) {
@@ -47,6 +50,7 @@ public class SettingsWindow : BaseWindow {
 		}
 		
 		_toggleMusic = _panelSettings.transform.Find ("MusicToggle").GetComponent<UIToggle> ();
+		_toggleMusic.value = GuiGlobals.Instance.IsMusicOn();
 		if (PlayerPrefs.HasKey ("MusicOn")) {
 			_toggleMusic.value = PlayerPrefs.GetInt ("MusicOn") == 1 ? true : false;
 			GuiGlobals.Instance.ToggleMusic(_toggleMusic.value);
@@ -55,6 +59,18 @@ public class SettingsWindow : BaseWindow {
 		EventDelegate.Add(_toggleMusic.onChange, _OnMusicToggle);
 		
 		EventDelegate.Add(_toggleSounds.onChange, _OnSoundsToggle);
+
+		// captions the scene's labels held
+		_Caption(_buttonOptions, "Options");
+		_Caption(_buttonCredits, "Credits");
+		_Caption(_buttonSave, "Save");
+		_Caption(_toggleFullscreen, "Fullscreen");
+		_Caption(_toggleSounds, "Sound");
+		_Caption(_toggleMusic, "Music");
+		_Caption(_backButton, "Close");
+		_Caption(_okButton, "OK");
+		_Caption(_panelSettings.transform.Find("BackButton"), "Back");
+		_Caption(_panelSettings.transform.Find("OkButton"), "OK");
 		
 		// base
 		base._OnAwake();
@@ -107,6 +123,10 @@ public class SettingsWindow : BaseWindow {
 	// Private
 	//----------------------------------------------------------
 	
+	private static void _Caption(Component control, string text) {
+		control.transform.Find("Label").GetComponent<UILabel>().text = text;
+	}
+
 	private void _OnOptionsClick() {
 		_panelSettings.Open();
 	}

@@ -137,14 +137,14 @@ public class ShopFrontController : MonoBehaviour {
     }
 
     private void _AdjustShopFront(PlayerGlobals loadedData) {
-        //Change shopfront dimensions based on level
-        int shopWidth = 80 + (loadedData._level * 2);
+        //Change shopfront dimensions based on the first shop's level, 20 per grid column as in WorldController
+        int shopWidth = 20 * (4 + (loadedData._listWorldShelves.Count > 0 ? loadedData._listWorldShelves[0].worldLevel : 1) * 2);
         int shopHeight = 120;
 
         //Outline + main-sprite change
         Transform wallTransform = _shopfront.Find("WallBase");
         _wallOutline = wallTransform.GetComponent<tk2dSlicedSprite>();
-        // Outline is the shop width plus 22, e.g. 102 for width 80, and 8 taller than the walls.
+        // Outline is the shop width plus 22, e.g. 142 for width 120, and 8 taller than the walls.
         _wallOutline.dimensions = new Vector2(shopWidth + 24 - 2f, shopHeight + 8);
         //Outdoors ground
         _ground = _shopfront.Find("Ground").GetComponent<tk2dTiledSprite>();

@@ -40,6 +40,8 @@ public class StoryTextTooltip : ButtonExtraTooltip {
 			_OnKeepPlaying, _OnGoToMain);
 
 		GuiGlobals.Instance.EnableNowBadgesButtons();
+		// The ending closes this chapter of the story.
+		PlayerGlobals.Instance.GoToChapter(PlayerGlobals.Instance.GetCurrentChapter() + 1);
 		Hide();
 	}
 

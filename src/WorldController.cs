@@ -378,8 +378,8 @@ public class WorldController : MonoBehaviour
 			case Constants.DecorationCategory.Doors:
 				oldDecoration = _currentStyle.Doors;
 				_currentStyle.Doors = sprite;
-				_rightDoor.SetSprite(_rightWall.GetSpriteIdByName(_currentStyle.Doors));
-				_leftDoor.SetSprite(_leftWall.GetSpriteIdByName(_currentStyle.Doors));
+				_rightDoor.SetSprite(_rightDoor.GetSpriteIdByName(_currentStyle.Doors));
+				_leftDoor.SetSprite(_leftDoor.GetSpriteIdByName(_currentStyle.Doors));
 				break;
 			case Constants.DecorationCategory.Left_Decor:
 				oldDecoration = _currentStyle.Left_Decor;
@@ -512,6 +512,11 @@ public class WorldController : MonoBehaviour
 		}
     }
 
+	private void _OnBulkBinClick()
+	{
+		GuiGlobals.Instance.ShowBulkBinMenu();
+	}
+
 	private void _BulkBinGet(bool b)
     {
 		_bulkBin.gameObject.SetActive(b);
@@ -614,13 +619,18 @@ public class WorldController : MonoBehaviour
 	private void _InitializeTransforms()
 	{
 		_2dCameraObject = GameObject.Find("/2D Camera");
-		// Instantiate the main grid parent
+		// Instantiate the main grid parent; a shop started again (the ending) replaces the old one
+		if (_mainShop != null)
+			Destroy(_mainShop.gameObject);
 		GameObject _shopParent = NGUITools.AddChild(this.gameObject, ShopInstance);
 		_mainShop = _shopParent.transform;
 		_shopfront = _mainShop.transform.Find("Shopfront");
 		_fixtures = _mainShop.transform.Find("Fixtures");
 		_decoration = _mainShop.transform.Find("Decoration");
 		_bulkBin = _mainShop.transform.Find("BulkBin");
+		// a click on the bin opens its menu (setup phase only)
+		EventDelegate.Add(_bulkBin.GetComponent<UIButton>().onClick, _OnBulkBinClick);
+		_bulkBin.Find("Label").GetComponent<UILabel>().text = "Bulk Bin";
 		_special = _mainShop.transform.Find("Special");
 		_grid = _shopfront.transform.Find("Grid");
 	}
@@ -1111,7 +1121,9 @@ public class WorldController : MonoBehaviour
 		{
 			for (int k = 0; k < rows; k++)
 			{
-				_gridFixtures[j + col, k + row].RemoveItem();
+				// Only the fixture's own cells: one put down on an occupied spot must not free its neighbour's.
+				if (_gridFixtures[j + col, k + row].IsSelf(script))
+					_gridFixtures[j + col, k + row].RemoveItem();
 			}
 		}
 		return true;
@@ -2191,6 +2203,9 @@ public class WorldController : MonoBehaviour
 
 	public void PlayManagementScript(List<string> availableClasses)
     {
+		// The script introduces them as managers now open for hire.
+		foreach (string id in availableClasses)
+			PlayerGlobals.Instance.AddManager(id);
 		_GenerateCharactersById(availableClasses, true, false, true);
 	}
 

@@ -16,6 +16,8 @@ public class TweenScale : UITweener
 		TweenScale tween = go.GetComponent<TweenScale>();
 		tween.from = go.transform.localScale;
 		tween.to = scale;
+		// a new tween: callers add their finish handler after each Begin
+		tween.onFinished.Clear();
 		tween.Restart(duration);
 		return tween;
 	}

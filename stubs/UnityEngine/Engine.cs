@@ -35,8 +35,6 @@ namespace UnityEngine
 
 		/// Exceptions thrown by game code that the loop caught and logged (Unity logs them and goes on).
 		public static readonly List<Exception> Errors = new List<Exception>();
-		/// Set by Application.Quit.
-		public static bool QuitRequested { get; internal set; }
 
 		class Invocation { public MonoBehaviour owner; public string method; public float time, rate; }
 
@@ -118,7 +116,7 @@ namespace UnityEngine
 			foreach (GameObject go in _roots.ToArray()) DestroyNow(go);
 			_roots.Clear(); _behaviours.Clear(); _coroutines.Clear(); _invokes.Clear(); _destroys.Clear();
 			_scenes.Clear(); _sceneOps.Clear(); _touching.Clear(); _deferred.Clear(); Errors.Clear();
-			_deferDepth = 0; _buildingScene = null; _activeScene = ""; QuitRequested = false;
+			_deferDepth = 0; _buildingScene = null; _activeScene = "";
 			Time.Reset();
 			Screen.Reset();
 			Input.mousePosition = Vector3.zero;

@@ -65,8 +65,9 @@ namespace UnityEngine
 			float theta = (float)Math.Acos(dot) * t;
 			Vector3 rel = nb - na * dot;
 			Vector3 dir;
-			if (rel.sqrMagnitude < 1e-12f) dir = Lerp(na, nb, t).normalized;
-			else dir = na * (float)Math.Cos(theta) + rel.normalized * (float)Math.Sin(theta);
+			// opposite directions: turn about any perpendicular axis, as Unity does, rather than stay put
+			if (rel.sqrMagnitude < 1e-12f) rel = Cross(na, Math.Abs(na.x) < 0.9f ? new Vector3(1f, 0f, 0f) : new Vector3(0f, 1f, 0f));
+			dir = na * (float)Math.Cos(theta) + rel.normalized * (float)Math.Sin(theta);
 			return dir * (ma + (mb - ma) * t);
 		}
 		public static Vector3 operator +(Vector3 a, Vector3 b) { return new Vector3(a.x + b.x, a.y + b.y, a.z + b.z); }

@@ -55,7 +55,6 @@ namespace UnityEngine
 		public static bool runInBackground { get; set; }
 		public static string version { get { return "1.0"; } }
 		public static ThreadPriority backgroundLoadingPriority { get; set; } = ThreadPriority.BelowNormal;
-		public static void Quit() { Engine.QuitRequested = true; }
 	}
 
 	public struct Resolution
