@@ -266,7 +266,6 @@ public class GameHost
 			return;
 		}
 		UICamera.currentTouchID = -1;
-		Engine.SetMouseButton(0, true);
 		Engine.Send(go, "OnPress", true);
 		Engine.Send(go, "OnDragStart");
 		Vector3 from = Input.mousePosition;
@@ -279,7 +278,6 @@ public class GameHost
 			Engine.Frame();
 		}
 		Engine.Send(go, "OnDragEnd");
-		Engine.SetMouseButton(0, false);
 		Engine.Send(go, "OnPress", false);
 	}
 

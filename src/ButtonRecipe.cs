@@ -10,12 +10,20 @@ public class ButtonRecipe : MonoBehaviour
 	private UILabel _name;
 	private UILabel _desc;
 	private UISprite _sprite;
-	private string _id;
-	private GenericCallback<string> _clickCallback;
+	protected string _id;
+	protected GenericCallback<string> _clickCallback;
 	private GenericCallback<string> _hoverCallback;
 
-	private void Awake()
+	/// <summary>
+	/// Also run by SetText, since the prepare screen's entries sit in a closed pane and are filled
+	/// before their Awake.
+	/// </summary>
+	protected virtual void Awake()
 	{
+		if (_button != null)
+		{
+			return;
+		}
 		_button = GetComponent<UIButton>();
 		EventDelegate.Add(_button.onClick, _OnClick);
 		_name = transform.Find("Label").GetComponent<UILabel>();
@@ -25,15 +33,21 @@ public class ButtonRecipe : MonoBehaviour
 
 	public void SetInfo(string id, string name, string desc, string sprite, GenericCallback<string> onClick, GenericCallback<string> onHover)
 	{
-		_id = id;
-		_name.text = name;
-		_desc.text = desc;
-		_sprite.spriteName = sprite;
+		SetText(id, name, sprite, desc);
 		_clickCallback = onClick;
 		_hoverCallback = onHover;
 	}
 
-	private void _OnClick()
+	public virtual void SetText(string id, string name, string sprite, string desc)
+	{
+		Awake();
+		_id = id;
+		_name.text = name;
+		_sprite.spriteName = sprite;
+		_desc.text = desc;
+	}
+
+	protected virtual void _OnClick()
 	{
 		if (_clickCallback != null)
 		{

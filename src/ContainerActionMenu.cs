@@ -2,9 +2,9 @@ using UnityEngine;
 
 /// <summary>
 /// The shopkeeper's own actions while the shop is open: call a customer, call a wave of customers
-/// (once unlocked) and polish the displayed items (once the rag is unlocked). Calls cost gold and
-/// then wait a while, less with the matching skills; nothing can be done while polishing or
-/// upgrading, except stopping the polish.
+/// (once unlocked; the PopupWave beside this menu picks their face) and polish the displayed items
+/// (once the rag is unlocked). Calls cost gold and then wait a while, less with the matching
+/// skills; nothing can be done while polishing or upgrading, except stopping the polish.
 /// </summary>
 public class ContainerActionMenu : BaseWindow
 {
@@ -14,24 +14,17 @@ public class ContainerActionMenu : BaseWindow
 	private UIButton _callButton;
 	private UIButton _waveButton;
 	private UIButton _polishButton;
+	private PopupWave _popupWave;
 	private float _callReady = 0f;
 	private float _waveReady = 0f;
 
 	public override void _OnAwake()
 	{
-		_callButton = _AddButton("CallButton", _OnCall);
-		_waveButton = _AddButton("WaveButton", _OnWave);
-		_polishButton = _AddButton("PolishButton", _OnPolish);
+		_callButton = _AddButton("CallButton", string.Empty, _OnCall);
+		_waveButton = _AddButton("WaveButton", string.Empty, _OnWave);
+		_polishButton = _AddButton("PolishButton", string.Empty, _OnPolish);
+		_popupWave = transform.parent.Find("PopupWave").GetComponent<PopupWave>();
 		base._OnAwake();
-		_backButton.transform.Find("Label").GetComponent<UILabel>().text = "Back";
-		_okButton.gameObject.SetActive(false);
-	}
-
-	private UIButton _AddButton(string path, EventDelegate.Callback onClick)
-	{
-		UIButton button = transform.Find(path).GetComponent<UIButton>();
-		EventDelegate.Add(button.onClick, onClick);
-		return button;
 	}
 
 	public override void _OnOpen()
@@ -65,24 +58,28 @@ public class ContainerActionMenu : BaseWindow
 
 	private void _OnCall()
 	{
-		if (!PlayerGlobals.Instance.SubtractGold(PlayerGlobals.Instance.GetCallCost()))
+		if (!_Pay(PlayerGlobals.Instance.GetCallCost()))
 		{
-			GuiGlobals.Instance.ShowSimpleMessage("You don't have enough money :(");
 			return;
 		}
 		GuiGlobals.Instance.CallCustomer();
 		_callReady = Time.time + Mathf.Max(1f, (CALL_COOLDOWN - PlayerGlobals.Instance.GetCustomerCallDecrease()) / PlayerGlobals.Instance.GetCustomerCallDividend());
 	}
 
+	/// <summary>
+	/// The popup spins through customer faces; stopping it brings a wave of the face it shows.
+	/// </summary>
 	private void _OnWave()
 	{
-		if (!PlayerGlobals.Instance.SubtractGold(PlayerGlobals.Instance.GetWaveCost()))
+		if (!_Pay(PlayerGlobals.Instance.GetWaveCost()))
 		{
-			GuiGlobals.Instance.ShowSimpleMessage("You don't have enough money :(");
 			return;
 		}
-		GuiGlobals.Instance.StartCustomerWave(DataGlobals.Instance.GetRandomCharacterId());
 		_waveReady = Time.time + Mathf.Max(1f, WAVE_COOLDOWN - PlayerGlobals.Instance.GetWaveActionRateDecrease());
+		Close();
+		_popupWave.SetBackCallback(GuiGlobals.Instance.StartCustomerWave);
+		_popupWave.Open();
+		GuiGlobals.Instance.AddToStack(_popupWave);
 	}
 
 	private void _OnPolish()

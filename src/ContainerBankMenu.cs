@@ -17,17 +17,13 @@ public class ContainerBankMenu : BaseWindow
 		_AddPayButton("PayAll", "Pay All", 0);
 
 		base._OnAwake();
-		_backButton.transform.Find("Label").GetComponent<UILabel>().text = "Back";
-		_okButton.gameObject.SetActive(false);
 	}
 
 	private void _AddPayButton(string name, string caption, int amount)
 	{
 		UIButton button = transform.Find("Grid/" + name).GetComponent<UIButton>();
 		button.transform.Find("Label").GetComponent<UILabel>().text = caption;
-		EventDelegate eventDelegate = new EventDelegate(this, "_OnPayClick");
-		eventDelegate.parameters[0].value = amount;
-		button.onClick.Add(eventDelegate);
+		_AddClick(button, "_OnPayClick", amount);
 	}
 
 	public override void _OnOpen()

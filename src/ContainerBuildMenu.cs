@@ -18,8 +18,6 @@ public class ContainerBuildMenu : BaseWindow
 		_grid = transform.Find("Panel_BuildScrollview/Grid").GetComponent<UIGrid>();
 		_info = transform.Find("Info").GetComponent<UILabel>();
 		base._OnAwake();
-		_backButton.transform.Find("Label").GetComponent<UILabel>().text = "Back";
-		_okButton.gameObject.SetActive(false);
 	}
 
 	public override void _OnOpen()
@@ -88,9 +86,8 @@ public class ContainerBuildMenu : BaseWindow
 		{
 			return;
 		}
-		if (!PlayerGlobals.Instance.SubtractGold(PlayerGlobals.Instance.GetUpdatedFixtureCost(DataGlobals.Instance.GetFixtureById(id).GetCost())))
+		if (!_Pay(PlayerGlobals.Instance.GetUpdatedFixtureCost(DataGlobals.Instance.GetFixtureById(id).GetCost())))
 		{
-			GuiGlobals.Instance.ShowSimpleMessage("You don't have enough money :(");
 			return;
 		}
 		Close();

@@ -24,15 +24,6 @@ public class ContainerBulkBinInventory : BaseWindow
 		_AddButton("Adjust/RaiseButton", "+10%", _OnRaise);
 		_AddButton("ReturnButton", "Return all", _OnReturnAll);
 		base._OnAwake();
-		_backButton.transform.Find("Label").GetComponent<UILabel>().text = "Back";
-		_okButton.gameObject.SetActive(false);
-	}
-
-	private void _AddButton(string path, string caption, EventDelegate.Callback onClick)
-	{
-		Transform button = transform.Find(path);
-		button.Find("Label").GetComponent<UILabel>().text = caption;
-		EventDelegate.Add(button.GetComponent<UIButton>().onClick, onClick);
 	}
 
 	public override void _OnOpen()

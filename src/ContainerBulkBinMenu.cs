@@ -17,16 +17,6 @@ public class ContainerBulkBinMenu : BaseWindow
 		_toggleLabel = _AddButton("ToggleButton", string.Empty, _OnToggle).transform.Find("Label").GetComponent<UILabel>();
 		base._OnAwake();
 		_backButton.transform.Find("Label").GetComponent<UILabel>().text = "Cancel";
-		_okButton.gameObject.SetActive(false);
-	}
-
-	private UIButton _AddButton(string path, string caption, EventDelegate.Callback onClick)
-	{
-		Transform button = transform.Find(path);
-		button.Find("Label").GetComponent<UILabel>().text = caption;
-		UIButton uiButton = button.GetComponent<UIButton>();
-		EventDelegate.Add(uiButton.onClick, onClick);
-		return uiButton;
 	}
 
 	public override void _OnOpen()

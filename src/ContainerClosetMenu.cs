@@ -16,8 +16,6 @@ public class ContainerClosetMenu : BaseWindow
 		_wearingLabel = transform.Find("Wearing").GetComponent<UILabel>();
 
 		base._OnAwake();
-		_backButton.transform.Find("Label").GetComponent<UILabel>().text = "Back";
-		_okButton.gameObject.SetActive(false);
 	}
 
 	public override void _OnOpen()
@@ -28,9 +26,7 @@ public class ContainerClosetMenu : BaseWindow
 			GameObject go = NGUITools.AddChild(_grid.gameObject, OutfitButton);
 			go.name = id;
 			go.transform.Find("Label").GetComponent<UILabel>().text = DataGlobals.Instance.GetDecorationData(id).name;
-			EventDelegate eventDelegate = new EventDelegate(this, "_OnOutfitClick");
-			eventDelegate.parameters[0].value = id;
-			go.GetComponent<UIButton>().onClick.Add(eventDelegate);
+			_AddClick(go.GetComponent<UIButton>(), "_OnOutfitClick", id);
 		}
 		_grid.repositionNow = true;
 		_UpdateWearing();

@@ -15,20 +15,11 @@ public class ContainerCollectionsPane : BaseWindow
 	{
 		_grid = transform.Find("Grid").GetComponent<UIGrid>();
 		_titleLabel = transform.Find("Title").GetComponent<UILabel>();
-		_AddTab("Tabs/Pets", "Pets", _OnPetsTabClick);
-		_AddTab("Tabs/Boosts", "Boosts", _OnBoostsTabClick);
-		_AddTab("Tabs/Badges", "Badges", _OnBadgesTabClick);
+		_AddButton("Tabs/Pets", "Pets", _OnPetsTabClick);
+		_AddButton("Tabs/Boosts", "Boosts", _OnBoostsTabClick);
+		_AddButton("Tabs/Badges", "Badges", _OnBadgesTabClick);
 
 		base._OnAwake();
-		_backButton.transform.Find("Label").GetComponent<UILabel>().text = "Back";
-		_okButton.gameObject.SetActive(false);
-	}
-
-	private void _AddTab(string path, string caption, EventDelegate.Callback onClick)
-	{
-		UIButton button = transform.Find(path).GetComponent<UIButton>();
-		button.transform.Find("Label").GetComponent<UILabel>().text = caption;
-		EventDelegate.Add(button.onClick, onClick);
 	}
 
 	public void ShowMenu(Constants.CollectionButton collectionType)
@@ -67,9 +58,7 @@ public class ContainerCollectionsPane : BaseWindow
 			GameObject go = _AddItem(string.Format("{0} ({1})\nPet Power: {2}{3}", data.name, data.category, data.power,
 				PlayerGlobals.Instance.IsPetActive(id) ? "\n[B7FFC1]Coming along[-]" : string.Empty));
 			go.name = id;
-			EventDelegate eventDelegate = new EventDelegate(this, "_OnPetClick");
-			eventDelegate.parameters[0].value = id;
-			go.GetComponent<UIButton>().onClick.Add(eventDelegate);
+			_AddClick(go.GetComponent<UIButton>(), "_OnPetClick", id);
 		}
 	}
 

@@ -18,17 +18,10 @@ public class ContainerCraftingMenu : BaseWindow
 		_name = transform.Find("Name").GetComponent<UILabel>();
 		_recipeText = transform.Find("Recipe").GetComponent<UILabel>();
 
-		Transform button = transform.Find("PickButton");
-		button.Find("Label").GetComponent<UILabel>().text = "Recipes";
-		EventDelegate.Add(button.GetComponent<UIButton>().onClick, _OnPickClick);
-		button = transform.Find("CraftButton");
-		button.Find("Label").GetComponent<UILabel>().text = "Craft";
-		_craftButton = button.GetComponent<UIButton>();
-		EventDelegate.Add(_craftButton.onClick, _OnCraftClick);
+		_AddButton("PickButton", "Recipes", _OnPickClick);
+		_craftButton = _AddButton("CraftButton", "Craft", _OnCraftClick);
 
 		base._OnAwake();
-		_backButton.transform.Find("Label").GetComponent<UILabel>().text = "Back";
-		_okButton.gameObject.SetActive(false);
 	}
 
 	public override void _OnOpen()

@@ -72,16 +72,6 @@ public class ContainerCreateCharacter : BaseWindow
 		_clothingSprite = preview.Find("Clothing").GetComponent<tk2dSprite>();
 
 		base._OnAwake();
-		_backButton.transform.Find("Label").GetComponent<UILabel>().text = "Back";
-		_okButton.gameObject.SetActive(false);
-	}
-
-	private UIButton _AddButton(string path, string caption, EventDelegate.Callback onClick)
-	{
-		UIButton button = transform.Find(path).GetComponent<UIButton>();
-		button.transform.Find("Label").GetComponent<UILabel>().text = caption;
-		EventDelegate.Add(button.onClick, onClick);
-		return button;
 	}
 
 	private void _AddCycleButton(Transform option, string name, string caption, int optionIndex, int step)

@@ -59,11 +59,10 @@ public class ContainerDayEnd : BaseWindow
         
         _availableClasses = new List<string>();
 
-        // captions the scene gave them; OK and Back both leave, so only Back shows
+        // captions the scene gave them
         _nextDay.transform.Find("Label").GetComponent<UILabel>().text = "Next Day";
         _expand.transform.Find("Label").GetComponent<UILabel>().text = "Expand Shop";
         _backButton.transform.Find("Label").GetComponent<UILabel>().text = "Leave Shop";
-        _okButton.gameObject.SetActive(false);
 	}
     /// <summary>
     /// The button label doubles as the toggle state, so its text must stay equal to one of the two
@@ -295,7 +294,8 @@ public class ContainerDayEnd : BaseWindow
                         {
                             _otherSummary += (int)manager.gender == 0 ? "His " : "Her ";
                             // The tip is added to allG, which is paid out below.
-                            int tip = Random.Range(100, 500 * world.worldLevel); allG += tip;
+                            int tip = Random.Range(100, 500 * world.worldLevel);
+                            allG += tip;
                             _otherSummary += string.Format("skill earned you extra tips! You received an additional [FFD035]{0} G[-]", tip);
                         }
                         else

@@ -223,10 +223,7 @@ public class ContainerGameData : BaseWindow
         _forceRestart = transform.Find("Panel/BackButton").GetComponent<UIButton>();
         EventDelegate.Add(_forceRestart.onClick, _OnBack);
         _forceRestart.transform.Find("Label").GetComponent<UILabel>().text = "Back";
-        _backButton.transform.Find("Label").GetComponent<UILabel>().text = "Back";
-        UIButton mainMenu = transform.Find("Panel/MainMenuButton").GetComponent<UIButton>();
-        mainMenu.transform.Find("Label").GetComponent<UILabel>().text = "Main Menu";
-        EventDelegate.Add(mainMenu.onClick, OnClickMainMenu);
+        _AddButton("Panel/MainMenuButton", "Main Menu", OnClickMainMenu);
 
         base._OnStart();
     }

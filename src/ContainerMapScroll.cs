@@ -221,6 +221,7 @@ public class ContainerMapScroll : BaseWindow
         GuiGlobals.Instance.ShowMessageOverlay(string.Empty, false);
         WorldData data = DataGlobals.Instance.GetWorldDataById(id);
         PlayerGlobals.Instance.SetCurrentWorld(id);
+        PlayerGlobals.Instance.CompleteTutorial(id);
         _townMapGraphic.spriteName = data.background_dungeon;
         _townMapPanel.Open();
     }

@@ -18,8 +18,6 @@ public class ContainerMerchantMenu : BaseWindow
 		_grid = transform.Find("Panel_MerchantScrollview/Grid").GetComponent<UIGrid>();
 		_info = transform.Find("Info").GetComponent<UILabel>();
 		base._OnAwake();
-		_backButton.transform.Find("Label").GetComponent<UILabel>().text = "Back";
-		_okButton.gameObject.SetActive(false);
 	}
 
 	public override void _OnOpen()
@@ -35,9 +33,7 @@ public class ContainerMerchantMenu : BaseWindow
 			{
 				continue;
 			}
-			GameObject child = NGUITools.AddChild(_grid.gameObject, MerchItem);
-			child.name = pair.Key;
-			child.GetComponent<ButtonRecipe>().SetInfo(pair.Key, data.name, string.Format("{0}G", PlayerGlobals.Instance.GetUpdatedMerchStoreCost(data.GetCost())), data.sprite, _OnBuy, _OnHover);
+			_AddItem(pair.Key, data.name, data.GetCost(), data.sprite, _OnBuy, _OnHover);
 		}
 		foreach (KeyValuePair<string, PetData> pair in DataGlobals.Instance.GetPets())
 		{
@@ -45,9 +41,7 @@ public class ContainerMerchantMenu : BaseWindow
 			{
 				continue;
 			}
-			GameObject child = NGUITools.AddChild(_grid.gameObject, MerchItem);
-			child.name = pair.Key;
-			child.GetComponent<ButtonRecipe>().SetInfo(pair.Key, pair.Value.name, string.Format("{0}G", PlayerGlobals.Instance.GetUpdatedMerchStoreCost(pair.Value.GetCost())), pair.Value.sprite, _OnAdopt, _OnHoverPet);
+			_AddItem(pair.Key, pair.Value.name, pair.Value.GetCost(), pair.Value.sprite, _OnAdopt, _OnHoverPet);
 		}
 		// decorations for the shop once it can be decorated, each bought once
 		foreach (KeyValuePair<string, DecorationData> pair in DataGlobals.Instance.GetDecorations())
@@ -57,11 +51,16 @@ public class ContainerMerchantMenu : BaseWindow
 			{
 				continue;
 			}
-			GameObject child = NGUITools.AddChild(_grid.gameObject, MerchItem);
-			child.name = pair.Key;
-			child.GetComponent<ButtonRecipe>().SetInfo(pair.Key, pair.Value.name, string.Format("{0}G", PlayerGlobals.Instance.GetUpdatedMerchStoreCost(pair.Value.GetCost())), pair.Value.sprite, _OnBuyDecoration, _OnHoverDecoration);
+			_AddItem(pair.Key, pair.Value.name, pair.Value.GetCost(), pair.Value.sprite, _OnBuyDecoration, _OnHoverDecoration);
 		}
 		_grid.Reposition();
+	}
+
+	private void _AddItem(string id, string name, int cost, string sprite, GenericCallback<string> onClick, GenericCallback<string> onHover)
+	{
+		GameObject child = NGUITools.AddChild(_grid.gameObject, MerchItem);
+		child.name = id;
+		child.GetComponent<ButtonRecipe>().SetInfo(id, name, string.Format("{0}G", PlayerGlobals.Instance.GetUpdatedMerchStoreCost(cost)), sprite, onClick, onHover);
 	}
 
 	private void _OnHoverPet(string id)

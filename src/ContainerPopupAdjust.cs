@@ -23,13 +23,6 @@ public class ContainerPopupAdjust : BaseWindow
 		_backButton.transform.Find("Label").GetComponent<UILabel>().text = "Cancel";
 	}
 
-	private void _AddButton(string path, string caption, EventDelegate.Callback onClick)
-	{
-		Transform button = transform.Find(path);
-		button.Find("Label").GetComponent<UILabel>().text = caption;
-		EventDelegate.Add(button.GetComponent<UIButton>().onClick, onClick);
-	}
-
 	public void Open(ShelfItemObject item)
 	{
 		_item = item;

@@ -18,7 +18,6 @@ public class ContainerPuzzleMenu : BaseWindow
 		_grid = transform.Find("Grid").GetComponent<UIGrid>();
 		base._OnAwake();
 		_backButton.gameObject.SetActive(false);
-		_okButton.gameObject.SetActive(false);
 	}
 
 	/// <summary>
@@ -47,9 +46,7 @@ public class ContainerPuzzleMenu : BaseWindow
 			button.thisPet = pet;
 			button.thisPower = pet.GetPower();
 			pet._thisButton = button;
-			EventDelegate use = new EventDelegate(this, "_OnPetClick");
-			use.parameters[0].value = button;
-			EventDelegate.Add(button.onClick, use);
+			_AddClick(button, "_OnPetClick", button);
 			_pets.Add(pet);
 		}
 		_grid.Reposition();

@@ -109,7 +109,6 @@ public class ContainerPuzzleUI : BaseWindow
         _paneTreasure.SetActive(false);
         _paneTutorial.SetActive(false);
         _backButton.gameObject.SetActive(false);
-        _okButton.gameObject.SetActive(false);
     }
 
     /// <summary>

@@ -21,14 +21,6 @@ public class ContainerRightClick : BaseWindow
 		_AddButton("SellButton", "Sell", _OnSell);
 		base._OnAwake();
 		_backButton.transform.Find("Label").GetComponent<UILabel>().text = "Cancel";
-		_okButton.gameObject.SetActive(false);
-	}
-
-	private void _AddButton(string path, string caption, EventDelegate.Callback onClick)
-	{
-		Transform button = transform.Find(path);
-		button.Find("Label").GetComponent<UILabel>().text = caption;
-		EventDelegate.Add(button.GetComponent<UIButton>().onClick, onClick);
 	}
 
 	public void SetShelf(ShelfObject shelf)

@@ -15,8 +15,6 @@ public class ContainerSelectCraftMenu : BaseWindow
 	{
 		_grid = transform.Find("Panel_CraftScrollview/Grid").GetComponent<UIGrid>();
 		base._OnAwake();
-		_backButton.transform.Find("Label").GetComponent<UILabel>().text = "Back";
-		_okButton.gameObject.SetActive(false);
 	}
 
 	public void SetCallback(GenericCallback<string> callback)
@@ -40,10 +38,7 @@ public class ContainerSelectCraftMenu : BaseWindow
 			child.name = id;
 			string desc = PlayerGlobals.Instance.HasCraftIngredients(id, 1) ? "[99ff99]Ready to craft[-]" : "[e68f8f]Missing ingredients[-]";
 			child.GetComponent<ButtonObjectBuildItem>().InitializeCraft(id, data.name, desc, string.Format("{0}G", PlayerGlobals.Instance.GetUpdatedCraftCost(data.GetCost())), result.sprite);
-
-			EventDelegate pick = new EventDelegate(this, "_OnRecipeClick");
-			pick.parameters[0].value = id;
-			EventDelegate.Add(child.GetComponent<UIButton>().onClick, pick);
+			_AddClick(child.GetComponent<UIButton>(), "_OnRecipeClick", id);
 		}
 		_grid.Reposition();
 	}

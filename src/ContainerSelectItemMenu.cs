@@ -13,7 +13,6 @@ public class ContainerSelectItemMenu : BaseWindow
 	private UIGrid _grid;
 	private UILabel _title;
 	private UILabel _info;
-	private UIButton _cancelButton;
 
 	private ShelfObject _sender;
 	private PointInt _clickPos;
@@ -29,14 +28,7 @@ public class ContainerSelectItemMenu : BaseWindow
 		_grid = transform.Find("Panel_ItemScrollview/Grid").GetComponent<UIGrid>();
 		_title = transform.Find("Title").GetComponent<UILabel>();
 		_info = transform.Find("Info").GetComponent<UILabel>();
-		Transform cancel = transform.Find("CancelButton");
-		cancel.Find("Label").GetComponent<UILabel>().text = "Cancel";
-		_cancelButton = cancel.GetComponent<UIButton>();
-		EventDelegate.Add(_cancelButton.onClick, _OnBack);
 		base._OnAwake();
-		_backButton.transform.Find("Label").GetComponent<UILabel>().text = "Back";
-		_okButton.gameObject.SetActive(false);
-		_cancelButton.gameObject.SetActive(false);
 	}
 
 	public void SetSenderAndPosition(ShelfObject sender, PointInt clickPos)
@@ -68,14 +60,12 @@ public class ContainerSelectItemMenu : BaseWindow
 
 	public void EnableCancelButtonOnly()
 	{
-		_cancelButton.gameObject.SetActive(true);
-		_backButton.gameObject.SetActive(false);
+		_backButton.transform.Find("Label").GetComponent<UILabel>().text = "Cancel";
 	}
 
 	public void EnableBackOnly()
 	{
-		_cancelButton.gameObject.SetActive(false);
-		_backButton.gameObject.SetActive(true);
+		_backButton.transform.Find("Label").GetComponent<UILabel>().text = "Back";
 	}
 
 	public override void _OnOpen()

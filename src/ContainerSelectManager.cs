@@ -15,13 +15,9 @@ public class ContainerSelectManager : BaseWindow
 	{
 		_grid = transform.Find("Grid").GetComponent<UIGrid>();
 		_titleLabel = transform.Find("Title").GetComponent<UILabel>();
-		UIButton dismissAll = transform.Find("DismissAll").GetComponent<UIButton>();
-		dismissAll.transform.Find("Label").GetComponent<UILabel>().text = "Dismiss All Managers";
-		EventDelegate.Add(dismissAll.onClick, _OnDismissAllClick);
+		_AddButton("DismissAll", "Dismiss All Managers", _OnDismissAllClick);
 
 		base._OnAwake();
-		_backButton.transform.Find("Label").GetComponent<UILabel>().text = "Back";
-		_okButton.gameObject.SetActive(false);
 	}
 
 	/// <summary>
@@ -57,9 +53,7 @@ public class ContainerSelectManager : BaseWindow
 		GameObject go = NGUITools.AddChild(_grid.gameObject, ManagerButton);
 		go.name = (id != null) ? id : "None";
 		go.transform.Find("Label").GetComponent<UILabel>().text = caption;
-		EventDelegate eventDelegate = new EventDelegate(this, "_OnManagerClick");
-		eventDelegate.parameters[0].value = id;
-		go.GetComponent<UIButton>().onClick.Add(eventDelegate);
+		_AddClick(go.GetComponent<UIButton>(), "_OnManagerClick", id);
 	}
 
 	private void _OnManagerClick(string id)

@@ -14,8 +14,6 @@ public class ContainerSelectWorld : BaseWindow
 		transform.Find("Title").GetComponent<UILabel>().text = "Which shop needs a manager?";
 
 		base._OnAwake();
-		_backButton.transform.Find("Label").GetComponent<UILabel>().text = "Back";
-		_okButton.gameObject.SetActive(false);
 	}
 
 	public override void _OnOpen()
@@ -28,10 +26,7 @@ public class ContainerSelectWorld : BaseWindow
 			CharacterData manager = (world.manager != null) ? DataGlobals.Instance.GetCharacterDataById(world.manager) : null;
 			go.transform.Find("Label").GetComponent<UILabel>().text = string.Format("{0} ({1})\nManager: {2}", world.displayName,
 				DataGlobals.Instance.GetWorldDataById(world.worldId).name, (manager != null) ? manager.name : "none");
-
-			EventDelegate eventDelegate = new EventDelegate(this, "_OnWorldClick");
-			eventDelegate.parameters[0].value = world.worldId;
-			go.GetComponent<UIButton>().onClick.Add(eventDelegate);
+			_AddClick(go.GetComponent<UIButton>(), "_OnWorldClick", world.worldId);
 		}
 		_grid.repositionNow = true;
 		GuiGlobals.Instance.AddToStack(this);

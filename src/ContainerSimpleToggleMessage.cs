@@ -18,10 +18,8 @@ public class ContainerSimpleToggleMessage : ContainerLessSimpleMessage
 	public override void _OnAwake()
 	{
 		base._OnAwake();
-		_option1 = transform.Find("Option1").GetComponent<UIButton>();
-		EventDelegate.Add(_option1.onClick, _OnOption1);
-		_option2 = transform.Find("Option2").GetComponent<UIButton>();
-		EventDelegate.Add(_option2.onClick, _OnOption2);
+		_option1 = _AddButton("Option1", string.Empty, _OnOption1);
+		_option2 = _AddButton("Option2", string.Empty, _OnOption2);
 	}
 
 	public void SetOptions(string id, string o1, string o2, string o1r, string o2r)

@@ -14,13 +14,10 @@ public class ContainerUpgrade : BaseWindow
 	public override void _OnAwake()
 	{
 		_infoLabel = transform.Find("Info").GetComponent<UILabel>();
-		_upgradeButton = transform.Find("UpgradeButton").GetComponent<UIButton>();
+		_upgradeButton = _AddButton("UpgradeButton", string.Empty, _OnUpgradeClick);
 		_upgradeLabel = _upgradeButton.transform.Find("Label").GetComponent<UILabel>();
-		EventDelegate.Add(_upgradeButton.onClick, _OnUpgradeClick);
 
 		base._OnAwake();
-		_backButton.transform.Find("Label").GetComponent<UILabel>().text = "Back";
-		_okButton.gameObject.SetActive(false);
 	}
 
 	public void SetSender(ShelfObject sender)
@@ -68,9 +65,8 @@ public class ContainerUpgrade : BaseWindow
 
 	private void _OnUpgradeClick()
 	{
-		if (!PlayerGlobals.Instance.SubtractGold(_GetCost()))
+		if (!_Pay(_GetCost()))
 		{
-			GuiGlobals.Instance.ShowSimpleMessage("You don't have enough money :(");
 			return;
 		}
 		FixtureData data = DataGlobals.Instance.GetFixtureById(_sender.GetNonUniqueId());

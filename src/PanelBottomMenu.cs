@@ -3,15 +3,14 @@ using System.Collections.Generic;
 
 /// <summary>
 /// The shop's mode buttons. In the setup phase: build, stock, decorate, craft, merchant, training,
-/// bank, closet, collections, world map and start selling; while selling: actions, stock, call a
-/// customer, a customer wave (the PopupWave child) and the world map, which ends the day early.
+/// bank, closet, collections, world map and start selling; while selling: actions (calls, the
+/// customer wave, polish), stock and the world map, which ends the day early.
 /// Buttons that need an unlock stay hidden until it is unlocked. GuiGlobals.RefreshBottomPanel
 /// reopens the panel to re-evaluate them.
 /// </summary>
 public class PanelBottomMenu : BaseWindow
 {
 	private UIGrid _grid;
-	private PopupWave _popupWave;
 	private GameObject _worldMapArrow;
 
 	private List<UIButton> _setupButtons;
@@ -20,53 +19,41 @@ public class PanelBottomMenu : BaseWindow
 	private Dictionary<UIButton, Constants.UnlockId> _unlocks;
 
 	private UIButton _worldMapButton;
-	private UILabel _callLabel;
-	private UILabel _waveLabel;
 
 	public override void _OnAwake()
 	{
 		_grid = transform.Find("Grid").GetComponent<UIGrid>();
-		_popupWave = transform.Find("PopupWave").GetComponent<PopupWave>();
 		_setupButtons = new List<UIButton>();
 		_sellButtons = new List<UIButton>();
 		_unlocks = new Dictionary<UIButton, Constants.UnlockId>();
 
-		_setupButtons.Add(_AddButton("Build", "Build", _OnBuildClick));
-		_setupButtons.Add(_AddButton("Stock", "Stock", _OnStockClick));
-		_setupButtons.Add(_AddButton("Decorate", "Decorate", _OnDecorateClick, Constants.UnlockId.Decorate_Shops));
-		_setupButtons.Add(_AddButton("Craft", "Craft", _OnCraftClick, Constants.UnlockId.Blacksmith_Crafting));
-		_setupButtons.Add(_AddButton("Merchant", "Merchant", _OnMerchantClick, Constants.UnlockId.Merchant_Selling));
-		_setupButtons.Add(_AddButton("Training", "Training", _OnTrainingClick, Constants.UnlockId.Training_Grounds));
-		_setupButtons.Add(_AddButton("Bank", "Bank", _OnBankClick));
-		_setupButtons.Add(_AddButton("Closet", "Closet", _OnClosetClick, Constants.UnlockId.Unlock_Closet));
-		_setupButtons.Add(_AddButton("Collections", "Collections", _OnCollectionsClick));
-		_setupButtons.Add(_AddButton("StartSelling", "Start Selling", _OnStartSellingClick));
+		_setupButtons.Add(_AddGridButton("Build", "Build", _OnBuildClick));
+		_setupButtons.Add(_AddGridButton("Stock", "Stock", _OnStockClick));
+		_setupButtons.Add(_AddGridButton("Decorate", "Decorate", _OnDecorateClick, Constants.UnlockId.Decorate_Shops));
+		_setupButtons.Add(_AddGridButton("Craft", "Craft", _OnCraftClick, Constants.UnlockId.Blacksmith_Crafting));
+		_setupButtons.Add(_AddGridButton("Merchant", "Merchant", _OnMerchantClick, Constants.UnlockId.Merchant_Selling));
+		_setupButtons.Add(_AddGridButton("Training", "Training", _OnTrainingClick, Constants.UnlockId.Training_Grounds));
+		_setupButtons.Add(_AddGridButton("Bank", "Bank", _OnBankClick));
+		_setupButtons.Add(_AddGridButton("Closet", "Closet", _OnClosetClick, Constants.UnlockId.Unlock_Closet));
+		_setupButtons.Add(_AddGridButton("Collections", "Collections", _OnCollectionsClick));
+		_setupButtons.Add(_AddGridButton("StartSelling", "Start Selling", _OnStartSellingClick));
 
-		_sellButtons.Add(_AddButton("Action", "Actions", _OnActionClick, Constants.UnlockId.Self_Action));
-		_sellButtons.Add(_AddButton("StockSell", "Stock", _OnStockClick));
-		UIButton call = _AddButton("Call", string.Empty, _OnCallClick);
-		_callLabel = call.transform.Find("Label").GetComponent<UILabel>();
-		_sellButtons.Add(call);
-		UIButton wave = _AddButton("Wave", string.Empty, _OnWaveClick, Constants.UnlockId.Unlock_Customer_Wave);
-		_waveLabel = wave.transform.Find("Label").GetComponent<UILabel>();
-		_sellButtons.Add(wave);
+		_sellButtons.Add(_AddGridButton("Action", "Actions", _OnActionClick, Constants.UnlockId.Self_Action));
+		_sellButtons.Add(_AddGridButton("StockSell", "Stock", _OnStockClick));
 
 		// shown in both phases
-		_worldMapButton = _AddButton("WorldMap", "World Map", _OnWorldMapClick);
+		_worldMapButton = _AddGridButton("WorldMap", "World Map", _OnWorldMapClick);
 		_worldMapArrow = _worldMapButton.transform.Find("Arrow").gameObject;
 		_worldMapArrow.SetActive(false);
 
 		base._OnAwake();
 		// nothing to go back to
 		_backButton.gameObject.SetActive(false);
-		_okButton.gameObject.SetActive(false);
 	}
 
-	private UIButton _AddButton(string name, string caption, EventDelegate.Callback onClick, Constants.UnlockId unlock = Constants.UnlockId.BasicBeginning)
+	private UIButton _AddGridButton(string name, string caption, EventDelegate.Callback onClick, Constants.UnlockId unlock = Constants.UnlockId.BasicBeginning)
 	{
-		UIButton button = _grid.transform.Find(name).GetComponent<UIButton>();
-		button.transform.Find("Label").GetComponent<UILabel>().text = caption;
-		EventDelegate.Add(button.onClick, onClick);
+		UIButton button = _AddButton("Grid/" + name, caption, onClick);
 		_unlocks.Add(button, unlock);
 		return button;
 	}
@@ -88,8 +75,6 @@ public class PanelBottomMenu : BaseWindow
 		{
 			button.gameObject.SetActive(!isSetup && PlayerGlobals.Instance.IsQuestUnlocked(_unlocks[button]));
 		}
-		_callLabel.text = string.Format("Call Customer ({0}G)", PlayerGlobals.Instance.GetCallCost());
-		_waveLabel.text = string.Format("Customer Wave ({0}G)", PlayerGlobals.Instance.GetWaveCost());
 		_worldMapButton.isEnabled = true;
 		_grid.repositionNow = true;
 		base._OnOpen();
@@ -171,35 +156,6 @@ public class PanelBottomMenu : BaseWindow
 	private void _OnActionClick()
 	{
 		GuiGlobals.Instance.ShowActionMenu();
-	}
-
-	private void _OnCallClick()
-	{
-		if (PlayerGlobals.Instance.SubtractGold(PlayerGlobals.Instance.GetCallCost()))
-		{
-			GuiGlobals.Instance.CallCustomer();
-		}
-		else
-		{
-			GuiGlobals.Instance.ShowSimpleMessage("You don't have enough money :(");
-		}
-	}
-
-	/// <summary>
-	/// The popup spins through customer faces; stopping it brings a wave of the face it shows.
-	/// </summary>
-	private void _OnWaveClick()
-	{
-		if (PlayerGlobals.Instance.SubtractGold(PlayerGlobals.Instance.GetWaveCost()))
-		{
-			_popupWave.SetBackCallback(GuiGlobals.Instance.StartCustomerWave);
-			_popupWave.Open();
-			GuiGlobals.Instance.AddToStack(_popupWave);
-		}
-		else
-		{
-			GuiGlobals.Instance.ShowSimpleMessage("You don't have enough money :(");
-		}
 	}
 
 	// both phases

@@ -38,15 +38,6 @@ public class PanelTopMenu : BaseWindow
 		base._OnAwake();
 		// nothing to go back to
 		_backButton.gameObject.SetActive(false);
-		_okButton.gameObject.SetActive(false);
-	}
-
-	private UIButton _AddButton(string path, string caption, EventDelegate.Callback onClick)
-	{
-		UIButton button = transform.Find(path).GetComponent<UIButton>();
-		button.transform.Find("Label").GetComponent<UILabel>().text = caption;
-		EventDelegate.Add(button.onClick, onClick);
-		return button;
 	}
 
 	private void OnEnable()

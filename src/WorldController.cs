@@ -1860,7 +1860,7 @@ public class WorldController : MonoBehaviour
 			if (!PlayerGlobals.Instance.HasSeenTutorial("special_characters"))
 			{
 				GuiGlobals.Instance.PauseShop();
-				GuiGlobals.Instance.ShowMessageOverlay("Customers with stars on their head are special characters! They can give tips, information, or even gifts if you become close enough!");
+				GuiGlobals.Instance.ShowMessageOverlay("Customers with stars on their head are special characters! They can give tips, information, or even gifts if you become close enough!", true, GuiGlobals.Instance.UnpauseShop, true);
 				PlayerGlobals.Instance.CompleteTutorial("special_characters");
 			}
 			else if (PlayerGlobals.Instance.GetAffinity(character.GetHeroClass()) >= 15 &&

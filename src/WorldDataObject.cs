@@ -2,9 +2,10 @@ using UnityEngine;
 using System.Collections.Generic;
 
 /// <summary>
-/// A bought shop's saved state inside PlayerGlobals: its name, level, manager, shelves, crops and style.
+/// A bought shop's saved state inside PlayerGlobals: its name, level, manager, shelves, crops and,
+/// from WorldDataStyle, its style.
 /// </summary>
-public class WorldDataObject
+public class WorldDataObject : WorldDataStyle
 {
 	public string worldId;
 	public string displayName;
@@ -12,13 +13,4 @@ public class WorldDataObject
 	public string manager;
 	public List<ShelfStruct> listShelves;
 	public List<CropStruct> listCrops;
-	public string Roof;
-	public string Floor;
-	public string Doors;
-	public string Wallpaper;
-	public string Carpet;
-	public string Front_Mat;
-	public string Fence;
-	public string Left_Decor;
-	public string Right_Decor;
 }

@@ -8,9 +8,6 @@ using Xunit;
 /// </summary>
 public class CraftAndTrainTests : GameTest
 {
-	private const string Front = "UI Root/Camera/Container_Front/";
-	private const string Center = "UI Root/Camera/Container_Center/";
-	private const string Bottom = "UI Root/Camera/Container_Bottom/PanelBottomMenu/Grid/";
 	private const string Craft = Center + "Container_CraftingMenu/";
 	private const string Recipes = Center + "Container_SelectCraftMenu/Panel_CraftScrollview/Grid/";
 	private const string Merchant = Center + "Container_MerchantMenu/";
@@ -19,90 +16,6 @@ public class CraftAndTrainTests : GameTest
 	private const string Collections = Center + "Container_CollectionsPane/";
 	private const string Actions = Center + "Container_ActionMenu/";
 	private const string Training = Center + "Container_TrainingMenu/";
-	private const string Items = Center + "Container_SelectItemMenu/Panel_ItemScrollview/Grid/";
-
-	private static PlayerGlobals Player
-	{
-		get { return PlayerGlobals.Instance; }
-	}
-
-	/// <summary>What the object at exactly this path shows, or null when it is not on screen.</summary>
-	private string Text(string path)
-	{
-		string line = Screen().FirstOrDefault(l => l.StartsWith(path + ": "));
-		return line == null ? null : line.Substring(path.Length + 2);
-	}
-
-	/// <summary>New game, Maple Town's shop front bought and named, the shop entered in setup.</summary>
-	private void OpenShop()
-	{
-		Play("click UI Root/Camera/Container_Menu/Container_Start/Grid/NewGame",
-			"click UI Root/Camera/Container_Menu/Container_CreateCharacter/Done", "wait 2",
-			"click " + Front + "Container_LessSimpleMessage/OkButton",
-			"click UI Root/Camera/Container_Menu/Container_Map/Panel_Mapscroll/WorldMap/world00", "wait 1",
-			"click " + Front + "Container_LessSimpleMessage/OkButton",
-			"click UI Root/Camera/Container_Menu/Container_Map/Panel_TownMap/Purchase", "wait 1",
-			"click " + Front + "Container_SimpleInputMessage/OkButton",
-			"click " + Front + "Container_Reveal/Conversation/OkButton", "wait 2",
-			"click " + Front + "Container_Reveal/Conversation/OkButton", "wait 1");
-		DismissReveals();
-		Assert.True(GuiGlobals.Instance.IsWorldStarted() && GuiGlobals.Instance.IsSetupMode());
-	}
-
-	/// <summary>
-	/// Clicks through the reveal popups on screen (each grants its reward as it shows) and the tips
-	/// they bring, which hold the shop.
-	/// </summary>
-	private void DismissReveals()
-	{
-		for (int i = 0; i < 10; i++)
-		{
-			if (Shows(Front + "Container_Reveal/Popup/OkButton:"))
-				Play("click " + Front + "Container_Reveal/Popup/OkButton", "wait 1");
-			else if (Shows(Front + "Container_LessSimpleMessage/OkButton:"))
-				Play("click " + Front + "Container_LessSimpleMessage/OkButton", "wait 1");
-			else
-				return;
-		}
-	}
-
-	/// <summary>
-	/// Unlocks the way the starred customers' clicks do (PlayerGlobals.Unlock), then has the panel
-	/// re-read its unlocks as the next setup phase would.
-	/// </summary>
-	private void Grant(params Constants.UnlockId[] ids)
-	{
-		foreach (Constants.UnlockId id in ids)
-		{
-			Assert.True(Player.Unlock(id));
-		}
-		DismissReveals();
-		GuiGlobals.Instance.RefreshBottomPanel();
-	}
-
-	private void StartSelling()
-	{
-		Play("click " + Bottom + "StartSelling", "wait 1");
-		DismissReveals();
-		Assert.False(GuiGlobals.Instance.IsSetupMode());
-	}
-
-	/// <summary>Waits up to the given seconds for the starred customer and clicks it.</summary>
-	private void ClickStarred(string id, int seconds)
-	{
-		for (int t = 0; t < seconds; t++)
-		{
-			CustomerCharacterObject c = Object.FindObjectsOfType<CustomerCharacterObject>()
-				.FirstOrDefault(o => o.name == id && o.IsSpecial() && o.transform.Find("Star").gameObject.activeSelf);
-			if (c != null)
-			{
-				Play("click " + GameHost.PathOf(c.gameObject), "wait 1");
-				return;
-			}
-			Play("wait 1");
-		}
-		Assert.Fail("no starred " + id + " came");
-	}
 
 	[Fact]
 	public void CraftingTurnsTheBaseItemIngredientsAndGoldIntoTheResult()
@@ -110,7 +23,7 @@ public class CraftAndTrainTests : GameTest
 		OpenShop();
 		Assert.False(Shows(Bottom + "Craft"));
 		// the unlock's popup teaches the Gem Blade recipe
-		Grant(Constants.UnlockId.Blacksmith_Crafting);
+		Unlock(Constants.UnlockId.Blacksmith_Crafting);
 		Assert.Equal(new[] { "recipe00" }, Player.GetOwnedRecipes());
 
 		Play("click " + Bottom + "Craft", "click " + Craft + "PickButton");
@@ -168,7 +81,7 @@ public class CraftAndTrainTests : GameTest
 	public void TheMerchantSellsConsumablesAndAfterAdoptionsOpenOnePetOfEachKind()
 	{
 		OpenShop();
-		Grant(Constants.UnlockId.Merchant_Selling);
+		Unlock(Constants.UnlockId.Merchant_Selling);
 		Play("click " + Bottom + "Merchant");
 		Assert.True(Shows(Wares + "seed00"));
 		Assert.False(Shows(Wares + "herb00"));
@@ -185,7 +98,7 @@ public class CraftAndTrainTests : GameTest
 		Assert.Contains("can't hold any more", Text(Merchant + "Info"));
 
 		Play("click " + Merchant + "BackButton");
-		Grant(Constants.UnlockId.Pet_Adoptions);
+		Unlock(Constants.UnlockId.Pet_Adoptions);
 		Player.AddGold(1000);
 		gold = Player.GetGold();
 		Play("click " + Bottom + "Merchant", "hover " + Wares + "pet00 on");
@@ -216,7 +129,7 @@ public class CraftAndTrainTests : GameTest
 		Assert.False(Player.IsQuestUnlocked(Constants.UnlockId.Unlock_Closet));
 		// the second outfit unlocks the closet and refreshes the panel itself
 		Assert.True(Player.AddOutfit("outfit00"));
-		DismissReveals();
+		Dismiss();
 		Assert.True(Shows(Bottom + "Closet"));
 
 		Play("click " + Bottom + "Closet", "click " + Trunk + "Grid/outfit00");
@@ -236,7 +149,6 @@ public class CraftAndTrainTests : GameTest
 	public void TheActionMenuCallsACustomerThenWaitsOutItsCooldown()
 	{
 		OpenShop();
-		Player.CompleteTutorial("special_characters");
 		StartSelling();
 		// the first selling day unlocks the actions; clicking yourself opens them too
 		Assert.True(Shows(Bottom + "Action:"));
@@ -259,7 +171,7 @@ public class CraftAndTrainTests : GameTest
 	public void TrainingWithWeaponAndArmourRaisesTheChosenStatAndALevel()
 	{
 		OpenShop();
-		Grant(Constants.UnlockId.Training_Grounds);
+		Unlock(Constants.UnlockId.Training_Grounds);
 		Player.AddItemToStorage("sword00");
 		Player.AddItemToStorage("bow00");
 		Player.AddItemToStorage("armor00");
@@ -306,7 +218,7 @@ public class CraftAndTrainTests : GameTest
 	public void ALevelThatCannotBePaidKeepsTheMenuUsableAndLevelTwentyIsTheCap()
 	{
 		OpenShop();
-		Grant(Constants.UnlockId.Training_Grounds);
+		Unlock(Constants.UnlockId.Training_Grounds);
 		Player.SubtractGold(Player.GetGold() - 50);
 		Play("click " + Bottom + "Training", "click " + Training + "LevelButton", "wait 1");
 		Assert.Contains("You don't have enough money", Text(Front + "Container_SimpleMessage/Message"));
@@ -326,33 +238,25 @@ public class CraftAndTrainTests : GameTest
 	public void TheSmithIsMetAsAStarredCustomerAndOpensTrainingOnceFriendly()
 	{
 		OpenShop();
-		Player.CompleteTutorial("special_characters");
 		StartSelling();
 		ClickStarred("blacksmith00", 120);
-		Play("click " + Front + "Container_Reveal/Conversation/OkButton", "wait 1");
-		DismissReveals();
+		Dismiss();
 		Assert.True(Player.IsQuestUnlocked(Constants.UnlockId.Unlock_Blacksmith));
 		Assert.Equal(3, Player.GetStoredItemAmount("herb00"));
 		Assert.False(Player.IsQuestUnlocked(Constants.UnlockId.Training_Grounds));
 
 		// three sales to smiths bring a starred smith back, whose click opens the training grounds
-		for (int t = 0; t < 60 && Player.IsOnScreen(Constants.HeroClass.Blacksmith, Constants.Gender.Male); t++)
-		{
-			Play("wait 1");
-		}
+		WaitFor(() => !Player.IsOnScreen(Constants.HeroClass.Blacksmith, Constants.Gender.Male), 60);
 		for (int i = 0; i < 3; i++)
 		{
 			Player.AddItemSold("herb00", Constants.HeroClass.Blacksmith);
 		}
 		ClickStarred("blacksmith00", 10);
 		Assert.True(Player.IsQuestUnlocked(Constants.UnlockId.Training_Grounds));
-		DismissReveals();
+		Dismiss();
 
 		// the panel shows it from the next day's setup
-		for (int t = 0; t < 200 && !Shows(Front + "Container_DayEnd/RestartButton:"); t++)
-		{
-			Play("wait 1");
-		}
+		Assert.True(WaitFor(() => Shows(Front + "Container_DayEnd/RestartButton:"), 200));
 		Play("click " + Front + "Container_DayEnd/RestartButton", "wait 2");
 		Assert.True(Shows(Bottom + "Training:"));
 		Assert.Empty(Engine.Errors);

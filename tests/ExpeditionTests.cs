@@ -7,27 +7,16 @@ using Xunit;
 /// </summary>
 public class ExpeditionTests : GameTest
 {
-	private const string Map = "UI Root/Camera/Container_Menu/Container_Map/";
-	private const string Town = Map + "Panel_TownMap/";
 	private const string Prepare = Town + "Panel_Prepare/";
-	private const string Items = "UI Root/Camera/Container_Center/Container_SelectItemMenu/Panel_ItemScrollview/Grid/";
-	private const string Battle = "UI Root/Camera/Container_Center/Container_PuzzleUI/Panel/";
+	private const string Battle = Center + "Container_PuzzleUI/Panel/";
 	private const string Pets = "UI Root/Camera/Container_Bottom/ContainerPuzzleMenu/Grid/";
-	private const string Collection = "UI Root/Camera/Container_Center/Container_CollectionsPane/Grid/";
-	private const string Tip = "UI Root/Camera/Container_Front/Container_LessSimpleMessage/OkButton";
-
-	private PlayerGlobals Player { get { return PlayerGlobals.Instance; } }
-
-	private void NewGame()
-	{
-		Play("click UI Root/Camera/Container_Menu/Container_Start/Grid/NewGame",
-			"click UI Root/Camera/Container_Menu/Container_CreateCharacter/Done", "wait 2", "click " + Tip);
-	}
+	private const string Collection = Center + "Container_CollectionsPane/Grid/";
 
 	/// <summary>The forest's town screen with its dungeon list.</summary>
 	private void ToForest()
 	{
-		Play("click " + Map + "Panel_Mapscroll/WorldMap/forest00", "wait 1", "click " + Tip);
+		Play("click " + Map + "Panel_Mapscroll/WorldMap/forest00", "wait 1");
+		Dismiss();
 		Assert.True(Shows(Town + "DungeonButtons/dungeon00"));
 	}
 
@@ -39,18 +28,13 @@ public class ExpeditionTests : GameTest
 		Assert.False(BattleManager.Instance.m_BattleEnded);
 	}
 
-	private string Text(string path)
-	{
-		return Screen().First(l => l.StartsWith(path + ": "));
-	}
-
 	private void Pick(string button, string item)
 	{
 		Play("click " + Prepare + button, "click " + Items + item);
 	}
 
 	[Fact]
-	public void ABattleWonOpensAChestListsTheLootAndReturnsToTheMap()
+	public void ABattleWonOpensAChestListsTheLootAndReturnsToTheMapAndASecondIsBuiltAfresh()
 	{
 		NewGame();
 		ToForest();
@@ -97,15 +81,23 @@ public class ExpeditionTests : GameTest
 		Assert.True(Shows(Map + "Panel_Mapscroll/WorldMap/forest00"));
 		Assert.Null(Player.GetCurrentDungeonId());
 		Assert.Equal(day + 1, Player.GetGameTime().Day);
+
+		// the next expedition rebuilds the battle, and its chest pays once
+		ToForest();
+		Enter(Town + "DungeonButtons/dungeon00");
+		Play("wait 16", "click " + Battle + "PaneTreasure/ChestButton", "wait 4");
+		rewards = Text(Battle + "PaneRewards/Panel_PuzzleRewardsScrollview/Label");
+		Assert.Single(rewards.Split(new[] { "Treasure Reward" }, System.StringSplitOptions.None).Skip(1));
+		Play("click " + Battle + "PaneRewards/BackButton", "wait 1");
+		Assert.Equal(day + 2, Player.GetGameTime().Day);
 		Assert.Empty(Engine.Errors);
 	}
 
 	[Fact]
 	public void ThePreparedBeltWeaponAndBuffAreUsedInTheBattle()
 	{
-		NewGame();
+		NewGame(Constants.UnlockId.Merchant_Selling);
 		ToForest();
-		Player.Unlock(Constants.UnlockId.Merchant_Selling);
 		Player.AddStrBonus(10);
 		Player.AddItemToStorage("potion00");
 		Player.AddItemToStorage("potion01");
@@ -154,36 +146,10 @@ public class ExpeditionTests : GameTest
 	}
 
 	[Fact]
-	public void ASecondExpeditionRebuildsTheBattleAndItsChestPaysOnce()
-	{
-		NewGame();
-		ToForest();
-		// a first seed found away from any shop: the farm shows when a shop starts
-		Player.AddItemToStorage("herb00");
-		Player.AddItemToStorage("seed00");
-		Assert.True(Player.HasSeenTutorial("obtained_first_seed"));
-		int day = Player.GetGameTime().Day;
-
-		for (int run = 0; run < 2; run++)
-		{
-			Enter(Town + "DungeonButtons/dungeon00");
-			Play("wait 16", "click " + Battle + "PaneTreasure/ChestButton", "wait 4");
-			string rewards = Text(Battle + "PaneRewards/Panel_PuzzleRewardsScrollview/Label");
-			Assert.Single(rewards.Split(new[] { "Treasure Reward" }, System.StringSplitOptions.None).Skip(1));
-			Play("click " + Battle + "PaneRewards/BackButton", "wait 1", "click " + Tip);
-			ToForest();
-		}
-		Assert.Equal(day + 2, Player.GetGameTime().Day);
-		Assert.Empty(Engine.Errors);
-	}
-
-	[Fact]
 	public void APetIsSentFromItsButtonAndComesBackAfterItsCooldown()
 	{
-		NewGame();
+		NewGame(Constants.UnlockId.Merchant_Selling, Constants.UnlockId.Pet_Adoptions);
 		ToForest();
-		Player.Unlock(Constants.UnlockId.Merchant_Selling);
-		Player.Unlock(Constants.UnlockId.Pet_Adoptions);
 		Player.AddStrBonus(10);
 		Player.AddPet("pet00");
 		Player.AddPet("pet01");
@@ -225,9 +191,8 @@ public class ExpeditionTests : GameTest
 	[Fact]
 	public void ALostBattleGivesNoChestNorLootAndBeltItemsCannotBeUsedAfterIt()
 	{
-		NewGame();
+		NewGame(Constants.UnlockId.Merchant_Selling);
 		ToForest();
-		Player.Unlock(Constants.UnlockId.Merchant_Selling);
 		Player.AddItemToStorage("potion00");
 		int day = Player.GetGameTime().Day;
 		long gold = Player.GetGold();
@@ -264,10 +229,7 @@ public class ExpeditionTests : GameTest
 	[Fact]
 	public void ThePrepareScreenStopsAtAFullBeltAndAnEntryFeeThatCannotBePaid()
 	{
-		NewGame();
-		Player.Unlock(Constants.UnlockId.Merchant_Selling);
-		Player.Unlock(Constants.UnlockId.Unlock_Desert_Area);
-		Player.Unlock(Constants.UnlockId.Pet_Adoptions);
+		NewGame(Constants.UnlockId.Merchant_Selling, Constants.UnlockId.Unlock_Desert_Area, Constants.UnlockId.Pet_Adoptions);
 		Player.AddItemToStorage("potion00", 5);
 		Player.AddPet("pet02");
 		ToForest();

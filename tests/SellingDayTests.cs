@@ -9,71 +9,29 @@ using Xunit;
 /// </summary>
 public class SellingDayTests : GameTest
 {
-	private const string Map = "UI Root/Camera/Container_Menu/Container_Map/";
-	private const string Front = "UI Root/Camera/Container_Front/";
-	private const string Top = "UI Root/Camera/Container_Top/PanelTopMenu/";
-	private const string Bottom = "UI Root/Camera/Container_Bottom/PanelBottomMenu/";
-	private const string Items = "UI Root/Camera/Container_Center/Container_SelectItemMenu/Panel_ItemScrollview/Grid/";
-	private const string Actions = "UI Root/Camera/Container_Center/Container_ActionMenu/";
-	private const string Bank = "UI Root/Camera/Container_Center/Container_BankMenu/";
+	private const string Actions = Center + "Container_ActionMenu/";
+	private const string Wave = Center + "PopupWave";
+	private const string Bank = Center + "Container_BankMenu/";
 	private const string DayEnd = Front + "Container_DayEnd/";
-	private string Shelf;
 	private const string Plot = "World/farm00/Plots/Crop0";
-
-	private string Line(string pathPart)
-	{
-		return Screen().FirstOrDefault(l => l.Contains(pathPart)) ?? string.Empty;
-	}
-
-	private static PlayerGlobals Player
-	{
-		get { return PlayerGlobals.Instance; }
-	}
-
-	/// <summary>
-	/// New game, Maple Town's shop front bought and named, the shop entered in its setup phase.
-	/// The hint about starred customers is marked seen: it holds the shop until one is clicked.
-	/// </summary>
-	private void OpenShop()
-	{
-		Play("click UI Root/Camera/Container_Menu/Container_Start/Grid/NewGame",
-			"click UI Root/Camera/Container_Menu/Container_CreateCharacter/Done", "wait 2",
-			"click " + Front + "Container_LessSimpleMessage/OkButton",
-			"click " + Map + "Panel_Mapscroll/WorldMap/world00", "wait 1",
-			"click " + Front + "Container_LessSimpleMessage/OkButton",
-			"click " + Map + "Panel_TownMap/Purchase", "wait 1",
-			"click " + Front + "Container_SimpleInputMessage/OkButton",
-			"click " + Front + "Container_Reveal/Conversation/OkButton", "wait 2",
-			"click " + Front + "Container_Reveal/Conversation/OkButton",
-			"click " + Front + "Container_Reveal/Popup/OkButton", "wait 1");
-		Assert.True(GuiGlobals.Instance.IsWorldStarted() && GuiGlobals.Instance.IsSetupMode());
-		Player.CompleteTutorial("special_characters");
-	}
+	private string _shelf;
 
 	/// <summary>A wooden shelf built, a sword and a vest from storage put on it.</summary>
 	private void BuildAndStock()
 	{
 		Player.AddItemToStorage("sword00", 2);
 		Player.AddItemToStorage("armor00", 1);
-		Play("click " + Bottom + "Grid/Build",
-			"click UI Root/Camera/Container_Center/Container_BuildMenu/Panel_BuildScrollview/Grid/shelf00", "wait 1",
-			"click UI Root/Camera/Container_Bottom/ContainerBuildOverlap/OkButton", "wait 1");
-		// fixtures are numbered in the order they are made
-		Shelf = GameHost.PathOf(GameObject.FindObjectsOfType<ShelfObject>().First(s => s.name.StartsWith("shelf00")).gameObject) + "/";
-		Play("click " + Shelf + "Slot0_0", "wait 1",
+		StartBuilding("shelf00");
+		Play("click UI Root/Camera/Container_Bottom/ContainerBuildOverlap/OkButton", "wait 1");
+		_shelf = Fixtures + Shelf(0) + "/";
+		Play("click " + _shelf + "Slot0_0", "wait 1",
 			"click " + Front + "Container_LessSimpleMessage/OkButton",
 			"click " + Items + "sword00", "wait 1",
-			"click " + Shelf + "Slot1_0", "wait 1",
+			"click " + _shelf + "Slot1_0", "wait 1",
 			"click " + Items + "armor00", "wait 1",
 			"click " + Front + "Container_Reveal/Popup/OkButton");
-		Assert.Contains("[sword00]", Line(Shelf + "Slot0_0:"));
-		Assert.Contains("[armor00]", Line(Shelf + "Slot1_0:"));
-	}
-
-	private void StartSelling()
-	{
-		Play("click " + Bottom + "Grid/StartSelling", "wait 1", "click " + Front + "Container_Reveal/Popup/OkButton");
-		Assert.False(GuiGlobals.Instance.IsPaused());
+		Assert.Contains("[sword00]", Text(_shelf + "Slot0_0"));
+		Assert.Contains("[armor00]", Text(_shelf + "Slot1_0"));
 	}
 
 	/// <summary>Sells until the clock ends the day, then starts the next one from the report.</summary>
@@ -90,29 +48,27 @@ public class SellingDayTests : GameTest
 	{
 		OpenShop();
 		BuildAndStock();
-		Assert.Contains("Payment due: [ffcc33]100[-] G", Line(Top + "Owed/Label"));
-		Assert.Contains("Mon 1 January, Year 1", Line(Top + "Date/Label"));
+		Assert.Contains("Payment due: [ffcc33]100[-] G", Text(Top + "Owed/Label"));
+		Assert.Contains("Mon 1 January, Year 1", Text(Top + "Date/Label"));
 		long gold = Player.GetGold();
 
 		StartSelling();
-		Assert.Contains("Open for business!", Line(Top + "Phase/Label"));
-		Play("click " + Bottom + "Grid/Call");
-		Assert.Equal(gold - Player.GetCallCost(), Player.GetGold());
+		Assert.Contains("Open for business!", Text(Top + "Phase/Label"));
 		Play("wait 64");
 
-		string report = Line(DayEnd + "Panel_DayEndScrollview/Text");
+		string report = Text(DayEnd + "Panel_DayEndScrollview/Text");
 		Assert.Contains("Bronze Sword[-] sold for", report);
 		Assert.Contains("Your next payment of [ffcc33]100[-]G is due", report);
 		Assert.True(Player.GetGold() > gold);
-		Assert.Contains(string.Format("{0:n0} G", Player.GetGold()), Line(Top + "Gold/Label"));
+		Assert.Contains(string.Format("{0:n0} G", Player.GetGold()), Text(Top + "Gold/Label"));
 		Assert.Equal(1, Player.GetGameTime().Day);
-		Assert.Contains("Next Day", Line(DayEnd + "RestartButton/Label"));
+		Assert.Contains("Next Day", Text(DayEnd + "RestartButton/Label"));
 
 		Play("click " + DayEnd + "RestartButton", "wait 2");
 		Assert.False(Shows(DayEnd));
-		Assert.Contains("Tue 2 January, Year 1", Line(Top + "Date/Label"));
-		Assert.Contains("Setup: build and stock your shop", Line(Top + "Phase/Label"));
-		Assert.True(Shows(Bottom + "Grid/StartSelling"));
+		Assert.Contains("Tue 2 January, Year 1", Text(Top + "Date/Label"));
+		Assert.Contains("Setup: build and stock your shop", Text(Top + "Phase/Label"));
+		Assert.True(Shows(Bottom + "StartSelling"));
 		Assert.Empty(Engine.Errors);
 	}
 
@@ -125,9 +81,9 @@ public class SellingDayTests : GameTest
 		Assert.False(Shows("World/farm00/Closed"));
 
 		Play("click " + Plot, "wait 1");
-		Assert.Contains("Pick a seed to plant", Line("Container_SelectItemMenu/Title"));
+		Assert.Contains("Pick a seed to plant", Text(Center + "Container_SelectItemMenu/Title"));
 		Play("click " + Items + "seed00", "wait 1", "click " + Plot);
-		Assert.Contains("[seed00]", Line(Plot + "/Sprite"));
+		Assert.Contains("[seed00]", Text(Plot + "/Sprite"));
 		Assert.True(Shows(Plot + "/Water"));
 		Assert.Equal(1, Player.GetStoredItemAmount("seed00"));
 
@@ -136,9 +92,9 @@ public class SellingDayTests : GameTest
 		Play("click " + Plot);
 		SellADay();
 
-		Assert.Contains("[turnip00]", Line(Plot + "/Sprite"));
+		Assert.Contains("[turnip00]", Text(Plot + "/Sprite"));
 		Play("click " + Plot, "wait 1");
-		Assert.Contains("You harvested [66ffff]Turnip[-]", Line(Front + "Container_Reveal/Auto/Message"));
+		Assert.Contains("You harvested [66ffff]Turnip[-]", Text(Front + "Container_Reveal/Auto/Message"));
 		Assert.True(Player.GetStoredItemAmount("turnip00") >= 2);
 		Assert.False(Shows(Plot + "/Sprite"));
 		Assert.Empty(Engine.Errors);
@@ -147,8 +103,9 @@ public class SellingDayTests : GameTest
 	[Fact]
 	public void CropsWiltUnwateredUnlessHardyAndAPlotHoldsOneSeed()
 	{
-		// the very first item being a seed opens the farm as well
-		Play("click UI Root/Camera/Container_Menu/Container_Start/Grid/NewGame");
+		// a first seed found away from any shop, even after other items, opens the farm as well
+		Play("click " + StartMenu + "NewGame");
+		Player.AddItemToStorage("herb00", 1);
 		Player.AddItemToStorage("seed01", 1);
 		Assert.True(Player.HasSeenTutorial("obtained_first_seed"));
 		OpenShop();
@@ -161,8 +118,8 @@ public class SellingDayTests : GameTest
 		{
 			Player.PassDays(1);
 		}
-		Assert.Contains("[weed_small]", Line(Plot + "/Sprite"));
-		Assert.Contains("[seed01]", Line("World/farm00/Plots/Crop1/Sprite"));
+		Assert.Contains("[weed_small]", Text(Plot + "/Sprite"));
+		Assert.Contains("[seed01]", Text("World/farm00/Plots/Crop1/Sprite"));
 		Assert.Equal(2, GuiGlobals.Instance.GetCurrentWorldCrops().Count);
 
 		Play("click " + Plot);
@@ -181,17 +138,16 @@ public class SellingDayTests : GameTest
 			Player.AddItemSold("sword00", Constants.HeroClass.Warrior);
 		}
 		Assert.True(Player.IsQuestUnlocked(Constants.UnlockId.Unlock_Polish_Rag));
-		Play("click " + Front + "Container_Reveal/Popup/OkButton");
 
 		StartSelling();
 		long gold = Player.GetGold();
-		Play("click World/SelfGraphic", "click " + Actions + "PolishButton", "click " + Shelf + "Slot0_0", "click " + Shelf + "Slot0_0");
+		Play("click World/SelfGraphic", "click " + Actions + "PolishButton", "click " + _shelf + "Slot0_0", "click " + _shelf + "Slot0_0");
 		Assert.True(GuiGlobals.Instance.IsPolishMode());
 		Assert.Equal(gold - 2 * Player.GetPolishCost(), Player.GetGold());
-		Assert.True(Shows(Shelf + "Slot0_0/Shine"));
+		Assert.True(Shows(_shelf + "Slot0_0/Shine"));
 
 		Play("click World/SelfGraphic");
-		Assert.Contains("Stop polishing", Line(Actions + "PolishButton/Label"));
+		Assert.Contains("Stop polishing", Text(Actions + "PolishButton/Label"));
 		Play("click " + Actions + "PolishButton",
 			"click " + Top + "Settings", "click UI Root/Camera/Container_Top/SettingsWindow/BackButton");
 		Assert.False(GuiGlobals.Instance.IsPaused());
@@ -204,30 +160,30 @@ public class SellingDayTests : GameTest
 	public void TheCustomerWaveBringsTheCustomersWhoseFaceItStoppedOn()
 	{
 		OpenShop();
-		Player.Unlock(Constants.UnlockId.Unlock_Customer_Wave);
-		Play("click " + Front + "Container_Reveal/Popup/OkButton");
+		Unlock(Constants.UnlockId.Unlock_Customer_Wave);
 		StartSelling();
 		long gold = Player.GetGold();
-		Play("click " + Bottom + "Grid/Wave", "wait 1");
+		Play("click World/SelfGraphic", "click " + Actions + "WaveButton", "wait 1.5");
 		Assert.Equal(gold - Player.GetWaveCost(), Player.GetGold());
-		Play("click " + Bottom + "PopupWave/BackButton");
-		string face = Line(Bottom + "PopupWave/Face/Sprite");
+		Play("click " + Wave + "/BackButton");
+		string face = Text(Wave + "/Face/Sprite");
 		HashSet<string> before = _Customers();
 		Play("wait 15");
 		Assert.Contains(_Customers().Except(before), n => face.Contains("[" + _Face(n.Split('#')[0]) + "]"));
-		Assert.False(Shows(Bottom + "PopupWave/Face"));
+		Assert.False(Shows(Wave + "/Face"));
 		Assert.False(GuiGlobals.Instance.IsPaused());
 
-		// whenever it is stopped, the wave is of the face on show (faceless townsfolk are skipped)
-		PopupWave popup = GameHost.Find(Bottom + "PopupWave").GetComponents<MonoBehaviour>().OfType<PopupWave>().First();
-		Player.AddGold(1000);
+		// whenever it is stopped, the wave is of the face on show (faceless townsfolk are skipped);
+		// opened directly, as the action menu's wave waits out its cooldown
+		PopupWave popup = GameHost.Find(Wave).GetComponents<MonoBehaviour>().OfType<PopupWave>().First();
 		for (int i = 0; i < 12; i++)
 		{
 			string waved = null;
-			Play("click " + Bottom + "Grid/Wave", "wait " + (0.1f + i * 0.07f).ToString(System.Globalization.CultureInfo.InvariantCulture));
+			popup.Open();
+			Play("wait " + (0.1f + i * 0.07f).ToString(System.Globalization.CultureInfo.InvariantCulture));
 			popup.SetBackCallback(id => waved = id);
-			Play("click " + Bottom + "PopupWave/BackButton");
-			face = Line(Bottom + "PopupWave/Face/Sprite");
+			Play("click " + Wave + "/BackButton");
+			face = Text(Wave + "/Face/Sprite");
 			Play("wait 2.5");
 			Assert.Contains("[" + _Face(waved) + "]", face);
 		}
@@ -278,8 +234,8 @@ public class SellingDayTests : GameTest
 	public void TheBankPaysTheLoanOffAndTheTopPanelFollows()
 	{
 		OpenShop();
-		Play("click " + Bottom + "Grid/Bank", "click " + Bank + "Grid/PayAll");
-		Assert.Contains("You don't have enough money", Line(Front + "Container_SimpleMessage/Message"));
+		Play("click " + Bottom + "Bank", "click " + Bank + "Grid/PayAll");
+		Assert.Contains("You don't have enough money", Text(Front + "Container_SimpleMessage/Message"));
 		Assert.Equal(1600, Player.GetOwedAmount());
 
 		Play("click " + Front + "Container_SimpleMessage/OkButton", "click " + Bank + "Grid/Pay100");
@@ -288,18 +244,17 @@ public class SellingDayTests : GameTest
 		Play("click " + Bank + "Grid/PayAll");
 		Assert.Equal(0, Player.GetOwedAmount());
 		Assert.True(Player.IsQuestUnlocked(Constants.UnlockId.Pay_Off_Student_Loan));
-		Assert.Contains("No payment due", Line(Top + "Owed/Label"));
-		Assert.Contains("Loan owed: [ffcc66]0[-] G", Line(Bank + "Info"));
+		Assert.Contains("No payment due", Text(Top + "Owed/Label"));
+		Assert.Contains("Loan owed: [ffcc66]0[-] G", Text(Bank + "Info"));
 
 		Play("click " + Front + "Container_Reveal/Popup/OkButton", "click " + Bank + "Grid/Pay100");
-		Assert.Contains("Your loan is paid off!", Line(Front + "Container_SimpleMessage/Message"));
+		Assert.Contains("Your loan is paid off!", Text(Front + "Container_SimpleMessage/Message"));
 	}
 
 	[Fact]
 	public void PaymentDayTakesTheWeeksInstalmentAndAMissedOneEndsTheGame()
 	{
-		Play("click UI Root/Camera/Container_Menu/Container_Start/Grid/NewGame",
-			"click UI Root/Camera/Container_Menu/Container_CreateCharacter/Done", "wait 2");
+		NewGame();
 		Assert.Equal(500, Player.GetGold());
 
 		Player.PassDays(6);
@@ -311,9 +266,27 @@ public class SellingDayTests : GameTest
 		Player.SubtractGold(Player.GetGold());
 		Player.PassDays(6);
 		Play("wait 5");
-		Assert.Contains("GAME OVER", Line(Front + "Container_SimpleMessage/Message"));
+		Assert.Contains("GAME OVER", Text(Front + "Container_SimpleMessage/Message"));
 		Assert.Equal(1500, Player.GetOwedAmount());
 		Play("click " + Front + "Container_SimpleMessage/OkButton", "wait 3");
 		Assert.True(Shows("Container_Start/Grid/NewGame"));
+	}
+
+	/// <summary>The first starred customer's hint holds the clock; its Close button lets the day run on.</summary>
+	[Fact]
+	public void TheStarredCustomerHintHoldsTheClockUntilClosed()
+	{
+		const string hint = Front + "Container_MessageOverlay/";
+		OpenShop();
+		Play("click " + Bottom + "StartSelling", "wait 1");
+		Dismiss();
+		Assert.True(WaitFor(() => GuiGlobals.Instance.IsPaused(), 60));
+		Assert.True(Shows(hint + "Message: \"Customers with stars"));
+		Play("wait 64");
+		Assert.False(Shows("Container_DayEnd"));
+
+		Play("click " + hint + "BackButton", "wait 64");
+		Assert.False(Shows(hint));
+		Assert.True(Shows("Container_DayEnd/RestartButton"));
 	}
 }

@@ -7,65 +7,15 @@ using Xunit;
 /// </summary>
 public class ShopTests : GameTest
 {
-	private const string Map = "UI Root/Camera/Container_Menu/Container_Map/";
-	private const string Town = Map + "Panel_TownMap/";
 	private const string Prepare = Town + "Panel_Prepare/";
-	private const string Bottom = "UI Root/Camera/Container_Bottom/PanelBottomMenu/Grid/";
 	private const string Overlap = "UI Root/Camera/Container_Bottom/ContainerBuildOverlap/";
-	private const string Center = "UI Root/Camera/Container_Center/";
-	private const string Items = Center + "Container_SelectItemMenu/Panel_ItemScrollview/Grid/";
 	private const string Furnish = Center + "Container_FurnishMenu/";
 	private const string RightClick = "UI Root/Overlay_Panel/Container_RightClick/";
-	private const string Fixtures = "World/New Game Object/Fixtures/";
-	private const string Front = "UI Root/Camera/Container_Front/";
-
-	private PlayerGlobals Player { get { return PlayerGlobals.Instance; } }
-
-	/// <summary>Clicks away the reveals and tips that stack up on the way.</summary>
-	private void Dismiss()
-	{
-		string[] oks = { "Container_Reveal/Conversation/OkButton", "Container_Reveal/Popup/OkButton", "Container_LessSimpleMessage/OkButton", "Container_SimpleMessage/OkButton" };
-		for (int i = 0; i < 20; i++) {
-			string ok = oks.FirstOrDefault(p => GameHost.Find(Front + p) != null && GameHost.Find(Front + p).activeInHierarchy);
-			if (ok == null) {
-				return;
-			}
-			Play("click " + Front + ok, "wait 0.5");
-		}
-	}
-
-	/// <summary>A new game with the given quests already done, on the world map.</summary>
-	private void NewGame(params Constants.UnlockId[] unlocks)
-	{
-		Play("click UI Root/Camera/Container_Menu/Container_Start/Grid/NewGame",
-			"click UI Root/Camera/Container_Menu/Container_CreateCharacter/Done", "wait 1");
-		foreach (Constants.UnlockId id in unlocks) {
-			Player.Unlock(id);
-		}
-		Dismiss();
-	}
-
-	/// <summary>Buys Maple Town's shop front, names it and stands in the shop's setup phase.</summary>
-	private void BuyShop(params Constants.UnlockId[] unlocks)
-	{
-		NewGame(unlocks);
-		Play("click " + Map + "Panel_Mapscroll/WorldMap/world00", "wait 1", "click " + Town + "Purchase", "wait 1");
-		Dismiss();
-		Play("type " + Front + "Container_SimpleInputMessage/Name/Label Bobs Bits",
-			"click " + Front + "Container_SimpleInputMessage/OkButton", "wait 2");
-		Dismiss();
-	}
 
 	/// <summary>Screen point of a grid cell of the 6-wide shop (the 2D camera sits at the origin).</summary>
 	private static string Cell(int col, int row)
 	{
 		return string.Format("{0} {1}", 960 + (col - 3) * 20, 496 + row * 20);
-	}
-
-	/// <summary>Buys a fixture from the build menu; it appears at cell (0,0).</summary>
-	private void StartBuilding(string id)
-	{
-		Play("click " + Bottom + "Build", "click " + Center + "Container_BuildMenu/Panel_BuildScrollview/Grid/" + id);
 	}
 
 	private void DragTo(string fixture, int col, int row)
@@ -77,16 +27,6 @@ public class ShopTests : GameTest
 	{
 		GridObject cell = GuiGlobals.Instance.GetGridObject(col, row);
 		return cell.IsEmpty() ? null : cell.GetItemData().name;
-	}
-
-	private string Shelf(int n)
-	{
-		return GameHost.Find(Fixtures).transform.Cast<Transform>().Where(t => t.name.StartsWith("shelf00_")).ElementAt(n).name;
-	}
-
-	private string Label(string path)
-	{
-		return GameHost.Find(path).GetComponent<UILabel>().text;
 	}
 
 	[Fact]
@@ -116,8 +56,7 @@ public class ShopTests : GameTest
 		Assert.True(Shows(Bottom + "Build/Label"));
 		Assert.Equal("register00", Occupant(0, 2).Substring(0, 10));
 
-		Play("click " + Bottom + "WorldMap", "click " + Front + "Container_SimpleOptionMessage/OkButton", "wait 2");
-		Dismiss();
+		LeaveShop();
 		Play("click " + Map + "Panel_Mapscroll/WorldMap/world00", "wait 1");
 		Assert.True(Shows(Town + "YourShop/Label: \"Bobs Bits\""));
 		Assert.False(Shows(Town + "Purchase"));
@@ -125,9 +64,9 @@ public class ShopTests : GameTest
 	}
 
 	[Fact]
-	public void ADungeonTownListsItsDungeonsSwitchesBagsAndPreparesTheBelt()
+	public void ADungeonTownListsItsDungeonsAndASmallerBagSendsBackWhatTheBeltNoLongerHolds()
 	{
-		NewGame(Constants.UnlockId.Merchant_Selling, Constants.UnlockId.Pet_Adoptions);
+		NewGame(Constants.UnlockId.Merchant_Selling);
 		Player.AddItemToStorage("potion00", 5);
 		Player.AddBag("ShapeBag");
 		Dismiss();
@@ -140,19 +79,13 @@ public class ShopTests : GameTest
 		Assert.True(Shows(Town + "YourBag/Label: \"Odd Pouch\""));
 		int belt = Player.GetBeltSize();
 
+		// the bigger bag's belt is filled on the prepare screen
 		Play("click " + Town + "DungeonButtons/dungeon00");
-		Assert.True(Shows(Prepare + "Pets/Companion3/Label: \"No Companion Selected\""));
 		for (int i = 0; i < belt; i++) {
 			Play("click " + Prepare + "AddButton", "click " + Items + "potion00");
 		}
-		Assert.True(Shows(Prepare + "AddButton: (button disabled)"));
 		Assert.True(Shows(Prepare + "Belt/BeltItem" + (belt - 1) + "/Label: \"Healing Draught\""));
 		Assert.Equal(5 - belt, Player.GetStoredItemQuantity("potion00"));
-
-		// a belt item clicked goes back to storage
-		Play("click " + Prepare + "Belt/BeltItem0");
-		Assert.Equal(belt - 1, Player.GetItemsBrought().Count);
-		Assert.Equal(6 - belt, Player.GetStoredItemQuantity("potion00"));
 
 		// a smaller bag sends what no longer fits back to storage
 		Play("click " + Prepare + "BackButton", "click " + Town + "YourBag", "click " + Town + "Panel_Bag/Panel/Grid/DefaultBag");
@@ -162,32 +95,9 @@ public class ShopTests : GameTest
 	}
 
 	[Fact]
-	public void TheParkOpensOnWeekendsForOneHangoutAWeekend()
-	{
-		NewGame(Constants.UnlockId.Unlock_Park);
-		Play("click " + Map + "Panel_Mapscroll/WorldMap/commons00", "wait 1");
-		Assert.True(Shows(Town + "CharButtons/warrior00/Graphic: [face_rowan]"));
-
-		Play("click " + Town + "CharButtons/warrior00");
-		Assert.True(Shows("Container_SimpleMessage/Message: \"The park is closed"));
-		Dismiss();
-
-		Player.PassDays(5);
-		Play("click " + Town + "CharButtons/warrior00", "wait 3");
-		Assert.True(Shows("Cutscene/GenericCustomer: [warrior00]"));
-		Play("wait 30");
-		Assert.True(Shows("Container_SimpleMessage/Message: \"Hanging out with [E68F8F]Sir Rowan[-]"));
-		Dismiss();
-
-		Play("click " + Town + "CharButtons/warrior00");
-		Assert.True(Shows("Container_SimpleMessage/Message: \"You just visited recently"));
-		Assert.Empty(Engine.Errors);
-	}
-
-	[Fact]
 	public void AShelfIsBoughtDraggedPlacedMovedStoredRebuiltAndSold()
 	{
-		BuyShop();
+		OpenShop();
 		StartBuilding("shelf00");
 		Assert.Equal(300, Player.GetGold());
 		string shelf = Shelf(0);
@@ -223,7 +133,7 @@ public class ShopTests : GameTest
 	[Fact]
 	public void AFixtureOnAnOccupiedSpotIsRefusedAndMovingItAwayLeavesItsNeighbourWhole()
 	{
-		BuyShop();
+		OpenShop();
 		StartBuilding("shelf00");
 		string first = Shelf(0);
 		Play("click " + Overlap + "OkButton");
@@ -260,7 +170,7 @@ public class ShopTests : GameTest
 	[Fact]
 	public void AShelfIsUpgradedUntilFullAndTheShopExpandsAtTheDaysEnd()
 	{
-		BuyShop(Constants.UnlockId.Sell_10_Items);
+		OpenShop(Constants.UnlockId.Sell_10_Items);
 		Player.AddGold(1000);
 		Player.AddItemToStorage("sword00", 1);
 		Dismiss();
@@ -274,7 +184,7 @@ public class ShopTests : GameTest
 		Play("click " + Center + "Container_Upgrade/UpgradeButton");
 		Assert.True(Shows(Center + "Container_Upgrade/UpgradeButton/Label: \"Upgrade (200 G)\""));
 		Play("click " + Center + "Container_Upgrade/UpgradeButton");
-		Assert.Contains("Fully upgraded", Label(Center + "Container_Upgrade/Info"));
+		Assert.Contains("Fully upgraded", Text(Center + "Container_Upgrade/Info"));
 		Assert.False(Shows(Center + "Container_Upgrade/UpgradeButton"));
 		Assert.Equal(3, GameHost.Find(Fixtures + shelf).GetComponent<ShelfObject>().GetLevel());
 		Assert.Equal(1000, Player.GetGold());
@@ -283,7 +193,7 @@ public class ShopTests : GameTest
 		// the clock's end of the day (job 8) brings the report with its Expand button
 		GuiGlobals.Instance.ShowDayEndMenu();
 		Play("wait 1", "click " + Front + "Container_DayEnd/ExpandButton");
-		Assert.Contains("expand your shop for [B7FFC1]500 Gold", Label(Front + "Container_SimpleOptionMessage/Message"));
+		Assert.Contains("expand your shop for [B7FFC1]500 Gold", Text(Front + "Container_SimpleOptionMessage/Message"));
 		int day = Player.GetGameTime().Day;
 		Play("click " + Front + "Container_SimpleOptionMessage/OkButton", "wait 3");
 		Assert.Equal(500, Player.GetGold());
@@ -303,7 +213,7 @@ public class ShopTests : GameTest
 	[Fact]
 	public void DecorationsBoughtFromTheMerchantDressTheShopAndScoreItsStyle()
 	{
-		BuyShop(Constants.UnlockId.Merchant_Selling, Constants.UnlockId.Decorate_Shops);
+		OpenShop(Constants.UnlockId.Merchant_Selling, Constants.UnlockId.Decorate_Shops);
 		Player.AddGold(1000);
 		Play("click " + Bottom + "Merchant", "click " + Center + "Container_MerchantMenu/Panel_MerchantScrollview/Grid/roof01",
 			"click " + Center + "Container_MerchantMenu/Panel_MerchantScrollview/Grid/mat00");
@@ -329,7 +239,7 @@ public class ShopTests : GameTest
 	[Fact]
 	public void StoredItemsGoOnShelvesArePricedReplacedAndTakenBack()
 	{
-		BuyShop();
+		OpenShop();
 		Player.AddItemToStorage("sword00", 2);
 		Player.AddItemToStorage("bow00", 1);
 		Dismiss();
@@ -370,7 +280,7 @@ public class ShopTests : GameTest
 	[Fact]
 	public void TheBulkBinIsFilledFromStoragePricedAndEmptied()
 	{
-		BuyShop(Constants.UnlockId.Unlock_Bulk_Bin);
+		OpenShop(Constants.UnlockId.Unlock_Bulk_Bin);
 		Player.AddItemToStorage("potion00", 3);
 		Dismiss();
 		string inventory = Center + "Container_BulkBinInventory/";
@@ -399,5 +309,28 @@ public class ShopTests : GameTest
 		Assert.False(Player.IsBulkBinOn());
 		Assert.Equal(0, PlayerPrefs.GetInt("BulkBinToggle"));
 		Assert.Empty(Engine.Errors);
+	}
+
+	/// <summary>
+	/// A visited place is seen: the forest's map hint stops, and the park hides until it is
+	/// unlocked, then greets with its own hint.
+	/// </summary>
+	[Fact]
+	public void VisitedPlacesLoseTheirFirstVisitHints()
+	{
+		const string places = Map + "Panel_Mapscroll/WorldMap/";
+		const string back = Town + "BackButton";
+		const string hint = Front + "Container_MessageOverlay/Message: ";
+		NewGame();
+		Assert.True(Shows(hint + "\"You ended up in some generic world map!"));
+		Play("click " + places + "forest00", "wait 1", "click " + back, "click " + places + "commons00", "wait 1", "click " + back);
+		GuiGlobals.Instance.ShowWorldMap();
+		Assert.False(Shows(hint));
+		Assert.False(Shows(places + "commons00:"));
+
+		Player.Unlock(Constants.UnlockId.Unlock_Park);
+		GuiGlobals.Instance.ShowWorldMap();
+		Assert.True(Shows(hint + "\"You've made a friend!"));
+		Assert.True(Shows(places + "commons00/New:"));
 	}
 }

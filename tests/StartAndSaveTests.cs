@@ -9,12 +9,8 @@ using Xunit;
 /// </summary>
 public class StartAndSaveTests : GameTest
 {
-	private const string StartMenu = "UI Root/Camera/Container_Menu/Container_Start/Grid/";
-	private const string Create = "UI Root/Camera/Container_Menu/Container_CreateCharacter/";
-	private const string Map = "UI Root/Camera/Container_Menu/Container_Map/";
 	private const string GameData = "UI Root/Camera/Container_Menu/Container_GameData/";
 	private const string Settings = "UI Root/Camera/Container_Top/SettingsWindow/";
-	private const string Front = "UI Root/Camera/Container_Front/";
 
 	/// <summary>The slot buttons are named alike; slot n is the (n+1)th.</summary>
 	private static string Slot(int n)
@@ -27,35 +23,18 @@ public class StartAndSaveTests : GameTest
 		get { return Path.Combine(DataFolder, "SaveData"); }
 	}
 
-	private string Line(string pathPart)
-	{
-		return Screen().FirstOrDefault(l => l.Contains(pathPart)) ?? string.Empty;
-	}
-
-	private void NewGame(string name)
-	{
-		Play("click " + StartMenu + "NewGame", "type " + Create + "NameInput/Label " + name, "click " + Create + "Done");
-	}
-
-	/// <summary>Buys Maple Town's shop front, names it, enters the shop and goes back to the world map.</summary>
+	/// <summary>A new game whose first shop is bought, back on the world map.</summary>
 	private void OwnFirstShop()
 	{
-		Play("click " + Map + "Panel_Mapscroll/WorldMap/world00",
-			"click " + Map + "Panel_TownMap/Purchase",
-			"click " + Front + "Container_SimpleInputMessage/OkButton",
-			"click " + Front + "Container_Reveal/Conversation/OkButton",
-			"click " + Front + "Container_Reveal/Conversation/OkButton",
-			"click UI Root/Camera/Container_Bottom/PanelBottomMenu/Grid/WorldMap",
-			"click " + Front + "Container_SimpleOptionMessage/OkButton",
-			"click " + Front + "Container_Reveal/Popup/OkButton");
-		Assert.True(GuiGlobals.Instance.IsOnWorldMap());
+		OpenShop();
+		LeaveShop();
 	}
 
 	private void SaveToFirstFreeSlot()
 	{
-		Play("click UI Root/Camera/Container_Top/PanelTopMenu/Settings", "click " + Settings + "Grid/Save");
+		Play("click " + Top + "Settings", "click " + Settings + "Grid/Save");
 		int free = Enumerable.Range(1, 10).First(i => !File.Exists(Path.Combine(SaveFolder, "_SaveFile_" + i)));
-		Assert.Contains("New Save File " + free, Line(Slot(free) + "/LabelEmpty"));
+		Assert.Contains("New Save File " + free, Text(Slot(free) + "/LabelEmpty"));
 		Play("click " + Slot(free));
 	}
 
@@ -69,16 +48,18 @@ public class StartAndSaveTests : GameTest
 	[Fact]
 	public void CharacterCreationKeepsTheChosenLooksAndPreferencesAndOpensTheWorldMap()
 	{
+		Assert.True(Shows(StartMenu + "NewGame"));
+		Assert.False(Shows(Create));
 		Play("click " + StartMenu + "NewGame");
 		foreach (string option in new[] { "Skin", "Hair", "HairColor", "Clothing", "Dream", "Value", "Pet" })
 		{
 			Play("click " + Create + "Options/" + option + "/Next");
 		}
 		Play("click " + Create + "Options/Pet/Next", "click " + Create + "Gender", "type " + Create + "NameInput/Label Ada Vell");
-		Assert.Contains("[hair01]", Line(Create + "Preview/Hair"));
+		Assert.Contains("[hair01]", Text(Create + "Preview/Hair"));
 		Play("click " + Create + "Done");
 
-		CharacterBaseData me = PlayerGlobals.Instance._characterData;
+		CharacterBaseData me = Player._characterData;
 		Assert.Equal("Ada Vell", me.name);
 		Assert.Equal('f', me.gender);
 		Assert.Equal("hair01", me.hairId);
@@ -92,61 +73,53 @@ public class StartAndSaveTests : GameTest
 	}
 
 	[Fact]
-	public void BackFromCharacterCreationReturnsToTheStartMenu()
-	{
-		Play("click " + StartMenu + "NewGame", "click " + Create + "BackButton");
-		Assert.True(Shows(StartMenu + "LoadGame"));
-		Assert.False(Shows("Container_CreateCharacter"));
-	}
-
-	[Fact]
 	public void ASavedGameLoadsBackEqualAfterARestart()
 	{
-		NewGame("Bob");
 		OwnFirstShop();
-		PlayerGlobals.Instance.PassDays(3);
-		PlayerGlobals.Instance.AddGold(1234);
-		long gold = PlayerGlobals.Instance.GetGold();
-		float timestamp = PlayerGlobals.Instance.GetTimestamp();
+		string name = Player._characterData.name;
+		Player.PassDays(3);
+		Player.AddGold(1234);
+		long gold = Player.GetGold();
+		float timestamp = Player.GetTimestamp();
 		string date = GuiGlobals.Instance.UpdateDateDisplay();
 		SaveToFirstFreeSlot();
 
 		// the file: a plain thumbnail line, then the whole game as JSON XOR'd with the account key
 		string[] file = File.ReadAllText(Path.Combine(SaveFolder, "_SaveFile_1")).Split(new[] { '\n' }, 2);
-		Assert.Equal(string.Format("Bob;{0};skin00_0;hair00;3B2417;clothing00", date), file[0]);
+		Assert.Equal(string.Format("{0};{1};skin00_0;hair00;3B2417;clothing00", name, date), file[0]);
 		Assert.Contains("\"_gold\":" + gold, HelperGlobals.Instance.SimpleEncryptDecrypt(file[1]));
 		Assert.DoesNotContain("_gold", file[1]);
 
 		Play("click " + Settings + "Grid/Save");
 		BackToMainMenu();
-		Assert.Equal(500, PlayerGlobals.Instance.GetGold());
+		Assert.Equal(500, Player.GetGold());
 		// the title backdrop draws the autosave's shopkeeper
-		Assert.Contains("[skin00_0]", Line("Title Shopfront/SelfGraphic:"));
+		Assert.Contains("[skin00_0]", Text("Title Shopfront/SelfGraphic"));
 
 		Play("click " + StartMenu + "LoadGame");
-		Assert.Contains("Bob", Line(Slot(1) + "/Labels/Name"));
-		Assert.Contains(date, Line(Slot(1) + "/Labels/Date"));
-		Assert.Contains("Start New Game", Line(Slot(2) + "/LabelEmpty"));
+		Assert.Contains(name, Text(Slot(1) + "/Labels/Name"));
+		Assert.Contains(date, Text(Slot(1) + "/Labels/Date"));
+		Assert.Contains("Start New Game", Text(Slot(2) + "/LabelEmpty"));
 		Play("click " + Slot(1));
 
 		Assert.True(GuiGlobals.Instance.IsOnWorldMap());
-		Assert.Equal(1, PlayerGlobals.Instance.GetSaveSlotNumber());
-		Assert.Equal(gold, PlayerGlobals.Instance.GetGold());
-		Assert.Equal(timestamp, PlayerGlobals.Instance.GetTimestamp());
-		Assert.Equal("Bob", PlayerGlobals.Instance._characterData.name);
-		Assert.Equal("Bob's Shop", PlayerGlobals.Instance.GetWorldName("world00"));
-		Assert.True(PlayerGlobals.Instance.IsQuestUnlocked(Constants.UnlockId.First_Time_Shop));
-		Assert.Contains(string.Format("{0:n0} G", gold), Line("PanelTopMenu/Gold/Label"));
-		Assert.Contains(date, Line("PanelTopMenu/Date/Label"));
+		Assert.Equal(1, Player.GetSaveSlotNumber());
+		Assert.Equal(gold, Player.GetGold());
+		Assert.Equal(timestamp, Player.GetTimestamp());
+		Assert.Equal(name, Player._characterData.name);
+		Assert.Equal(name + "'s Shop", Player.GetWorldName("world00"));
+		Assert.True(Player.IsQuestUnlocked(Constants.UnlockId.First_Time_Shop));
+		Assert.Contains(string.Format("{0:n0} G", gold), Text(Top + "Gold/Label"));
+		Assert.Contains(date, Text(Top + "Date/Label"));
 		Assert.Empty(Engine.Errors);
 	}
 
 	[Fact]
 	public void SavingIsOnlyOnTheWorldMapAfterTheFirstShopAndAsksBeforeOverwriting()
 	{
-		NewGame("Bob");
-		Play("click UI Root/Camera/Container_Top/PanelTopMenu/Settings", "click " + Settings + "Grid/Save");
-		Assert.Contains("Cannot Save", Line(Front + "Container_SimpleMessage/Message"));
+		NewGame();
+		Play("click " + Top + "Settings", "click " + Settings + "Grid/Save");
+		Assert.Contains("Cannot Save", Text(Front + "Container_SimpleMessage/Message"));
 		Assert.False(Shows(GameData));
 		Play("click " + Front + "Container_SimpleMessage/OkButton", "click " + Settings + "BackButton");
 
@@ -158,23 +131,23 @@ public class StartAndSaveTests : GameTest
 
 		// the list: the autosave shown but closed to the player, the saves, then one free slot
 		Play("click " + Settings + "Grid/Save");
-		Assert.Contains("(button disabled)", Line(Slot(0) + ":"));
-		Assert.Contains("Save File 2", Line(Slot(2) + "/Labels:"));
-		Assert.Contains("New Save File 3", Line(Slot(3) + "/LabelEmpty"));
+		Assert.Contains("(button disabled)", Text(Slot(0)));
+		Assert.Contains("Save File 2", Text(Slot(2) + "/Labels"));
+		Assert.Contains("New Save File 3", Text(Slot(3) + "/LabelEmpty"));
 		Assert.False(Shows(Slot(4)));
 
-		PlayerGlobals.Instance.AddGold(77);
+		Player.AddGold(77);
 		Play("click " + Slot(1), "click " + Front + "Container_SimpleOptionMessage/BackButton");
-		Assert.DoesNotContain("\"_gold\":" + PlayerGlobals.Instance.GetGold(), Decoded(1));
+		Assert.DoesNotContain("\"_gold\":" + Player.GetGold(), Decoded(1));
 		Play("click " + Slot(1), "click " + Front + "Container_SimpleOptionMessage/OkButton");
-		Assert.Contains("\"_gold\":" + PlayerGlobals.Instance.GetGold(), Decoded(1));
+		Assert.Contains("\"_gold\":" + Player.GetGold(), Decoded(1));
 		Assert.False(Shows(GameData));
 
 		// the shop is not the world map
-		Play("click " + Map + "Panel_Mapscroll/WorldMap/world00", "click " + Map + "Panel_TownMap/YourShop",
-			"click UI Root/Camera/Container_Top/PanelTopMenu/Settings", "click " + Settings + "Grid/Save");
+		Play("click " + Map + "Panel_Mapscroll/WorldMap/world00", "click " + Town + "YourShop",
+			"click " + Top + "Settings", "click " + Settings + "Grid/Save");
 		Assert.False(GuiGlobals.Instance.IsOnWorldMap());
-		Assert.Contains("Cannot Save", Line(Front + "Container_SimpleMessage/Message"));
+		Assert.Contains("Cannot Save", Text(Front + "Container_SimpleMessage/Message"));
 		Assert.Empty(Engine.Errors);
 	}
 
@@ -192,18 +165,20 @@ public class StartAndSaveTests : GameTest
 		File.WriteAllText(Path.Combine(SaveFolder, "_SaveFile_1"), "\n" + HelperGlobals.Instance.SimpleEncryptDecrypt("{}"));
 
 		Play("click " + StartMenu + "LoadGame");
-		Assert.Contains("No AutoSave Data", Line(Slot(0) + "/LabelEmpty"));
-		Assert.Contains("(button disabled)", Line(Slot(0) + ":"));
+		Assert.Contains("No AutoSave Data", Text(Slot(0) + "/LabelEmpty"));
+		Assert.Contains("(button disabled)", Text(Slot(0)));
 		// a slot whose thumbnail line is empty is thrown away as it is listed
 		Assert.False(File.Exists(Path.Combine(SaveFolder, "_SaveFile_1")));
 
 		Play("click " + Slot(1));
 		Assert.True(Shows("Container_CreateCharacter/Done"));
 		Assert.False(Shows(GameData));
-		Assert.Equal(1, PlayerGlobals.Instance.GetSaveSlotNumber());
+		Assert.Equal(1, Player.GetSaveSlotNumber());
 
-		// back on the start menu the load list can be left by its back button
-		Play("click " + Create + "BackButton", "click " + StartMenu + "LoadGame", "click " + GameData + "BackButton");
+		// back from character creation to the start menu, whose load list is left by its back button
+		Play("click " + Create + "BackButton");
+		Assert.False(Shows(Create));
+		Play("click " + StartMenu + "LoadGame", "click " + GameData + "BackButton");
 		Assert.False(Shows(GameData));
 		Assert.True(Shows(StartMenu + "LoadGame"));
 		Assert.Empty(Engine.Errors);
@@ -217,8 +192,8 @@ public class StartAndSaveTests : GameTest
 		Environment.SetEnvironmentVariable("STEAM_CLOUD_DIR", cloud);
 		try
 		{
-			NewGame("Cleo");
 			OwnFirstShop();
+			string name = Player._characterData.name;
 			SaveToFirstFreeSlot();
 			string account = Path.Combine(SaveFolder, HelperGlobals.Instance.GetSteamIdInt().ToString());
 			Assert.True(File.Exists(Path.Combine(account, "_SaveFile_1")));
@@ -231,7 +206,7 @@ public class StartAndSaveTests : GameTest
 			// a save only the cloud holds is brought down when the slot list opens
 			File.Delete(Path.Combine(account, "_SaveFile_1"));
 			Play("click " + StartMenu + "LoadGame", "click " + Slot(1));
-			Assert.Equal("Cleo", PlayerGlobals.Instance._characterData.name);
+			Assert.Equal(name, Player._characterData.name);
 		}
 		finally
 		{
@@ -244,19 +219,17 @@ public class StartAndSaveTests : GameTest
 	[Fact]
 	public void BadgesAreKeptInTheirOwnFileOneADay()
 	{
-		NewGame("Dot");
-		// a player apart from the running one, so no badge outlives this test
-		PlayerGlobals first = new PlayerGlobals();
-		first.Init();
-		Assert.True(first.UnlockNewBadge(Constants.Badge.Tycoon));
-		Assert.False(first.UnlockNewBadge(Constants.Badge.Celebrity));
-		Assert.False(first.IsBadgeUnlocked(Constants.Badge.Celebrity));
+		NewGame();
+		Assert.True(Player.UnlockNewBadge(Constants.Badge.Tycoon));
+		Assert.False(Player.UnlockNewBadge(Constants.Badge.Celebrity));
+		Assert.False(Player.IsBadgeUnlocked(Constants.Badge.Celebrity));
 
 		string text = HelperGlobals.Instance.SimpleEncryptDecrypt(File.ReadAllText(Path.Combine(SaveFolder, "binsave.info")));
-		GameTimeObject today = first.GetGameTime();
+		GameTimeObject today = Player.GetGameTime();
 		Assert.Equal(string.Format("{0}-{1}-{2}:Tycoon", today.Month, today.Day, today.Year), text);
 		Assert.True(File.Exists(Path.Combine(SaveFolder, "_SaveFile_0")));
 
+		// a new process reads them back
 		PlayerGlobals next = new PlayerGlobals();
 		next.Init();
 		Assert.True(next.IsBadgeUnlocked(Constants.Badge.Tycoon));
@@ -266,46 +239,38 @@ public class StartAndSaveTests : GameTest
 	[Fact]
 	public void SettingsTogglesAreKeptInPlayerPrefsAndAppliedAtTheNextStart()
 	{
-		try
-		{
-			Play("click " + StartMenu + "Settings", "click " + Settings + "Grid/Options");
-			Assert.Contains("(toggle on)", Line(Settings + "PanelSettings/SoundToggle:"));
-			Assert.Contains("(toggle on)", Line(Settings + "PanelSettings/MusicToggle:"));
-			Assert.Contains("(toggle on)", Line(Settings + "PanelSettings/FullscreenToggle:"));
+		Play("click " + StartMenu + "Settings", "click " + Settings + "Grid/Options");
+		Assert.Contains("(toggle on)", Text(Settings + "PanelSettings/SoundToggle"));
+		Assert.Contains("(toggle on)", Text(Settings + "PanelSettings/MusicToggle"));
+		Assert.Contains("(toggle on)", Text(Settings + "PanelSettings/FullscreenToggle"));
 
-			Play("click " + Settings + "PanelSettings/SoundToggle", "click " + Settings + "PanelSettings/MusicToggle",
-				"click " + Settings + "PanelSettings/FullscreenToggle");
-			Assert.Equal(new[] { 0, 0, 0 }, new[] { PlayerPrefs.GetInt("SoundOn"), PlayerPrefs.GetInt("MusicOn"), PlayerPrefs.GetInt("Fullscreen") });
-			Assert.False(GuiGlobals.Instance.IsSoundOn());
-			Assert.False(UnityEngine.Screen.fullScreen);
+		Play("click " + Settings + "PanelSettings/SoundToggle", "click " + Settings + "PanelSettings/MusicToggle",
+			"click " + Settings + "PanelSettings/FullscreenToggle");
+		Assert.Equal(new[] { 0, 0, 0 }, new[] { PlayerPrefs.GetInt("SoundOn"), PlayerPrefs.GetInt("MusicOn"), PlayerPrefs.GetInt("Fullscreen") });
+		Assert.False(GuiGlobals.Instance.IsSoundOn());
+		Assert.False(UnityEngine.Screen.fullScreen);
 
-			Play("click " + Settings + "Grid/Credits");
-			Assert.Contains("Version", Line(Front + "Container_SimpleMessage/Message"));
-			Play("click " + Front + "Container_SimpleMessage/OkButton", "click " + Settings + "BackButton");
+		Play("click " + Settings + "Grid/Credits");
+		Assert.Contains("Version", Text(Front + "Container_SimpleMessage/Message"));
+		Play("click " + Front + "Container_SimpleMessage/OkButton", "click " + Settings + "BackButton");
 
-			// a restart reads the choices back into a GuiGlobals as a new process has it
-			GuiGlobals.Instance.ToggleSound(true);
-			GuiGlobals.Instance.ToggleMusic(true);
-			GuiGlobals.Instance.ToggleFullscreen(true);
-			Play("click " + StartMenu + "LoadGame");
-			BackToMainMenu();
-			Assert.False(GuiGlobals.Instance.IsSoundOn());
-			Assert.False(GuiGlobals.Instance.IsMusicOn());
-			Assert.False(UnityEngine.Screen.fullScreen);
-			Play("click " + StartMenu + "Settings", "click " + Settings + "Grid/Options");
-			Assert.Contains("(toggle off)", Line(Settings + "PanelSettings/SoundToggle:"));
-			Assert.Contains("(toggle off)", Line(Settings + "PanelSettings/FullscreenToggle:"));
+		// a restart reads the choices back into a GuiGlobals as a new process has it
+		GuiGlobals.Instance.ToggleSound(true);
+		GuiGlobals.Instance.ToggleMusic(true);
+		GuiGlobals.Instance.ToggleFullscreen(true);
+		Play("click " + StartMenu + "LoadGame");
+		BackToMainMenu();
+		Assert.False(GuiGlobals.Instance.IsSoundOn());
+		Assert.False(GuiGlobals.Instance.IsMusicOn());
+		Assert.False(UnityEngine.Screen.fullScreen);
+		Play("click " + StartMenu + "Settings", "click " + Settings + "Grid/Options");
+		Assert.Contains("(toggle off)", Text(Settings + "PanelSettings/SoundToggle"));
+		Assert.Contains("(toggle off)", Text(Settings + "PanelSettings/FullscreenToggle"));
 
-			// the first click from a windowed start goes fullscreen
-			Play("click " + Settings + "PanelSettings/FullscreenToggle");
-			Assert.True(UnityEngine.Screen.fullScreen);
-			Assert.Equal(1, PlayerPrefs.GetInt("Fullscreen"));
-			Assert.Empty(Engine.Errors);
-		}
-		finally
-		{
-			GuiGlobals.Instance.ToggleSound(true);
-			GuiGlobals.Instance.ToggleMusic(true);
-		}
+		// the first click from a windowed start goes fullscreen
+		Play("click " + Settings + "PanelSettings/FullscreenToggle");
+		Assert.True(UnityEngine.Screen.fullScreen);
+		Assert.Equal(1, PlayerPrefs.GetInt("Fullscreen"));
+		Assert.Empty(Engine.Errors);
 	}
 }

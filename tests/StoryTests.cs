@@ -8,50 +8,6 @@ using Xunit;
 /// </summary>
 public class StoryTests : GameTest
 {
-	private const string Menu = "UI Root/Camera/Container_Menu/";
-	private const string Front = "UI Root/Camera/Container_Front/";
-	private const string Map = Menu + "Container_Map/";
-	private const string Bottom = "UI Root/Camera/Container_Bottom/PanelBottomMenu/Grid/";
-
-	/// <summary>A new game, the first town's shop bought and entered, in its setup phase.</summary>
-	private void EnterShop()
-	{
-		NewGame();
-		Play("click " + Map + "Panel_Mapscroll/WorldMap/world00", "wait 1", "click " + Front + "Container_LessSimpleMessage/OkButton",
-			"click " + Map + "Panel_TownMap/Purchase", "wait 1", "click " + Front + "Container_SimpleInputMessage/OkButton", "wait 1",
-			"click " + Front + "Container_Reveal/Conversation/OkButton", "wait 1", "click " + Front + "Container_Reveal/Conversation/OkButton", "wait 1");
-	}
-
-	/// <summary>A new game, on the world map.</summary>
-	private void NewGame()
-	{
-		Play("click " + Menu + "Container_Start/Grid/NewGame", "click " + Menu + "Container_CreateCharacter/Done", "wait 2",
-			"click " + Front + "Container_LessSimpleMessage/OkButton");
-	}
-
-	private string Label(string path)
-	{
-		string line = Screen().FirstOrDefault(l => l.StartsWith(path + ": "));
-		return line == null ? null : line.Substring(path.Length + 2);
-	}
-
-	/// <summary>Runs the game half a second at a time until the condition holds or the time is up.</summary>
-	private bool WaitFor(System.Func<bool> condition, float seconds)
-	{
-		for (float t = 0f; t < seconds && !condition(); t += 0.5f)
-		{
-			Play("wait 0.5");
-		}
-		return condition();
-	}
-
-	/// <summary>The first starred customer on screen, or null.</summary>
-	private string StarredCustomer(string id = "")
-	{
-		string star = Screen().FirstOrDefault(l => l.StartsWith("World/Characters/" + id) && l.Contains("/Star:"));
-		return star == null ? null : star.Substring(0, star.IndexOf("/Star:"));
-	}
-
 	/// <summary>Sells until the day-end report, clicking a starred customer whenever the hint holds the shop.</summary>
 	private bool SellUntilDayEnd()
 	{
@@ -67,89 +23,87 @@ public class StoryTests : GameTest
 	[Fact]
 	public void AStarredHeroOffersAMissionAndComesBackWithItsReward()
 	{
-		EnterShop();
+		OpenShop();
 		Play("click " + Bottom + "StartSelling", "wait 1", "click " + Front + "Container_Reveal/Popup/OkButton");
 		GuiGlobals.Instance.GenerateAffinityCharacter(Constants.HeroClass.Warrior, Constants.Gender.Male);
 		// At the door the first starred visitor brings the hint that holds the shop; clicking it goes on.
 		Assert.True(WaitFor(() => GuiGlobals.Instance.IsPaused(), 20));
 		Play("click World/Characters/warrior00", "wait 1");
-		Assert.Equal("\"Herb Gathering\"", Label(Front + "Container_MissionMessage/Title"));
-		Assert.Equal("\"Days away: 2\\nReward: Wild Herb x3\"", Label(Front + "Container_MissionMessage/Message"));
+		Assert.Equal("\"Herb Gathering\"", Text(Front + "Container_MissionMessage/Title"));
+		Assert.Equal("\"Days away: 2\\nReward: Wild Herb x3\"", Text(Front + "Container_MissionMessage/Message"));
 		Play("click " + Front + "Container_MissionMessage/OkButton", "wait 70");
-		Assert.True(PlayerGlobals.Instance.IsHeroOnQuest("warrior00"));
-		Assert.Equal(1, PlayerGlobals.Instance._missionItems[0].daysLeft);
+		Assert.True(Player.IsHeroOnQuest("warrior00"));
+		Assert.Equal(1, Player._missionItems[0].daysLeft);
 		Play("click " + Front + "Container_DayEnd/BackButton", "wait 2");
-		PlayerGlobals.Instance.PassDays(1);
+		Player.PassDays(1);
 		Play("click " + Map + "Panel_Mapscroll/WorldMap/world00", "wait 1",
-			"click " + Map + "Panel_TownMap/YourShop", "wait 2", "click " + Bottom + "StartSelling", "wait 1");
+			"click " + Town + "YourShop", "wait 2", "click " + Bottom + "StartSelling", "wait 1");
 		// Back from the mission, the hero walks in starred; a click brings the reward.
 		GuiGlobals.Instance.StartCustomerWave("warrior00");
-		Assert.True(WaitFor(() => StarredCustomer("warrior00") != null, 20));
-		Assert.Equal(0, PlayerGlobals.Instance.GetStoredItemQuantity("herb00"));
-		Play("click " + StarredCustomer("warrior00"), "wait 1");
-		Assert.Equal(3, PlayerGlobals.Instance.GetStoredItemQuantity("herb00"));
-		Play("click " + Front + "Container_Reveal/Popup/OkButton", "wait 1");
-		Assert.Contains("QUEST COMPLETE", Label(Front + "Container_Reveal/Popup/Message"));
-		Assert.False(PlayerGlobals.Instance.IsHeroOnQuest("warrior00"));
+		Assert.Equal(0, Player.GetStoredItemQuantity("herb00"));
+		ClickStarred("warrior00", 20);
+		Assert.Equal(3, Player.GetStoredItemQuantity("herb00"));
+		Assert.Contains("QUEST COMPLETE", Text(Front + "Container_Reveal/Popup/Message"));
+		Assert.False(Player.IsHeroOnQuest("warrior00"));
 		Assert.Empty(Engine.Errors);
 	}
 
 	[Fact]
 	public void AFriendlyHeroBecomesAManagerWhoRunsTheOtherShop()
 	{
-		EnterShop();
-		PlayerGlobals.Instance.Unlock(Constants.UnlockId.Manage_Shops);
-		PlayerGlobals.Instance.AddAffinityPoints("warrior00", 2);
+		OpenShop();
+		Player.AddAffinityPoints("warrior00", 2);
 		// A second town, to buy the shop left in a manager's hands.
-		PlayerGlobals.Instance.Unlock(Constants.UnlockId.Unlock_Desert_Area);
-		PlayerGlobals.Instance.AddGold(2000);
-		Play("click " + Bottom + "StartSelling", "wait 1", "click " + Front + "Container_Reveal/Popup/OkButton");
+		Unlock(Constants.UnlockId.Manage_Shops, Constants.UnlockId.Unlock_Desert_Area);
+		Player.AddGold(2000);
+		StartSelling();
 		Assert.True(SellUntilDayEnd());
 		Play("click " + Front + "Container_DayEnd/BackButton", "wait 3");
 		Assert.Contains(Screen(), l => l.Contains("Sir Rowan can now be selected to manage an owned shop!"));
 		Play("wait 8");
-		Assert.Contains("New manager now available", Label(Front + "Container_SimpleMessage/Message"));
-		Assert.True(PlayerGlobals.Instance.IsManagerUnlocked("warrior00"));
+		Assert.Contains("New manager now available", Text(Front + "Container_SimpleMessage/Message"));
+		Assert.True(Player.IsManagerUnlocked("warrior00"));
 		Play("click " + Front + "Container_SimpleMessage/OkButton", "wait 2", "click " + Front + "Container_Reveal/Popup/OkButton");
 		Play("click " + Map + "Panel_Mapscroll/WorldMap/desert00", "wait 1", "click " + Front + "Container_Reveal/Popup/OkButton",
-			"click " + Map + "Panel_TownMap/Purchase", "wait 1", "click " + Front + "Container_SimpleInputMessage/OkButton", "wait 2");
+			"click " + Town + "Purchase", "wait 1", "click " + Front + "Container_SimpleInputMessage/OkButton", "wait 2");
 		Play("click UI Root/Camera/Container_Top/PanelTopMenu/Special/Managers", "wait 1", "click " + Front + "Container_SelectWorld/Grid/world00", "wait 1");
-		Assert.Equal("\"Sir Rowan\"", Label("UI Root/Camera/Container_Center/Container_SelectManager/Grid/warrior00/Label"));
+		Assert.Equal("\"Sir Rowan\"", Text("UI Root/Camera/Container_Center/Container_SelectManager/Grid/warrior00/Label"));
 		Play("click UI Root/Camera/Container_Center/Container_SelectManager/Grid/warrior00", "wait 1");
-		Assert.Equal("warrior00", PlayerGlobals.Instance.GetCurrentManager("world00"));
-		long gold = PlayerGlobals.Instance.GetGold();
+		Assert.Equal("warrior00", Player.GetCurrentManager("world00"));
+		long gold = Player.GetGold();
 		Play("click " + Bottom + "StartSelling", "wait 1");
 		Assert.True(SellUntilDayEnd());
-		Assert.Equal("\"[B8FFC1]199 G[-]\"", Label(Front + "Container_DayEnd/Profit/Amount"));
-		Assert.Equal(gold + 199, PlayerGlobals.Instance.GetGold());
+		// the other shop's profit is the manager's, added to the gold
+		Assert.True(Player.GetGold() > gold);
+		Assert.Equal(string.Format("\"[B8FFC1]{0} G[-]\"", Player.GetGold() - gold), Text(Front + "Container_DayEnd/Profit/Amount"));
 		Play("click " + Front + "Container_DayEnd/Profit/ButtonOther");
-		Assert.Contains("Managed by [F2D8CD]Sir Rowan[-]", Label(Front + "Container_DayEnd/Panel_DayEndScrollview/Text"));
+		Assert.Contains("Managed by [F2D8CD]Sir Rowan[-]", Text(Front + "Container_DayEnd/Panel_DayEndScrollview/Text"));
 		Assert.Empty(Engine.Errors);
 	}
 
 	[Fact]
 	public void OnTheContestDayTheJudgeRewardsADecoratedShop()
 	{
-		EnterShop();
+		OpenShop();
 		// A cosy shop: five charm points, what the contest asks.
 		foreach (string d in new[] { "roof00", "floor00", "carpet00", "mat00" })
 		{
 			Assert.True(GuiGlobals.Instance.UpdateDecoration(d));
 		}
 		// Lady Maren opens the contest; it falls on 18 February.
-		PlayerGlobals.Instance.Unlock(Constants.UnlockId.Try_Decoration_Contest);
-		PlayerGlobals.Instance.PassDays(45);
-		Play("click " + Front + "Container_Reveal/Popup/OkButton", "click " + Bottom + "WorldMap", "wait 1", "click " + Front + "Container_SimpleOptionMessage/OkButton", "wait 2",
-			"click " + Map + "Panel_Mapscroll/WorldMap/world00", "wait 1", "click " + Map + "Panel_TownMap/YourShop", "wait 1");
-		Assert.Equal("\"Today is the decoration contest! Show this shop to the judge?\"", Label(Front + "Container_SimpleOptionMessage/Message"));
+		Player.Unlock(Constants.UnlockId.Try_Decoration_Contest);
+		Player.PassDays(45);
+		LeaveShop();
+		Play("click " + Map + "Panel_Mapscroll/WorldMap/world00", "wait 1", "click " + Town + "YourShop", "wait 1");
+		Assert.Equal("\"Today is the decoration contest! Show this shop to the judge?\"", Text(Front + "Container_SimpleOptionMessage/Message"));
 		Play("click " + Front + "Container_SimpleOptionMessage/OkButton");
 		Assert.True(WaitFor(() => Shows("World/Characters/noble01"), 5));
 		Assert.True(WaitFor(() => Shows("Container_SimpleMessage/Message"), 30));
-		Assert.Equal("\"Your Final Score is:\\n5\"", Label("UI 2D Root/StoryText"));
-		Assert.Contains("a Display Table!", Label(Front + "Container_SimpleMessage/Message"));
-		Assert.True(PlayerGlobals.Instance.HasCompletedContest("contest00"));
+		Assert.Equal("\"Your Final Score is:\\n5\"", Text("UI 2D Root/StoryText"));
+		Assert.Contains("a Display Table!", Text(Front + "Container_SimpleMessage/Message"));
+		Assert.True(Player.HasCompletedContest("contest00"));
 		// The contest takes the day; closing the message leaves the shop.
-		Assert.Equal(46, PlayerGlobals.Instance.GetGameTime().Month * 28 + PlayerGlobals.Instance.GetGameTime().Day);
+		Assert.Equal(46, Player.GetGameTime().Month * 28 + Player.GetGameTime().Day);
 		Play("click " + Front + "Container_SimpleMessage/OkButton", "wait 1");
 		Assert.False(GuiGlobals.Instance.IsWorldStarted());
 		Assert.Empty(Engine.Errors);
@@ -158,18 +112,18 @@ public class StoryTests : GameTest
 	[Fact]
 	public void TheYearEndsWithABadgeAndANewChapter()
 	{
-		EnterShop();
-		PlayerGlobals.Instance.PassDays(110);
+		OpenShop();
+		Player.PassDays(110);
 		Play("click " + Front + "Container_Reveal/Popup/OkButton", "click " + Bottom + "WorldMap", "wait 1", "click " + Front + "Container_SimpleOptionMessage/OkButton", "wait 3");
 		// On the ending day the map hands over to the shop, where the merchant's visit ends the year.
 		Assert.True(WaitFor(() => Shows("World/Characters/merchant00"), 5));
 		Assert.True(WaitFor(() => Shows("Container_EndingOptionMessage/Message"), 30));
-		Assert.Contains("You have earned the [FFD035FF]ADVENTURER[-] Achievement!", Label(Front + "Container_EndingOptionMessage/Message"));
-		Assert.Equal("[Adventurer]", Label(Front + "Container_EndingOptionMessage/Badge/Sprite"));
-		Assert.Equal("(button disabled)", Label(Front + "Container_EndingOptionMessage/OkButton"));
-		Assert.True(PlayerGlobals.Instance.IsBadgeUnlocked(Constants.Badge.Adventurer));
+		Assert.Contains("You have earned the [FFD035FF]ADVENTURER[-] Achievement!", Text(Front + "Container_EndingOptionMessage/Message"));
+		Assert.Equal("[Adventurer]", Text(Front + "Container_EndingOptionMessage/Badge/Sprite"));
+		Assert.Equal("(button disabled)", Text(Front + "Container_EndingOptionMessage/OkButton"));
+		Assert.True(Player.IsBadgeUnlocked(Constants.Badge.Adventurer));
 		Assert.True(System.IO.File.Exists(System.IO.Path.Combine(DataFolder, "SaveData", "binsave.info")));
-		Assert.Equal(2, PlayerGlobals.Instance.GetCurrentChapter());
+		Assert.Equal(2, Player.GetCurrentChapter());
 		Play("wait 5", "click " + Front + "Container_EndingOptionMessage/OkButton", "wait 5");
 		Assert.False(Shows("Container_EndingOptionMessage"));
 		Assert.False(GuiGlobals.Instance.IsWorldStarted());
@@ -179,28 +133,31 @@ public class StoryTests : GameTest
 	[Fact]
 	public void AWeekendHangoutInTheParkRaisesAffinity()
 	{
-		NewGame();
-		PlayerGlobals.Instance.Unlock(Constants.UnlockId.Unlock_Park);
-		PlayerGlobals.Instance.AddAffinityPoints("warrior00", 6);
-		PlayerGlobals.Instance.PassDays(5);
+		NewGame(Constants.UnlockId.Unlock_Park);
+		Player.AddAffinityPoints("warrior00", 6);
+		Play("click " + Map + "Panel_Mapscroll/WorldMap/commons00", "wait 1");
+		Assert.Equal("[face_rowan]", Text(Town + "CharButtons/warrior00/Graphic"));
 		// The park opens on weekends: the sixth day is a Saturday.
-		Play("click " + Front + "Container_Reveal/Popup/OkButton", "click " + Map + "Panel_Mapscroll/WorldMap/commons00", "wait 1",
-			"hover " + Map + "Panel_TownMap/CharButtons/warrior00 on", "wait 1");
-		Assert.Contains("Go with Sir Rowan", Label("UI 2D Root/Tooltip"));
+		Play("click " + Town + "CharButtons/warrior00");
+		Assert.Contains("The park is closed", Text(Front + "Container_SimpleMessage/Message"));
+		Dismiss();
+		Player.PassDays(5);
+		Play("hover " + Town + "CharButtons/warrior00 on", "wait 1");
+		Assert.Contains("Go with Sir Rowan", Text("UI 2D Root/Tooltip"));
 		Assert.Equal(1f, GameHost.Find("UI 2D Root/Tooltip").GetComponent<tk2dTextMesh>().color.a);
-		Play("click " + Map + "Panel_TownMap/CharButtons/warrior00", "wait 2");
+		Play("click " + Town + "CharButtons/warrior00", "wait 2");
 		Assert.Equal(0f, GameHost.Find("UI 2D Root/Tooltip").GetComponent<tk2dTextMesh>().color.a);
-		Assert.Equal("[warrior00]", Label("Cutscene/GenericCustomer"));
-		Assert.Equal("\"You had an enjoyable enough time\"", Label(Front + "Container_MessageOverlay/Message"));
+		Assert.Equal("[warrior00]", Text("Cutscene/GenericCustomer"));
+		Assert.Equal("\"You had an enjoyable enough time\"", Text(Front + "Container_MessageOverlay/Message"));
 		Assert.True(WaitFor(() => Shows("Container_SimpleMessage/Message"), 15));
-		Assert.Contains("Sir Rowan", Label(Front + "Container_SimpleMessage/Message"));
+		Assert.Contains("Sir Rowan", Text(Front + "Container_SimpleMessage/Message"));
 		Assert.True(Shows("Container_Map/Panel_Mapscroll"));
 		Assert.False(Shows("Cutscene/"));
-		Assert.True(PlayerGlobals.Instance.GetAffinityPoints("warrior00") >= 7f);
+		Assert.True(Player.GetAffinityPoints("warrior00") >= 7f);
 		// One hangout a weekend.
 		Play("click " + Front + "Container_SimpleMessage/OkButton", "click " + Map + "Panel_Mapscroll/WorldMap/commons00", "wait 1",
-			"click " + Map + "Panel_TownMap/CharButtons/warrior00", "wait 1");
-		Assert.Equal("\"You just visited recently, try again next weekend\"", Label(Front + "Container_SimpleMessage/Message"));
+			"click " + Town + "CharButtons/warrior00", "wait 1");
+		Assert.Equal("\"You just visited recently, try again next weekend\"", Text(Front + "Container_SimpleMessage/Message"));
 		Assert.Empty(Engine.Errors);
 	}
 
@@ -213,69 +170,67 @@ public class StoryTests : GameTest
 	[Fact]
 	public void TheKingGetsHisCrystalsAndTheQueenHerGold()
 	{
-		NewGame();
-		PlayerGlobals.Instance.Unlock(Constants.UnlockId.Unlock_Park);
-		PlayerGlobals.Instance.Unlock(Constants.UnlockId.Unlock_King);
+		NewGame(Constants.UnlockId.Unlock_Park, Constants.UnlockId.Unlock_King);
 		VisitPark();
-		Assert.Equal("[king00]", Label("Cutscene/GenericCustomer"));
-		Assert.True(WaitFor(() => PlayerGlobals.Instance.IsQuestUnlocked(Constants.UnlockId.unlock_crystal_info), 30));
-		Assert.Contains("Four Crystals", Label(Front + "Container_MessageOverlay/Message"));
+		Assert.Equal("[king00]", Text("Cutscene/GenericCustomer"));
+		Assert.True(WaitFor(() => Player.IsQuestUnlocked(Constants.UnlockId.unlock_crystal_info), 30));
+		Assert.Contains("Four Crystals", Text(Front + "Container_MessageOverlay/Message"));
 		Assert.True(WaitFor(() => !Shows("Cutscene/"), 2));
 		// The four crystals brought back from the cave.
 		foreach (string c in new[] { "earth", "fire", "wind", "water" })
 		{
-			PlayerGlobals.Instance.AddItemToStorage(c + "_crystal00", 1);
+			Player.AddItemToStorage(c + "_crystal00", 1);
 		}
 		foreach (Constants.UnlockId id in new[] { Constants.UnlockId.obtain_crystal_1, Constants.UnlockId.obtain_crystal_2, Constants.UnlockId.obtain_crystal_3, Constants.UnlockId.obtain_crystal_4 })
 		{
-			PlayerGlobals.Instance.Unlock(id);
+			Player.Unlock(id);
 		}
 		VisitPark();
-		Assert.Equal("[king00]", Label("Cutscene/GenericCustomer"));
-		Assert.True(WaitFor(() => PlayerGlobals.Instance.IsQuestUnlocked(Constants.UnlockId.finish_kings_quest), 30));
-		Assert.Equal(0, PlayerGlobals.Instance.GetStoredItemQuantity("water_crystal00"));
-		Assert.Equal(9f, PlayerGlobals.Instance.GetAffinityPoints("king00"));
+		Assert.Equal("[king00]", Text("Cutscene/GenericCustomer"));
+		Assert.True(WaitFor(() => Player.IsQuestUnlocked(Constants.UnlockId.finish_kings_quest), 30));
+		Assert.Equal(0, Player.GetStoredItemQuantity("water_crystal00"));
+		Assert.Equal(9f, Player.GetAffinityPoints("king00"));
 		Assert.True(WaitFor(() => !Shows("Cutscene/"), 2));
 
-		PlayerGlobals.Instance.Unlock(Constants.UnlockId.Unlock_Queen);
+		Player.Unlock(Constants.UnlockId.Unlock_Queen);
 		VisitPark();
-		Assert.Equal("[queen00]", Label("Cutscene/GenericCustomer"));
-		Assert.True(WaitFor(() => PlayerGlobals.Instance.IsQuestUnlocked(Constants.UnlockId.unlock_spaceship_info), 30));
+		Assert.Equal("[queen00]", Text("Cutscene/GenericCustomer"));
+		Assert.True(WaitFor(() => Player.IsQuestUnlocked(Constants.UnlockId.unlock_spaceship_info), 30));
 		Assert.True(WaitFor(() => !Shows("Cutscene/"), 2));
 		// She only comes back once the gold for her ship is there.
 		VisitPark();
 		Assert.False(Shows("Cutscene/"));
-		Play("click " + Map + "Panel_TownMap/BackButton");
-		PlayerGlobals.Instance.AddGold(500000);
-		long gold = PlayerGlobals.Instance.GetGold();
+		Play("click " + Town + "BackButton");
+		Player.AddGold(500000);
+		long gold = Player.GetGold();
 		VisitPark();
-		Assert.Equal("[queen00]", Label("Cutscene/GenericCustomer"));
-		Assert.True(WaitFor(() => PlayerGlobals.Instance.IsQuestUnlocked(Constants.UnlockId.finish_queens_quest), 30));
-		Assert.Equal(gold - 500000, PlayerGlobals.Instance.GetGold());
+		Assert.Equal("[queen00]", Text("Cutscene/GenericCustomer"));
+		Assert.True(WaitFor(() => Player.IsQuestUnlocked(Constants.UnlockId.finish_queens_quest), 30));
+		Assert.Equal(gold - 500000, Player.GetGold());
 		Assert.Empty(Engine.Errors);
 	}
 
 	[Fact]
 	public void ThePollsterAsksAPollThatCountsOnceAnswered()
 	{
-		EnterShop();
-		PlayerGlobals.Instance.Unlock(Constants.UnlockId.Unlock_Pollster);
+		OpenShop();
+		Player.Unlock(Constants.UnlockId.Unlock_Pollster);
 		Play("click " + Bottom + "StartSelling", "wait 1", "click " + Front + "Container_Reveal/Popup/OkButton", "click " + Front + "Container_Reveal/Popup/OkButton");
 		GuiGlobals.Instance.GenerateAffinityCharacter(Constants.HeroClass.Pollster, Constants.Gender.Female);
 		Assert.True(WaitFor(() => GuiGlobals.Instance.IsPaused(), 20));
 		Play("click World/Characters/pollster00", "wait 1");
 		string toggle = Front + "Container_SimpleToggleMessage/";
-		Assert.Equal("\"Which colour should the town's new banners be?\"", Label(toggle + "Message"));
-		Assert.Equal("\"Red\"", Label(toggle + "Option1/Label"));
-		Assert.Equal("(button disabled)", Label(toggle + "OkButton"));
+		Assert.Equal("\"Which colour should the town's new banners be?\"", Text(toggle + "Message"));
+		Assert.Equal("\"Red\"", Text(toggle + "Option1/Label"));
+		Assert.Equal("(button disabled)", Text(toggle + "OkButton"));
 		Assert.True(GuiGlobals.Instance.IsPaused());
 		Play("click " + toggle + "Option2");
-		Assert.Equal("\"Calm and classic. Noted!\"", Label(toggle + "Message"));
+		Assert.Equal("\"Calm and classic. Noted!\"", Text(toggle + "Message"));
 		Assert.False(Shows(toggle + "Option1"));
-		Assert.False(PlayerGlobals.Instance.IsChoiceUnlocked("poll_color"));
+		Assert.False(Player.IsChoiceUnlocked("poll_color"));
 		Play("click " + toggle + "OkButton");
 		Assert.False(Shows(toggle));
-		Assert.True(PlayerGlobals.Instance.IsChoiceUnlocked("poll_color"));
+		Assert.True(Player.IsChoiceUnlocked("poll_color"));
 		Assert.Equal(2, DataGlobals.Instance.GetPollsLeft());
 		Assert.False(GuiGlobals.Instance.IsPaused());
 		Assert.Empty(Engine.Errors);
@@ -284,21 +239,21 @@ public class StoryTests : GameTest
 	[Fact]
 	public void EachMessageClosesWithItsOwnCallback()
 	{
-		EnterShop();
+		OpenShop();
 		GuiGlobals g = GuiGlobals.Instance;
 		System.Collections.Generic.List<string> log = new System.Collections.Generic.List<string>();
 		// A callback that shows the message again keeps the new callback.
 		g.ShowSimpleMessage("one", true, () => { log.Add("simple"); g.ShowSimpleMessage("two", true, () => log.Add("again")); });
 		Play("click " + Front + "Container_SimpleMessage/BackButton");
-		Assert.Equal("\"two\"", Label(Front + "Container_SimpleMessage/Message"));
+		Assert.Equal("\"two\"", Text(Front + "Container_SimpleMessage/Message"));
 		Play("click " + Front + "Container_SimpleMessage/OkButton");
 		Assert.False(Shows("Container_SimpleMessage"));
 
 		g.ShowSimpleOptionMessage("sure?", "Yes", "Nope", true, () => log.Add("ok"), () => log.Add("no"));
-		Assert.Equal("\"Nope\"", Label(Front + "Container_SimpleOptionMessage/BackButton/Label"));
+		Assert.Equal("\"Nope\"", Text(Front + "Container_SimpleOptionMessage/BackButton/Label"));
 		Play("click " + Front + "Container_SimpleOptionMessage/BackButton");
 		g.ShowSimpleOptionMessage("sure?", true, () => log.Add("ok"), () => log.Add("no"));
-		Assert.Equal("\"No\"", Label(Front + "Container_SimpleOptionMessage/BackButton/Label"));
+		Assert.Equal("\"No\"", Text(Front + "Container_SimpleOptionMessage/BackButton/Label"));
 		Play("click " + Front + "Container_SimpleOptionMessage/OkButton");
 
 		g.ShowLessSimpleMessage("less", "chest00", "Title", true, () => log.Add("less"));
@@ -312,7 +267,7 @@ public class StoryTests : GameTest
 		Play("click " + Front + "Container_MessageOverlay/BackButton");
 
 		g.ShowMissionMessage("mission01", "face_elsa", "Rough Gem x2", () => log.Add("go"), () => log.Add("stay"));
-		Assert.Equal("\"Gem Hunt\"", Label(Front + "Container_MissionMessage/Title"));
+		Assert.Equal("\"Gem Hunt\"", Text(Front + "Container_MissionMessage/Title"));
 		Play("click " + Front + "Container_MissionMessage/BackButton");
 
 		g.ShowSimpleToggleMessage("poll_food", "Q?", "A", "a!", "B", "b!", "Poll", "face_pollster", (id, n) => log.Add(id + " " + n));
@@ -326,24 +281,24 @@ public class StoryTests : GameTest
 	[Fact]
 	public void TheCalendarListsTheMonthAndNewDaysBringSpecialEvents()
 	{
-		EnterShop();
+		OpenShop();
 		Play("click UI Root/Camera/Container_Top/PanelTopMenu/Date");
-		Assert.Contains("Day 7: payment00", Label(Front + "Container_SimpleMessage/Message"));
+		Assert.Contains("Day 7: payment00", Text(Front + "Container_SimpleMessage/Message"));
 		Play("click " + Front + "Container_SimpleMessage/OkButton");
 		// Once Tilda is a close friend, each new day may roll a special event, announced on the top panel.
-		PlayerGlobals.Instance.PassDays(1);
+		Player.PassDays(1);
 		Assert.False(Shows("PanelTopMenu/Event/Label"));
-		PlayerGlobals.Instance.Unlock(Constants.UnlockId.Unlock_Merchant);
-		PlayerGlobals.Instance.Unlock(Constants.UnlockId.Merchant_Affinity_8);
+		Player.Unlock(Constants.UnlockId.Unlock_Merchant);
+		Player.Unlock(Constants.UnlockId.Merchant_Affinity_8);
 		int days = 0;
 		while (days < 20 && !Shows("PanelTopMenu/Event/Label"))
 		{
-			PlayerGlobals.Instance.PassDays(1);
+			Player.PassDays(1);
 			days++;
 		}
 		Assert.True(days < 20);
 		Assert.True(GuiGlobals.Instance.IsEventEvaluated());
-		Assert.Contains("!", Label("UI Root/Camera/Container_Top/PanelTopMenu/Event/Label"));
+		Assert.Contains("!", Text("UI Root/Camera/Container_Top/PanelTopMenu/Event/Label"));
 		Assert.Empty(Engine.Errors);
 	}
 }

@@ -1,6 +1,4 @@
 // Stand-in for NGUI's TweenAlpha: tweens the alpha of the object's widget.
-using UnityEngine;
-
 public class TweenAlpha : UITweener
 {
 	public float from = 1f;

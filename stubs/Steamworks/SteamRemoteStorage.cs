@@ -51,13 +51,6 @@ namespace Steamworks
 			return FileExists(pchFile) ? (int)new FileInfo(Path.Combine(Dir, pchFile)).Length : 0;
 		}
 
-		public static bool FileDelete(string pchFile)
-		{
-			if (!FileExists(pchFile)) return false;
-			File.Delete(Path.Combine(Dir, pchFile));
-			return true;
-		}
-
 		public static int GetFileCount()
 		{
 			return Directory.GetFiles(Dir).Length;

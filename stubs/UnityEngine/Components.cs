@@ -3,7 +3,7 @@ using System;
 
 namespace UnityEngine
 {
-	public enum TransparencySortMode { Default, Perspective, Orthographic, CustomAxis }
+	public enum TransparencySortMode { Orthographic }
 
 	public class Camera : Behaviour
 	{
@@ -54,20 +54,12 @@ namespace UnityEngine
 
 	public abstract class Renderer : Component
 	{
-		public bool enabled = true;
 		public string sortingLayerName = "Default";
 		public int sortingOrder;
 	}
 	public class TrailRenderer : Renderer { }
 
-	public class ParticleSystem : Component
-	{
-		bool _playing = true;
-		public bool isPlaying { get { return _playing; } }
-		public void Play() { _playing = true; }
-		public void Stop() { _playing = false; }
-		public void Clear() { }
-	}
+	public class ParticleSystem : Component { }
 
 	public class Texture2D : Object { }
 }

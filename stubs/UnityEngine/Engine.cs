@@ -20,7 +20,6 @@ namespace UnityEngine
 		static readonly List<GameObject> _roots = new List<GameObject>();
 		static readonly List<MonoBehaviour> _behaviours = new List<MonoBehaviour>();
 		static readonly List<Coroutine> _coroutines = new List<Coroutine>();
-		static readonly List<Invocation> _invokes = new List<Invocation>();
 		static readonly List<KeyValuePair<Object, float>> _destroys = new List<KeyValuePair<Object, float>>();
 		static readonly Dictionary<string, Action> _scenes = new Dictionary<string, Action>();
 		static readonly List<KeyValuePair<string, AsyncOperation>> _sceneOps = new List<KeyValuePair<string, AsyncOperation>>();
@@ -31,12 +30,9 @@ namespace UnityEngine
 		static string _buildingScene;
 		static string _dataPath;
 		internal static string _activeScene = "";
-		internal static readonly bool[] _mouse = new bool[3], _mousePrev = new bool[3];
 
 		/// Exceptions thrown by game code that the loop caught and logged (Unity logs them and goes on).
 		public static readonly List<Exception> Errors = new List<Exception>();
-
-		class Invocation { public MonoBehaviour owner; public string method; public float time, rate; }
 
 		#region Host API
 		/// Registers a scene: build creates its root objects; roots created while it runs belong to it.
@@ -58,8 +54,6 @@ namespace UnityEngine
 		/// Seeds UnityEngine.Random.
 		public static void Seed(int seed) { Random.InitState(seed); }
 
-		public static void SetMouseButton(int button, bool down) { _mouse[button] = down; }
-
 		/// Calls the method (any visibility, no parameter or one) on each enabled script of go, like SendMessage without a required receiver.
 		public static void Send(GameObject go, string method, object arg = null) { SendAll(go, method, arg, arg != null, true); }
 
@@ -69,7 +63,7 @@ namespace UnityEngine
 			for (int i = 0; i < frames; i++) Frame();
 		}
 
-		/// One 1/30 s frame: starts, FixedUpdate, Update, invokes, coroutines, LateUpdate, triggers, destroys, scene loads.
+		/// One 1/30 s frame: starts, FixedUpdate, Update, coroutines, triggers, destroys, scene loads.
 		public static void Frame()
 		{
 			Time.frameCount++;
@@ -85,53 +79,40 @@ namespace UnityEngine
 			}
 			Pass("FixedUpdate");
 			Pass("Update");
-			foreach (Invocation inv in _invokes.ToArray()) {
-				if (!_invokes.Contains(inv) || Time.time < inv.time) continue;
-				if (inv.rate > 0f) inv.time += inv.rate; else _invokes.Remove(inv);
-				if (Object.Alive(inv.owner)) Call(inv.owner, inv.method);
-			}
-			StepCoroutines(false);
-			Pass("LateUpdate");
+			StepCoroutines();
 			CheckTriggers();
-			StepCoroutines(true);
 
 			foreach (var d in _destroys.ToArray())
 				if (d.Value <= Time.time) { _destroys.Remove(d); DestroyNow(d.Key); }
 			foreach (var op in _sceneOps.ToArray()) {
-				if (!op.Value.allowSceneActivation) { op.Value.progress = 0.9f; continue; }
 				_sceneOps.Remove(op);
 				if (op.Value._unload) Unload(op.Key);
-				else LoadScene(op.Key, op.Value._mode);
-				op.Value.isDone = true;
-				op.Value.progress = 1f;
+				else LoadScene(op.Key);
 			}
 			_behaviours.RemoveAll(b => b._destroyed);
 			_coroutines.RemoveAll(c => c._done);
-			Array.Copy(_mouse, _mousePrev, 3);
 		}
 
 		/// Destroys every object and clears the engine's state, for a fresh game in the same process.
 		public static void Reset()
 		{
 			foreach (GameObject go in _roots.ToArray()) DestroyNow(go);
-			_roots.Clear(); _behaviours.Clear(); _coroutines.Clear(); _invokes.Clear(); _destroys.Clear();
+			_roots.Clear(); _behaviours.Clear(); _coroutines.Clear(); _destroys.Clear();
 			_scenes.Clear(); _sceneOps.Clear(); _touching.Clear(); _deferred.Clear(); Errors.Clear();
 			_deferDepth = 0; _buildingScene = null; _activeScene = "";
 			Time.Reset();
 			Screen.Reset();
 			Input.mousePosition = Vector3.zero;
-			Array.Clear(_mouse, 0, 3); Array.Clear(_mousePrev, 0, 3);
 			PlayerPrefs._store = null;
 		}
 		#endregion
 
 		#region Scenes
-		internal static void LoadScene(string name, SceneManagement.LoadSceneMode mode)
+		/// Destroys every root not kept by DontDestroyOnLoad, then builds the scene's roots.
+		internal static void LoadScene(string name)
 		{
-			if (mode == SceneManagement.LoadSceneMode.Single) {
-				foreach (GameObject go in _roots.ToArray()) if (go._scene != DontDestroyScene) DestroyNow(go);
-				_activeScene = name;
-			}
+			foreach (GameObject go in _roots.ToArray()) if (go._scene != DontDestroyScene) DestroyNow(go);
+			_activeScene = name;
 			Action build;
 			if (!_scenes.TryGetValue(name, out build)) { Debug.LogWarning("Scene '" + name + "' is not registered"); return; }
 			string outer = _buildingScene;
@@ -257,19 +238,18 @@ namespace UnityEngine
 			if (b == null || b._destroyed) return;
 			if (b._live) { b._live = false; Call(b, "OnDisable"); }
 			StopCoroutines(b, c => true);
-			CancelInvoke(b, null);
 			if (b._awoken) Call(b, "OnDestroy");
 		}
 
 		/// Instantiate: a missing template gives a new object (holding the asked component type);
 		/// a real one is deep-copied with its components' fields, references inside the copy remapped.
-		internal static Object Clone(Object original, Type type, Transform parent, bool worldStays, Vector3? pos, Quaternion? rot)
+		internal static Object Clone(Object original, Type type, Vector3? pos, Quaternion? rot)
 		{
 			GameObject src = original as GameObject ?? (original is Component ? ((Component)original).gameObject : null);
 			if (!Object.Alive(src)) {
 				bool comp = typeof(Component).IsAssignableFrom(type);
 				GameObject go = new GameObject(comp ? type.Name : "New Game Object");
-				Place(go, parent, worldStays, pos, rot);
+				Place(go, pos, rot);
 				if (!comp) return go;
 				return CanAdd(type) ? go.AddComponent(type) : null;
 			}
@@ -278,14 +258,13 @@ namespace UnityEngine
 			root.name = src.name + "(Clone)";
 			foreach (var pair in map.ToArray())
 				if (pair.Key is Component && !(pair.Key is Transform)) CopyFields((Component)pair.Key, (Component)pair.Value, map);
-			Place(root, parent, worldStays, pos, rot);
+			Place(root, pos, rot);
 			root._active = src._active;
 			RefreshTree(root);
 			return map[original];
 		}
-		static void Place(GameObject go, Transform parent, bool worldStays, Vector3? pos, Quaternion? rot)
+		static void Place(GameObject go, Vector3? pos, Quaternion? rot)
 		{
-			if (parent != null) go.transform.SetParent(parent, worldStays);
 			if (pos.HasValue) go.transform.position = pos.Value;
 			if (rot.HasValue) go.transform.rotation = rot.Value;
 		}
@@ -394,15 +373,15 @@ namespace UnityEngine
 		}
 		#endregion
 
-		#region Coroutines and Invoke
-		internal static Coroutine StartCoroutine(MonoBehaviour owner, IEnumerator routine, string method)
+		#region Coroutines
+		internal static Coroutine StartCoroutine(MonoBehaviour owner, IEnumerator routine)
 		{
 			if (routine == null) return null;
 			if (!owner.gameObject.activeInHierarchy) {
 				Debug.LogWarning("Coroutine couldn't be started because the game object '" + owner.name + "' is inactive!");
 				return null;
 			}
-			Coroutine c = new Coroutine { _owner = owner, _routine = routine, _method = method };
+			Coroutine c = new Coroutine { _owner = owner, _routine = routine };
 			_coroutines.Add(c);
 			Advance(c);
 			return c;
@@ -417,8 +396,7 @@ namespace UnityEngine
 			} catch (Exception e) { c._done = true; Fail(e); return; }
 			object y = c._routine.Current;
 			if (y is WaitForSeconds) { c._wait = y; c._until = Time.time + ((WaitForSeconds)y)._seconds; }
-			else if (y is IEnumerator) c._wait = StartCoroutine(c._owner, (IEnumerator)y, null);
-			else if (y is Coroutine || y is AsyncOperation || y is WaitForEndOfFrame) c._wait = y;
+			else if (y is IEnumerator) c._wait = StartCoroutine(c._owner, (IEnumerator)y);
 		}
 
 		static bool Ready(Coroutine c)
@@ -426,36 +404,21 @@ namespace UnityEngine
 			object w = c._wait;
 			if (w is WaitForSeconds) return Time.time >= c._until;
 			if (w is Coroutine) return ((Coroutine)w)._done;
-			if (w is AsyncOperation) return ((AsyncOperation)w).isDone;
 			return c._frame != Time.frameCount;
 		}
 
-		static void StepCoroutines(bool endOfFrame)
+		static void StepCoroutines()
 		{
 			foreach (Coroutine c in _coroutines.ToArray()) {
 				if (c._done) continue;
 				if (!Object.Alive(c._owner) || !c._owner.gameObject.activeInHierarchy) { c._done = true; continue; }
-				if ((c._wait is WaitForEndOfFrame) != endOfFrame || !Ready(c)) continue;
-				Advance(c);
+				if (Ready(c)) Advance(c);
 			}
 		}
 
 		internal static void StopCoroutines(MonoBehaviour owner, Func<Coroutine, bool> which)
 		{
 			foreach (Coroutine c in _coroutines) if (c._owner == (object)owner && which(c)) c._done = true;
-		}
-
-		internal static void AddInvoke(MonoBehaviour owner, string method, float delay, float rate)
-		{
-			_invokes.Add(new Invocation { owner = owner, method = method, time = Time.time + delay, rate = rate });
-		}
-		internal static void CancelInvoke(MonoBehaviour owner, string method)
-		{
-			_invokes.RemoveAll(i => i.owner == (object)owner && (method == null || i.method == method));
-		}
-		internal static bool IsInvoking(MonoBehaviour owner, string method)
-		{
-			return _invokes.Any(i => i.owner == (object)owner && (method == null || i.method == method));
 		}
 		#endregion
 

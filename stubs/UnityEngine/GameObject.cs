@@ -45,8 +45,6 @@ namespace UnityEngine
 			Engine.RefreshTree(this);
 		}
 
-		public bool CompareTag(string t) { return tag == t; }
-
 		#region Components
 		public T AddComponent<T>() where T : Component { return (T)AddComponent(typeof(T)); }
 		public Component AddComponent(Type type)
@@ -76,27 +74,9 @@ namespace UnityEngine
 			foreach (Component c in _components) if (c is T) list.Add((T)(object)c);
 			return list.ToArray();
 		}
-		public T GetComponentInChildren<T>() { return GetComponentInChildren<T>(false); }
-		public T GetComponentInChildren<T>(bool includeInactive)
-		{
-			T[] all = GetComponentsInChildren<T>(includeInactive);
-			return all.Length > 0 ? all[0] : default(T);
-		}
-		public T[] GetComponentsInChildren<T>() { return GetComponentsInChildren<T>(false); }
-		public T[] GetComponentsInChildren<T>(bool includeInactive)
-		{
-			List<T> list = new List<T>();
-			foreach (GameObject go in Engine.Subtree(this))
-				if (includeInactive || go.activeInHierarchy)
-					foreach (Component c in go._components) if (c is T) list.Add((T)(object)c);
-			return list.ToArray();
-		}
 		#endregion
 
-		public void SendMessage(string methodName) { Engine.SendAll(this, methodName, null, false, false); }
-		public void SendMessage(string methodName, object value) { Engine.SendAll(this, methodName, value, true, false); }
 		public void SendMessage(string methodName, object value, SendMessageOptions options) { Engine.SendAll(this, methodName, value, true, false); }
-		public void SendMessage(string methodName, SendMessageOptions options) { Engine.SendAll(this, methodName, null, false, false); }
 
 		/// "/A/B" starts at a root; "A/B" takes the first object named A anywhere. Missing objects along the path are created.
 		public static GameObject Find(string name)
@@ -108,18 +88,6 @@ namespace UnityEngine
 				if (go.name == parts[0] && (!rooted || go._transform._parent == null)) { first = go; break; }
 			if (first == null) first = new GameObject(parts[0]);
 			return parts.Length > 1 ? first._transform.Find(parts[1]).gameObject : first;
-		}
-		public static GameObject FindWithTag(string tag) { return FindGameObjectWithTag(tag); }
-		public static GameObject FindGameObjectWithTag(string tag)
-		{
-			foreach (GameObject go in Engine.AllObjects(false)) if (go.tag == tag) return go;
-			return null;
-		}
-		public static GameObject[] FindGameObjectsWithTag(string tag)
-		{
-			List<GameObject> list = new List<GameObject>();
-			foreach (GameObject go in Engine.AllObjects(false)) if (go.tag == tag) list.Add(go);
-			return list.ToArray();
 		}
 	}
 }

@@ -1,5 +1,4 @@
 // Stands in for UnityEngine.Object: names, destruction (== null afterwards), Instantiate, scene survival, look-ups.
-using System;
 using System.Collections.Generic;
 
 namespace UnityEngine
@@ -12,13 +11,11 @@ namespace UnityEngine
 		string _name = "";
 
 		public virtual string name { get { return _name; } set { _name = value; } }
-		public int GetInstanceID() { return _id; }
 		public override string ToString() { return name + " (" + GetType().Name + ")"; }
 		public override bool Equals(object o) { return o == null ? !Alive(this) : ReferenceEquals(this, o); }
 		public override int GetHashCode() { return _id; }
 
 		internal static bool Alive(Object o) { return !ReferenceEquals(o, null) && !o._destroyed; }
-		public static implicit operator bool(Object o) { return Alive(o); }
 		public static bool operator ==(Object a, Object b)
 		{
 			// A destroyed object equals null, but two destroyed objects stay distinct (as Unity compares ids).
@@ -31,7 +28,6 @@ namespace UnityEngine
 		public static void Destroy(Object obj) { Engine.ScheduleDestroy(obj, 0f); }
 		public static void Destroy(Object obj, float t) { Engine.ScheduleDestroy(obj, t); }
 		public static void DestroyImmediate(Object obj) { Engine.DestroyNow(obj); }
-		public static void DestroyImmediate(Object obj, bool allowDestroyingAssets) { Engine.DestroyNow(obj); }
 		public static void DontDestroyOnLoad(Object target)
 		{
 			GameObject go = target as GameObject ?? (target is Component ? ((Component)target).gameObject : null);
@@ -39,26 +35,10 @@ namespace UnityEngine
 		}
 
 		#region Instantiate
-		public static Object Instantiate(Object original) { return Engine.Clone(original, typeof(GameObject), null, false, null, null); }
-		public static Object Instantiate(Object original, Transform parent) { return Engine.Clone(original, typeof(GameObject), parent, false, null, null); }
-		public static Object Instantiate(Object original, Transform parent, bool worldPositionStays) { return Engine.Clone(original, typeof(GameObject), parent, worldPositionStays, null, null); }
-		public static Object Instantiate(Object original, Vector3 position, Quaternion rotation) { return Engine.Clone(original, typeof(GameObject), null, true, position, rotation); }
-		public static Object Instantiate(Object original, Vector3 position, Quaternion rotation, Transform parent) { return Engine.Clone(original, typeof(GameObject), parent, true, position, rotation); }
-		public static T Instantiate<T>(T original) where T : Object { return (T)Engine.Clone(original, typeof(T), null, false, null, null); }
-		public static T Instantiate<T>(T original, Transform parent) where T : Object { return (T)Engine.Clone(original, typeof(T), parent, false, null, null); }
-		public static T Instantiate<T>(T original, Transform parent, bool worldPositionStays) where T : Object { return (T)Engine.Clone(original, typeof(T), parent, worldPositionStays, null, null); }
-		public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object { return (T)Engine.Clone(original, typeof(T), null, true, position, rotation); }
-		public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation, Transform parent) where T : Object { return (T)Engine.Clone(original, typeof(T), parent, true, position, rotation); }
+		public static T Instantiate<T>(T original) where T : Object { return (T)Engine.Clone(original, typeof(T), null, null); }
+		public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object { return (T)Engine.Clone(original, typeof(T), position, rotation); }
 		#endregion
 
-		public static T FindObjectOfType<T>() where T : Object { return (T)FindObjectOfType(typeof(T)); }
-		public static Object FindObjectOfType(Type type)
-		{
-			foreach (GameObject go in Engine.AllObjects(false))
-				foreach (Component c in go._components)
-					if (type.IsInstanceOfType(c)) return c;
-			return null;
-		}
 		public static T[] FindObjectsOfType<T>() where T : Object
 		{
 			List<T> list = new List<T>();
@@ -69,5 +49,5 @@ namespace UnityEngine
 		}
 	}
 
-	public enum SendMessageOptions { RequireReceiver, DontRequireReceiver }
+	public enum SendMessageOptions { DontRequireReceiver }
 }

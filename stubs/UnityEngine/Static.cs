@@ -1,4 +1,4 @@
-// Stands in for UnityEngine's static services: Time, Random, Debug, Application, Screen, Cursor, Input, PlayerPrefs, Resources.
+// Stands in for UnityEngine's static services: Time, Random, Debug, Application, Screen, Cursor, Input, PlayerPrefs.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -38,15 +38,12 @@ namespace UnityEngine
 	public static class Debug
 	{
 		public static void Log(object message) { Console.Error.WriteLine(message); }
-		public static void Log(object message, Object context) { Log(message); }
 		public static void LogWarning(object message) { Console.Error.WriteLine("Warning: " + message); }
-		public static void LogWarning(object message, Object context) { LogWarning(message); }
 		public static void LogError(object message) { Console.Error.WriteLine("Error: " + message); }
-		public static void LogError(object message, Object context) { LogError(message); }
 		public static void LogException(Exception exception) { Console.Error.WriteLine("Exception: " + exception); }
 	}
 
-	public enum ThreadPriority { Low = 0, BelowNormal = 1, Normal = 2, High = 4 }
+	public enum ThreadPriority { High }
 
 	public static class Application
 	{
@@ -54,7 +51,7 @@ namespace UnityEngine
 		public static int targetFrameRate { get; set; } = 30;
 		public static bool runInBackground { get; set; }
 		public static string version { get { return "1.0"; } }
-		public static ThreadPriority backgroundLoadingPriority { get; set; } = ThreadPriority.BelowNormal;
+		public static ThreadPriority backgroundLoadingPriority { get; set; }
 	}
 
 	public struct Resolution
@@ -79,26 +76,18 @@ namespace UnityEngine
 		}
 	}
 
-	public enum CursorMode { Auto, ForceSoftware }
+	public enum CursorMode { Auto }
 
 	public static class Cursor
 	{
 		public static void SetCursor(Texture2D texture, Vector2 hotspot, CursorMode cursorMode) { }
 	}
 
-	public enum KeyCode { None = 0, Escape = 27 }
-
-	/// What the host sets: the mouse position and buttons (Engine.SetMouseButton); no keys or axes are pressed.
+	/// What the host sets: the mouse position; no axes are pressed.
 	public static class Input
 	{
 		public static Vector3 mousePosition { get; set; }
 		public static float GetAxis(string axisName) { return 0f; }
-		public static bool GetKey(KeyCode key) { return false; }
-		public static bool GetKeyDown(KeyCode key) { return false; }
-		public static bool GetKeyUp(KeyCode key) { return false; }
-		public static bool GetMouseButton(int button) { return Engine._mouse[button]; }
-		public static bool GetMouseButtonDown(int button) { return Engine._mouse[button] && !Engine._mousePrev[button]; }
-		public static bool GetMouseButtonUp(int button) { return !Engine._mouse[button] && Engine._mousePrev[button]; }
 	}
 
 	/// A real key store: PlayerPrefs.json in Application.dataPath, written on every change.
@@ -107,7 +96,6 @@ namespace UnityEngine
 		internal class Store
 		{
 			public Dictionary<string, int> ints = new Dictionary<string, int>();
-			public Dictionary<string, float> floats = new Dictionary<string, float>();
 			public Dictionary<string, string> strings = new Dictionary<string, string>();
 		}
 		internal static Store _store;
@@ -119,52 +107,14 @@ namespace UnityEngine
 				return _store;
 			}
 		}
-		static void Remove(string key) { S.ints.Remove(key); S.floats.Remove(key); S.strings.Remove(key); }
-
-		public static void SetInt(string key, int value) { Remove(key); S.ints[key] = value; Save(); }
-		public static void SetFloat(string key, float value) { Remove(key); S.floats[key] = value; Save(); }
-		public static void SetString(string key, string value) { Remove(key); S.strings[key] = value; Save(); }
+		public static void SetInt(string key, int value) { S.strings.Remove(key); S.ints[key] = value; Save(); }
+		public static void SetString(string key, string value) { S.ints.Remove(key); S.strings[key] = value; Save(); }
 		public static int GetInt(string key) { return GetInt(key, 0); }
 		public static int GetInt(string key, int defaultValue) { int v; return S.ints.TryGetValue(key, out v) ? v : defaultValue; }
-		public static float GetFloat(string key) { return GetFloat(key, 0f); }
-		public static float GetFloat(string key, float defaultValue) { float v; return S.floats.TryGetValue(key, out v) ? v : defaultValue; }
-		public static string GetString(string key) { return GetString(key, ""); }
-		public static string GetString(string key, string defaultValue) { string v; return S.strings.TryGetValue(key, out v) ? v : defaultValue; }
-		public static bool HasKey(string key) { return S.ints.ContainsKey(key) || S.floats.ContainsKey(key) || S.strings.ContainsKey(key); }
-		public static void DeleteKey(string key) { Remove(key); Save(); }
-		public static void DeleteAll() { _store = new Store(); Save(); }
+		public static bool HasKey(string key) { return S.ints.ContainsKey(key) || S.strings.ContainsKey(key); }
 		public static void Save() { File.WriteAllText(FilePath, JsonConvert.SerializeObject(S, Formatting.Indented)); }
 	}
 
-	public class TextAsset : Object
-	{
-		readonly string _text;
-		public TextAsset() : this("") { }
-		public TextAsset(string text) { _text = text; }
-		public string text { get { return _text; } }
-		public byte[] bytes { get { return System.Text.Encoding.UTF8.GetBytes(_text); } }
-		public override string ToString() { return _text; }
-	}
-
-	/// Reads the copy of src/Resources beside the built assembly; only text assets exist (a prefab loads as null).
-	public static class Resources
-	{
-		public static Object Load(string path) { return Load(path, typeof(Object)); }
-		public static T Load<T>(string path) where T : Object { return Load(path, typeof(T)) as T; }
-		public static Object Load(string path, Type systemTypeInstance)
-		{
-			if (!systemTypeInstance.IsAssignableFrom(typeof(TextAsset))) return null;
-			string basePath = Path.Combine(AppContext.BaseDirectory, "Resources", path);
-			foreach (string ext in new[] { "", ".json", ".txt" })
-				if (File.Exists(basePath + ext)) return new TextAsset(File.ReadAllText(basePath + ext)) { name = Path.GetFileName(path) };
-			return null;
-		}
-	}
-
-	public class UnityException : Exception
-	{
-		public UnityException() { }
-		public UnityException(string message) : base(message) { }
-		public UnityException(string message, Exception innerException) : base(message, innerException) { }
-	}
+	/// Caught by the game's file code; nothing here throws it.
+	public class UnityException : Exception { }
 }

@@ -18,7 +18,7 @@ namespace UnityEngine
 		public Vector3 localPosition { get { return _localPosition; } set { _localPosition = value; } }
 		public Quaternion localRotation { get { return _localRotation; } set { _localRotation = value; } }
 		public Vector3 localScale { get { return _localScale; } set { _localScale = value; } }
-		public Vector3 localEulerAngles { get { return _localRotation.eulerAngles; } set { _localRotation = Quaternion.Euler(value); } }
+		public Vector3 localEulerAngles { set { _localRotation = Quaternion.Euler(value); } }
 		public Vector3 position {
 			get { return _parent == null ? _localPosition : _parent.TransformPoint(_localPosition); }
 			set { _localPosition = _parent == null ? value : _parent.InverseTransformPoint(value); }
@@ -27,10 +27,8 @@ namespace UnityEngine
 			get { return _parent == null ? _localRotation : _parent.rotation * _localRotation; }
 			set { _localRotation = _parent == null ? value : Quaternion.Inverse(_parent.rotation) * value; }
 		}
-		public Vector3 eulerAngles { get { return rotation.eulerAngles; } set { rotation = Quaternion.Euler(value); } }
+		public Vector3 eulerAngles { set { rotation = Quaternion.Euler(value); } }
 		public Vector3 lossyScale { get { return _parent == null ? _localScale : Vector3.Scale(_parent.lossyScale, _localScale); } }
-		public Vector3 up { get { return rotation * Vector3.up; } }
-		public Vector3 right { get { return rotation * Vector3.right; } }
 
 		public Vector3 TransformPoint(Vector3 p)
 		{
@@ -57,7 +55,6 @@ namespace UnityEngine
 		public Transform GetChild(int index) { return _children[index]; }
 		public bool IsChildOf(Transform p) { for (Transform t = this; t != null; t = t._parent) if (t == p) return true; return false; }
 
-		public void SetParent(Transform p) { SetParent(p, true); }
 		public void SetParent(Transform p, bool worldPositionStays)
 		{
 			if (ReferenceEquals(p, _parent) || (p != null && p.IsChildOf(this))) return;
@@ -75,7 +72,6 @@ namespace UnityEngine
 			}
 			Engine.RefreshTree(_gameObject);
 		}
-		public void DetachChildren() { foreach (Transform c in _children.ToArray()) c.SetParent(null, true); }
 
 		/// Child at a "A/B" path; objects missing along the path are created (the scene would have held them).
 		public Transform Find(string path)

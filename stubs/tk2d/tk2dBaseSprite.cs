@@ -1,10 +1,9 @@
-// Stand-in for 2D Toolkit's tk2dBaseSprite: keeps the sprite (id and name), collection, colour
-// and scale; nothing is drawn.
+// Stand-in for 2D Toolkit's tk2dBaseSprite: keeps the sprite (id and name), colour and scale;
+// nothing is drawn.
 using UnityEngine;
 
 public abstract class tk2dBaseSprite : MonoBehaviour
 {
-	public tk2dSpriteCollectionData Collection;
 	public Color color = Color.white;
 	public Vector3 scale = Vector3.one;
 
@@ -35,9 +34,9 @@ public abstract class tk2dBaseSprite : MonoBehaviour
 		spriteId = tk2dSpriteCollectionData.IdOf(spriteName);
 	}
 
+	// There is one shared table of names, so the collection changes nothing.
 	public void SetSprite(tk2dSpriteCollectionData newCollection, string spriteName)
 	{
-		if (newCollection != null) Collection = newCollection;
 		SetSprite(spriteName);
 	}
 

@@ -1,5 +1,4 @@
-// Stand-in for 2D Toolkit's tk2dSpriteAnimationClip: only the clip's name.
+// Stand-in for 2D Toolkit's tk2dSpriteAnimationClip: a clip without frames.
 public class tk2dSpriteAnimationClip
 {
-	public string name;
 }

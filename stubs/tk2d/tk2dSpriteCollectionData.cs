@@ -8,11 +8,6 @@ public class tk2dSpriteCollectionData : MonoBehaviour
 	private static readonly Dictionary<string, int> _ids = new Dictionary<string, int>();
 	private static readonly List<string> _names = new List<string>();
 
-	public int GetSpriteIdByName(string name)
-	{
-		return IdOf(name);
-	}
-
 	internal static int IdOf(string name)
 	{
 		if (name == null) return -1;

@@ -6,8 +6,6 @@ public class tk2dTextMesh : MonoBehaviour
 	public string text = string.Empty;
 	public Color color = Color.white;
 
-	public void Commit() { }
-
 	// Taken as 8 by 16 units a character, for the longest line.
 	public Bounds GetEstimatedMeshBoundsForString(string str)
 	{

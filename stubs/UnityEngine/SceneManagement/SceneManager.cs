@@ -1,24 +1,16 @@
 // Stands in for UnityEngine.SceneManagement: scenes are the host's registered builders (Engine.RegisterScene).
 namespace UnityEngine.SceneManagement
 {
-	public enum LoadSceneMode { Single, Additive }
-
-	public struct Scene
-	{
-		public string name { get; internal set; }
-		public bool isLoaded { get { return name != null; } }
-	}
+	public enum LoadSceneMode { Single }
 
 	public static class SceneManager
 	{
-		/// Single: destroys every root not kept by DontDestroyOnLoad, then builds the scene's roots; Additive keeps them.
-		public static void LoadScene(string sceneName) { Engine.LoadScene(sceneName, LoadSceneMode.Single); }
-		public static void LoadScene(string sceneName, LoadSceneMode mode) { Engine.LoadScene(sceneName, mode); }
+		public static void LoadScene(string sceneName) { Engine.LoadScene(sceneName); }
+		public static void LoadScene(string sceneName, LoadSceneMode mode) { Engine.LoadScene(sceneName); }
 		/// Done at the end of the frame.
-		public static AsyncOperation LoadSceneAsync(string sceneName) { return LoadSceneAsync(sceneName, LoadSceneMode.Single); }
 		public static AsyncOperation LoadSceneAsync(string sceneName, LoadSceneMode mode)
 		{
-			AsyncOperation op = new AsyncOperation { _mode = mode };
+			AsyncOperation op = new AsyncOperation();
 			Engine.QueueSceneOp(sceneName, op);
 			return op;
 		}
@@ -29,7 +21,6 @@ namespace UnityEngine.SceneManagement
 			Engine.QueueSceneOp(sceneName, op);
 			return op;
 		}
-		public static Scene GetActiveScene() { return new Scene { name = Engine._activeScene }; }
 	}
 }
 
@@ -37,11 +28,6 @@ namespace UnityEngine
 {
 	public class AsyncOperation : YieldInstruction
 	{
-		internal SceneManagement.LoadSceneMode _mode;
 		internal bool _unload;
-		public bool isDone { get; internal set; }
-		public float progress { get; internal set; }
-		public bool allowSceneActivation { get; set; } = true;
-		public int priority { get; set; }
 	}
 }
