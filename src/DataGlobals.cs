@@ -7,7 +7,7 @@ using JsonFx.Json;
 
 /**
  *  DataGlobals Class
- *  - Loads the game data (Resources/Data/*.json beside the build) and hands it out by id.
+ *  - Loads the game data (Resources/Data/*.json) and hands it out by id.
  *  Most files map an id to a row of fields; lists inside a field are ';'-separated and tables
  *  are "key:value" pairs (see HelperGlobals.ParseList and ParseStringIntTable).
  **/
@@ -696,7 +696,7 @@ public class DataGlobals
 	#region Private Methods
 	private T _Load<T>(string file)
 	{
-		return JsonReader.Deserialize<T>(File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "Resources", "Data", file)));
+		return JsonReader.Deserialize<T>(Resources.Load<TextAsset>("Data/" + Path.GetFileNameWithoutExtension(file)).text);
 	}
 
 	private Dictionary<string, Dictionary<string, string>> _LoadRows(string file)

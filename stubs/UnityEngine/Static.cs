@@ -1,4 +1,5 @@
-// Stands in for UnityEngine's static services: Time, Random, Debug, Application, Screen, Cursor, Input, PlayerPrefs.
+// Stands in for UnityEngine's static services: Time, Random, Debug, Application, Screen, Cursor, Input, PlayerPrefs,
+// Resources.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -117,4 +118,21 @@ namespace UnityEngine
 
 	/// Caught by the game's file code; nothing here throws it.
 	public class UnityException : Exception { }
+
+	/// Reads the copy of src/Resources beside the built assembly.
+	public static class Resources
+	{
+		public static T Load<T>(string path) where T : Object
+		{
+			string file = Path.Combine(AppContext.BaseDirectory, "Resources", path + ".json");
+			return File.Exists(file) ? new TextAsset(File.ReadAllText(file)) as T : null;
+		}
+	}
+
+	public class TextAsset : Object
+	{
+		public readonly string text;
+
+		public TextAsset(string text) { this.text = text; }
+	}
 }

@@ -1,4 +1,5 @@
-// Stand-in for 2D Toolkit's tk2dSpriteAnimationClip: a clip without frames.
+// Stand-in for 2D Toolkit's tk2dSpriteAnimationClip: a named clip without frames.
 public class tk2dSpriteAnimationClip
 {
+	public string name;
 }
