@@ -2,8 +2,9 @@ using UnityEngine;
 using System.Collections.Generic;
 
 /// <summary>
-/// Fills the bulk bin from storage: a stored entry moves one into the bin, a bin entry moves one
-/// back. The adjust pane sets the share of an item's price that the bin sells it for.
+/// Fills the bulk bin from storage: a stored entry asks how many move into the bin (the input
+/// window), a bin entry how many go back (the simple window, all by default). The adjust pane sets
+/// the share of an item's price that the bin sells it for, by tens or typed as a percent.
 /// </summary>
 public class ContainerBulkBinInventory : BaseWindow
 {
@@ -13,6 +14,8 @@ public class ContainerBulkBinInventory : BaseWindow
 	private UIGrid _binGrid;
 	private GameObject _adjustPane;
 	private UILabel _percentLabel;
+	private SimpleInputWindow _input;
+	private SimpleWindow _returnWindow;
 
 	public override void _OnAwake()
 	{
@@ -22,7 +25,11 @@ public class ContainerBulkBinInventory : BaseWindow
 		_percentLabel = _adjustPane.transform.Find("Percent").GetComponent<UILabel>();
 		_AddButton("Adjust/LowerButton", "-10%", _OnLower);
 		_AddButton("Adjust/RaiseButton", "+10%", _OnRaise);
+		_AddButton("Adjust/SetButton", "Set %", _OnSetPercent);
 		_AddButton("ReturnButton", "Return all", _OnReturnAll);
+		_input = transform.Find("SimpleInputWindow").GetComponent<SimpleInputWindow>();
+		_returnWindow = transform.Find("SimpleWindow").GetComponent<SimpleWindow>();
+		_returnWindow.SetBackCallback(_OnReturnCount);
 		base._OnAwake();
 	}
 
@@ -67,15 +74,35 @@ public class ContainerBulkBinInventory : BaseWindow
 
 	private void _OnStoredClick(string id, int level, float dur)
 	{
-		PlayerGlobals.Instance.AddBinItems(id, 1);
+		_input.SetBackCallback(_OnQuantity);
+		_input.SetSource(id);
+		_input.Open();
+	}
+
+	private void _OnQuantity(string id, int n)
+	{
+		PlayerGlobals.Instance.AddBinItems(id, n);
 		_Refresh();
 	}
 
 	private void _OnBinClick(string id, int level, float dur)
 	{
-		if (PlayerGlobals.Instance.DoesBinItemStillExist(id) && PlayerGlobals.Instance.RemoveBinItems(id, 1))
+		_returnWindow.SetItemAndSource(id, "bin");
+		_returnWindow.Open();
+		_returnWindow.transform.Find("Label").GetComponent<UILabel>().text = PlayerGlobals.Instance.GetBulkBinItemQuantity(id).ToString();
+	}
+
+	/// <summary>
+	/// Moves the typed count (at most what the bin holds) back to storage.
+	/// </summary>
+	private void _OnReturnCount(string text, string id, string source)
+	{
+		int n;
+		if (int.TryParse(text, out n) && n > 0 && PlayerGlobals.Instance.DoesBinItemStillExist(id))
 		{
-			PlayerGlobals.Instance.AddItemToStorage(id, 1);
+			n = Mathf.Min(n, PlayerGlobals.Instance.GetBulkBinItemQuantity(id));
+			PlayerGlobals.Instance.RemoveBinItems(id, n);
+			PlayerGlobals.Instance.AddItemToStorage(id, n);
 		}
 		_Refresh();
 	}
@@ -84,6 +111,19 @@ public class ContainerBulkBinInventory : BaseWindow
 	{
 		PlayerGlobals.Instance.ReturnAllBinItems();
 		_Refresh();
+	}
+
+	private void _OnSetPercent()
+	{
+		_input.SetBackCallback(_OnPercent);
+		_input.Open();
+		_input.SetInputValue(Mathf.RoundToInt(PlayerGlobals.Instance.GetBinSellPercent() * 100) + " %");
+	}
+
+	private void _OnPercent(string id, int percent)
+	{
+		PlayerGlobals.Instance.SetBinSellPercentBy(percent / 100f - PlayerGlobals.Instance.GetBinSellPercent());
+		ShowAdjust(true);
 	}
 
 	private void _OnLower()

@@ -108,6 +108,8 @@ public class CustomerCharacterObject : CharacterObject
 	private IEnumerator _Shop()
 	{
 		ShelfItemObject item = _ChooseItem();
+		if (item == null && _BuyFromBin())
+			yield break;
 		if (item == null)
 		{
 			ShowText("Nothing for me here...", 2f);
@@ -150,6 +152,25 @@ public class CustomerCharacterObject : CharacterObject
 		while (_isWaitingToPay)
 			yield return null;
 		yield return _Wait(1f);
+	}
+
+	/// <summary>
+	/// With nothing on the shelves for it, the customer takes one item from the open bulk bin at
+	/// the bin's share of its price; false when the bin is closed or empty.
+	/// </summary>
+	private bool _BuyFromBin()
+	{
+		string id = PlayerGlobals.Instance.IsBulkBinOn() ? PlayerGlobals.Instance.GetRandomBinItem() : null;
+		if (id == null)
+			return false;
+		EquipmentData data = DataGlobals.Instance.GetEquipmentById(id);
+		int price = Mathf.RoundToInt(data.GetCost() * PlayerGlobals.Instance.GetBinSellPercent());
+		PlayerGlobals.Instance.RemoveBinItems(id, 1);
+		PlayerGlobals.Instance.AddSessionItem(data.name, price);
+		PlayerGlobals.Instance.AddGold(price);
+		GuiGlobals.Instance.AnimateBin(string.Format("+{0}G", price));
+		ShowEmotion(Constants.Emotions.Happy);
+		return true;
 	}
 
 	/// <summary>

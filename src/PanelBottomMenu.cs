@@ -162,6 +162,7 @@ public class PanelBottomMenu : BaseWindow
 	private void _OnWorldMapClick()
 	{
 		_worldMapArrow.SetActive(false);
+		GuiGlobals.Instance.ShowMessageOverlay(string.Empty, false);
 		string msg = GuiGlobals.Instance.IsSetupMode() ? "Leave your shop for the World Map?" : "Close your shop early? The day will end.";
 		GuiGlobals.Instance.ShowSimpleOptionMessage(msg, true, GuiGlobals.Instance.KillShopScene, null);
 	}

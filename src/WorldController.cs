@@ -2106,6 +2106,9 @@ public class WorldController : MonoBehaviour
 			PlayerGlobals.Instance.AddGold(totalPrice);
 			PlayerGlobals.Instance.AddItemSold(equipmentId, heroClass);
 			PlayerGlobals.Instance.SubtractItemFromDisplay(item);
+			// The first time the shelves sell out, the player is shown how to end the day early.
+			if (PlayerGlobals.Instance.GetDisplayItemQuantity() == 0 && PlayerGlobals.Instance.CompleteTutorial("end_early"))
+				GuiGlobals.Instance.ShowEndEarlyTutorial();
 			GuiGlobals.Instance.PlaySoundEffect(Constants.SoundEffect.KACHING);
 			GuiGlobals.Instance.PlayParticleEffectOneShot(Constants.ParticleEffect.SoldEffect, item.transform, new Vector3(10.0f, 0.0f, 0.0f));
 			// Items priced below 100% make the customer show the bargain emotion.

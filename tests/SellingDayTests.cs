@@ -72,6 +72,22 @@ public class SellingDayTests : GameTest
 		Assert.Empty(Engine.Errors);
 	}
 
+	/// <summary>Customers take from the open bulk bin at its share of the price.</summary>
+	[Fact]
+	public void CustomersBuyFromTheOpenBulkBin()
+	{
+		OpenShop(Constants.UnlockId.Unlock_Bulk_Bin);
+		BuildAndStock();
+		Player.AddItemToStorage("potion00", 5);
+		Assert.True(Player.AddBinItems("potion00", 5));
+		StartSelling();
+		Play("wait 64");
+		Assert.True(Player.GetBulkBinItemQuantity("potion00") < 5, "nobody bought from the bin");
+		int price = Mathf.RoundToInt(DataGlobals.Instance.GetEquipmentById("potion00").GetCost() * 0.5f);
+		Assert.Contains(string.Format("{0}[-] sold for [86ACBF]{1:n0}[-]", DataGlobals.Instance.GetEquipmentById("potion00").name, price), Text(DayEnd + "Panel_DayEndScrollview/Text"));
+		Assert.Empty(Engine.Errors);
+	}
+
 	[Fact]
 	public void ACropPlantedAndWateredGrowsOverTwoDaysAndIsHarvestedIntoStorage()
 	{

@@ -287,18 +287,28 @@ public class ShopTests : GameTest
 		Play("click World/New Game Object/BulkBin");
 		Assert.True(Shows("Container_BulkBinMenu/EmptyButton: (button disabled)"));
 		Play("click UI Root/Overlay_Panel/Container_BulkBinMenu/FillButton");
-		Play("click " + inventory + "Panel_StorageScrollview/Grid/potion00", "click " + inventory + "Panel_StorageScrollview/Grid/potion00");
+		// a stored entry asks how many go into the bin; a bin entry how many go back (at most all)
+		Play("click " + inventory + "Panel_StorageScrollview/Grid/potion00", "type " + inventory + "SimpleInputWindow/Label 2",
+			"click " + inventory + "SimpleInputWindow/BackButton");
 		Assert.True(Shows(inventory + "Panel_BinScrollview/Grid/potion00/Qty: \"x2\""));
 		Assert.Equal(1, Player.GetStoredItemQuantity("potion00"));
 		Play("click " + inventory + "Panel_BinScrollview/Grid/potion00");
+		Assert.Equal("\"2\"", Text(inventory + "SimpleWindow/Label"));
+		Play("type " + inventory + "SimpleWindow/Label 5", "click " + inventory + "SimpleWindow/BackButton");
+		Assert.True(Player.IsBulkBinEmpty());
+		Assert.Equal(3, Player.GetStoredItemQuantity("potion00"));
+		Play("click " + inventory + "Panel_StorageScrollview/Grid/potion00", "click " + inventory + "SimpleInputWindow/BackButton");
 		Assert.Equal(1, Player.GetBulkBinItemQuantity("potion00"));
-		Assert.Equal(2, Player.GetStoredItemQuantity("potion00"));
 		// no more than storage holds
 		Assert.False(Player.AddBinItems("potion00", 3));
 
 		Play("click " + inventory + "BackButton", "click World/New Game Object/BulkBin", "click UI Root/Overlay_Panel/Container_BulkBinMenu/AdjustButton",
 			"click " + inventory + "Adjust/RaiseButton");
 		Assert.True(Shows(inventory + "Adjust/Percent: \"Bin items sell for 60% of their price\""));
+		Play("click " + inventory + "Adjust/SetButton");
+		Assert.Equal("\"60 %\"", Text(inventory + "SimpleInputWindow/Label"));
+		Play("type " + inventory + "SimpleInputWindow/Label 30 %", "click " + inventory + "SimpleInputWindow/BackButton");
+		Assert.True(Shows(inventory + "Adjust/Percent: \"Bin items sell for 30% of their price\""));
 
 		Play("click " + inventory + "BackButton", "click World/New Game Object/BulkBin", "click UI Root/Overlay_Panel/Container_BulkBinMenu/EmptyButton");
 		Assert.True(Player.IsBulkBinEmpty());
