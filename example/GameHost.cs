@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Globalization;
 using System.IO;
 using System.Linq;
+using System.Text.RegularExpressions;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 
@@ -320,7 +321,7 @@ public class GameHost
 			}
 			level = found.Cast<Transform>();
 		}
-		return found == null ? null : found.gameObject;
+		return found.gameObject;
 	}
 
 	/// <summary>
@@ -398,10 +399,11 @@ public class GameHost
 		return folded;
 	}
 
+	private static readonly Regex _Numbered = new Regex("#[0-9]+: ");
+
 	private static bool _Alike(string a, string b)
 	{
-		Func<string, string> unnumbered = s => System.Text.RegularExpressions.Regex.Replace(s, "#[0-9]+: ", ": ");
-		return unnumbered(a) == unnumbered(b);
+		return _Numbered.Replace(a, ": ") == _Numbered.Replace(b, ": ");
 	}
 
 	private static void _AddLines(Transform t, string path, List<string> lines)

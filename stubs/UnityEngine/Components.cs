@@ -10,9 +10,7 @@ namespace UnityEngine
 		/// The first live camera tagged MainCamera; created when there is none (the scene would hold it).
 		public static Camera main {
 			get {
-				foreach (GameObject go in Engine.AllObjects(false))
-					if (go.tag == "MainCamera")
-						foreach (Component c in go._components) if (c is Camera && ((Camera)c).enabled) return (Camera)c;
+				foreach (Camera c in FindObjectsOfType<Camera>()) if (c.tag == "MainCamera" && c.enabled) return c;
 				GameObject cam = new GameObject("Main Camera");
 				cam.tag = "MainCamera";
 				return cam.AddComponent<Camera>();

@@ -69,7 +69,6 @@ namespace UnityEngine
 			Time.frameCount++;
 			Time.unscaledDeltaTime = FrameSeconds;
 			Time.deltaTime = FrameSeconds * Time.timeScale;
-			Time.unscaledTime += FrameSeconds;
 			Time.time += Time.deltaTime;
 
 			for (bool again = true; again; ) {
@@ -196,7 +195,7 @@ namespace UnityEngine
 			if (b._destroyed || _deferDepth > 0) return;
 			GameObject go = b._gameObject;
 			if (!b._awoken && go.activeInHierarchy) { b._awoken = true; Call(b, "Awake"); }
-			bool live = !b._destroyed && b._awoken && b.enabled && go.activeInHierarchy;
+			bool live = b._awoken && b.enabled && go.activeInHierarchy;
 			if (live && !b._live) { b._live = true; Call(b, "OnEnable"); }
 			else if (!live && b._live) { b._live = false; Call(b, "OnDisable"); }
 			if (!go.activeInHierarchy) StopCoroutines(b, c => true);
@@ -426,10 +425,7 @@ namespace UnityEngine
 		/// Stands in for physics: OnTriggerEnter(Collider) once when two colliders' bounds start to overlap.
 		static void CheckTriggers()
 		{
-			List<Collider> all = new List<Collider>();
-			foreach (GameObject go in AllObjects(false))
-				foreach (Component c in go._components)
-					if (c is Collider && ((Collider)c).enabled) all.Add((Collider)c);
+			Collider[] all = Object.FindObjectsOfType<Collider>().Where(c => c.enabled).ToArray();
 			foreach (Collider a in all) {
 				bool receives = a.gameObject._components.Any(c => c is MonoBehaviour && FindMethod(c.GetType(), "OnTriggerEnter", true) != null);
 				if (!receives) continue;

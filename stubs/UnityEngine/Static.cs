@@ -10,16 +10,16 @@ namespace UnityEngine
 	public static class Time
 	{
 		public static float time { get; internal set; }
-		public static float deltaTime { get; internal set; } = Engine.FrameSeconds;
-		public static float unscaledTime { get; internal set; }
-		public static float unscaledDeltaTime { get; internal set; } = Engine.FrameSeconds;
+		public static float deltaTime { get; internal set; }
+		public static float unscaledDeltaTime { get; internal set; }
 		public static int frameCount { get; internal set; }
-		public static float timeScale { get; set; } = 1f;
-		public static float fixedDeltaTime { get; set; } = 0.02f;
-		public static float maximumDeltaTime { get; set; } = 1f / 3f;
+		public static float timeScale { get; set; }
+		public static float fixedDeltaTime { get; set; }
+		public static float maximumDeltaTime { get; set; }
+		static Time() { Reset(); }
 		internal static void Reset()
 		{
-			time = 0; unscaledTime = 0; frameCount = 0; timeScale = 1f;
+			time = 0; frameCount = 0; timeScale = 1f;
 			deltaTime = unscaledDeltaTime = Engine.FrameSeconds;
 			fixedDeltaTime = 0.02f; maximumDeltaTime = 1f / 3f;
 		}
@@ -68,8 +68,7 @@ namespace UnityEngine
 		public static bool fullScreen { get; set; }
 		public static Resolution currentResolution { get; private set; }
 		static Screen() { Reset(); }
-		public static void SetResolution(int w, int h, bool full) { width = w; height = h; fullScreen = full; }
-		public static void SetResolution(int w, int h, bool full, int preferredRefreshRate) { SetResolution(w, h, full); }
+		public static void SetResolution(int w, int h, bool full, int preferredRefreshRate) { width = w; height = h; fullScreen = full; }
 		internal static void Reset()
 		{
 			width = 1280; height = 720; fullScreen = false;

@@ -11,7 +11,6 @@ public class iTween : MonoBehaviour
 	private float _to;
 	private float _time;
 	private float _delay;
-	private bool _linear;
 	private float _elapsed;
 	private bool _stopped;
 
@@ -30,7 +29,6 @@ public class iTween : MonoBehaviour
 		tween._to = System.Convert.ToSingle(args["to"]);
 		tween._time = args.ContainsKey("time") ? System.Convert.ToSingle(args["time"]) : 1f;
 		tween._delay = args.ContainsKey("delay") ? System.Convert.ToSingle(args["delay"]) : 0f;
-		tween._linear = args.ContainsKey("easetype") && args["easetype"].ToString() == "linear";
 	}
 
 	public static void Stop(GameObject target)
@@ -49,7 +47,7 @@ public class iTween : MonoBehaviour
 		if (_elapsed < _delay) return;
 		float t = _time > 0f ? Mathf.Min(1f, (_elapsed - _delay) / _time) : 1f;
 		// iTween's default ease is "easeOutExpo".
-		float eased = (_linear || t >= 1f) ? t : 1f - Mathf.Pow(2f, -10f * t);
+		float eased = t >= 1f ? t : 1f - Mathf.Pow(2f, -10f * t);
 		_Send("onupdate", "onupdatetarget", _from + (_to - _from) * eased);
 		if (t >= 1f && !_stopped)
 		{
