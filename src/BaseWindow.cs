@@ -61,6 +61,17 @@ public class BaseWindow : MonoBehaviour
 	}
 
 	/// <summary>
+	/// Adds a copy of template to grid, named and captioned, its click wired as _AddClick does.
+	/// </summary>
+	protected void _AddListButton(UIGrid grid, GameObject template, string name, string caption, string method, object value)
+	{
+		GameObject go = NGUITools.AddChild(grid.gameObject, template);
+		go.name = name;
+		go.transform.Find("Label").GetComponent<UILabel>().text = caption;
+		_AddClick(go.GetComponent<UIButton>(), method, value);
+	}
+
+	/// <summary>
 	/// Takes cost from the player's gold, or says there is not enough.
 	/// </summary>
 	protected bool _Pay(int cost)

@@ -23,10 +23,7 @@ public class ContainerClosetMenu : BaseWindow
 		HelperGlobals.Instance.DestroyAllChildren(_grid.transform);
 		foreach (string id in PlayerGlobals.Instance.GetOwnedOutfits())
 		{
-			GameObject go = NGUITools.AddChild(_grid.gameObject, OutfitButton);
-			go.name = id;
-			go.transform.Find("Label").GetComponent<UILabel>().text = DataGlobals.Instance.GetDecorationData(id).name;
-			_AddClick(go.GetComponent<UIButton>(), "_OnOutfitClick", id);
+			_AddListButton(_grid, OutfitButton, id, DataGlobals.Instance.GetDecorationData(id).name, "_OnOutfitClick", id);
 		}
 		_grid.repositionNow = true;
 		_UpdateWearing();

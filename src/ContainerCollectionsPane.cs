@@ -42,11 +42,10 @@ public class ContainerCollectionsPane : BaseWindow
 		GuiGlobals.Instance.AddToStack(this);
 	}
 
-	private GameObject _AddItem(string text)
+	private void _AddItem(string text)
 	{
 		GameObject go = NGUITools.AddChild(_grid.gameObject, CollectionItem);
 		go.transform.Find("Label").GetComponent<UILabel>().text = text;
-		return go;
 	}
 
 	private void _ShowPets()
@@ -55,10 +54,8 @@ public class ContainerCollectionsPane : BaseWindow
 		foreach (string id in PlayerGlobals.Instance.GetOwnedPets())
 		{
 			PetData data = DataGlobals.Instance.GetPetDataById(id);
-			GameObject go = _AddItem(string.Format("{0} ({1})\nPet Power: {2}{3}", data.name, data.category, data.power,
-				PlayerGlobals.Instance.IsPetActive(id) ? "\n[B7FFC1]Coming along[-]" : string.Empty));
-			go.name = id;
-			_AddClick(go.GetComponent<UIButton>(), "_OnPetClick", id);
+			_AddListButton(_grid, CollectionItem, id, string.Format("{0} ({1})\nPet Power: {2}{3}", data.name, data.category, data.power,
+				PlayerGlobals.Instance.IsPetActive(id) ? "\n[B7FFC1]Coming along[-]" : string.Empty), "_OnPetClick", id);
 		}
 	}
 

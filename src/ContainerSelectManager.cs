@@ -38,22 +38,14 @@ public class ContainerSelectManager : BaseWindow
 		_titleLabel.text = string.Format("Manager for {0}", PlayerGlobals.Instance.GetWorldName(_worldId));
 
 		HelperGlobals.Instance.DestroyAllChildren(_grid.transform);
-		_AddManagerButton(null, "No Manager");
+		_AddListButton(_grid, ManagerButton, "None", "No Manager", "_OnManagerClick", null);
 		foreach (string id in PlayerGlobals.Instance.GetAvailableManagers(_worldId))
 		{
 			string caption = DataGlobals.Instance.GetCharacterDataById(id).name;
-			_AddManagerButton(id, (id == current) ? caption + " (current)" : caption);
+			_AddListButton(_grid, ManagerButton, id, (id == current) ? caption + " (current)" : caption, "_OnManagerClick", id);
 		}
 		_grid.repositionNow = true;
 		base._OnOpen();
-	}
-
-	private void _AddManagerButton(string id, string caption)
-	{
-		GameObject go = NGUITools.AddChild(_grid.gameObject, ManagerButton);
-		go.name = (id != null) ? id : "None";
-		go.transform.Find("Label").GetComponent<UILabel>().text = caption;
-		_AddClick(go.GetComponent<UIButton>(), "_OnManagerClick", id);
 	}
 
 	private void _OnManagerClick(string id)

@@ -21,12 +21,9 @@ public class ContainerSelectWorld : BaseWindow
 		HelperGlobals.Instance.DestroyAllChildren(_grid.transform);
 		foreach (WorldDataObject world in PlayerGlobals.Instance.GetAllTheWorlds())
 		{
-			GameObject go = NGUITools.AddChild(_grid.gameObject, WorldButton);
-			go.name = world.worldId;
 			CharacterData manager = (world.manager != null) ? DataGlobals.Instance.GetCharacterDataById(world.manager) : null;
-			go.transform.Find("Label").GetComponent<UILabel>().text = string.Format("{0} ({1})\nManager: {2}", world.displayName,
-				DataGlobals.Instance.GetWorldDataById(world.worldId).name, (manager != null) ? manager.name : "none");
-			_AddClick(go.GetComponent<UIButton>(), "_OnWorldClick", world.worldId);
+			_AddListButton(_grid, WorldButton, world.worldId, string.Format("{0} ({1})\nManager: {2}", world.displayName,
+				DataGlobals.Instance.GetWorldDataById(world.worldId).name, (manager != null) ? manager.name : "none"), "_OnWorldClick", world.worldId);
 		}
 		_grid.repositionNow = true;
 		GuiGlobals.Instance.AddToStack(this);
