@@ -1,4 +1,5 @@
 using UnityEngine;
+using System;
 using System.Collections.Generic;
 
 /// <summary>
@@ -28,14 +29,8 @@ public class ConsumePower
 	/// </summary>
 	public int ReturnAugmentValue(string type)
 	{
-		int n = 0;
-		foreach (KeyValuePair<Constants.ConsumeType, int> entry in _augments)
-		{
-			if (entry.Key.ToString().ToLower() == type.ToLower())
-			{
-				n += entry.Value;
-			}
-		}
-		return n;
+		Constants.ConsumeType key;
+		int value;
+		return Enum.TryParse<Constants.ConsumeType>(type, true, out key) && _augments.TryGetValue(key, out value) ? value : 0;
 	}
 }

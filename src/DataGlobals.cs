@@ -131,9 +131,8 @@ public class DataGlobals
 		foreach (KeyValuePair<string, Dictionary<string, string>> r in _LoadRows("enemies.json"))
 		{
 			Dictionary<string, string> row = r.Value;
-			Color32 tint = HelperGlobals.Instance.HexToColor(_Get(row, "tint", "FFFFFF"));
 			_enemies.Add(r.Key, new EnemyData(_Get(row, "name"), _Get(row, "sprite", r.Key), _Get(row, "animator"),
-				new Color(tint.r / 255f, tint.g / 255f, tint.b / 255f, 1f), _Int(row, "hp"), _Int(row, "attack")));
+				HelperGlobals.Instance.HexToColor(_Get(row, "tint", "FFFFFF")), _Int(row, "hp"), _Int(row, "attack")));
 		}
 
 		_skills = new Dictionary<string, SkillData>();
@@ -290,29 +289,7 @@ public class DataGlobals
 	/// </summary>
 	public DecorationData GetDecorationData(string id)
 	{
-		DecorationData data = _Find(_decorations, id);
-		if (data == null)
-		{
-			data = _Find(_outfits, id);
-		}
-		if (data == null && id != null)
-		{
-			foreach (DecorationData d in _decorations.Values)
-			{
-				if (d.sprite == id)
-				{
-					return d;
-				}
-			}
-			foreach (DecorationData d in _outfits.Values)
-			{
-				if (d.sprite == id)
-				{
-					return d;
-				}
-			}
-		}
-		return data;
+		return _Find(_decorations, id) ?? _Find(_outfits, id) ?? _FindBySprite(_decorations, id) ?? _FindBySprite(_outfits, id);
 	}
 
 	/// <summary>
@@ -742,6 +719,21 @@ public class DataGlobals
 			return null;
 		}
 		return value;
+	}
+
+	private static DecorationData _FindBySprite(Dictionary<string, DecorationData> dict, string sprite)
+	{
+		if (sprite != null)
+		{
+			foreach (DecorationData d in dict.Values)
+			{
+				if (d.sprite == sprite)
+				{
+					return d;
+				}
+			}
+		}
+		return null;
 	}
 
 	private static string _RandomFrom(List<string> list)

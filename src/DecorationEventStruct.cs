@@ -3,7 +3,7 @@
 /// </summary>
 public class DecorationEventStruct : EventStruct
 {
-	public string Key;
+	public string Key { get { return _id; } }
 	public string Reward;
 
 	protected int _pointsNeeded;
@@ -11,7 +11,6 @@ public class DecorationEventStruct : EventStruct
 	public DecorationEventStruct(string id, int month, int day, Constants.UnlockId unlock, int pointsNeeded, string reward)
 		: base(id, month, day, Constants.EventCategory.Decoration, unlock)
 	{
-		Key = id;
 		Reward = reward;
 		_pointsNeeded = pointsNeeded;
 	}

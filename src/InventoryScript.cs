@@ -12,7 +12,6 @@ public class InventoryScript : MonoBehaviour
 
 	private List<string> _loot;
 	private List<string> _itemsUsed;
-	private List<string> _buffs;
 	private int _gold;
 
 	private void Awake()
@@ -20,7 +19,6 @@ public class InventoryScript : MonoBehaviour
 		Instance = this;
 		_loot = new List<string>();
 		_itemsUsed = new List<string>();
-		_buffs = new List<string>();
 		_gold = 0;
 	}
 
@@ -44,7 +42,6 @@ public class InventoryScript : MonoBehaviour
 	/// </summary>
 	public void AddBuff(string equipId)
 	{
-		_buffs.Add(equipId);
 		EquipmentData data = DataGlobals.Instance.GetEquipmentById(equipId);
 		ConsumePower power = data == null ? null : DataGlobals.Instance.GetConsumePowerById(data.consume_type);
 		if (power != null && HeroScript.Instance != null)
