@@ -33,7 +33,6 @@ public class BaseObject : MonoBehaviour
 	public virtual void DestroyYoSelf()
 	{
 		StopAllCoroutines();
-		if (this.gameObject != null)
-			Destroy(this.gameObject);
+		Destroy(this.gameObject);
 	}
 }

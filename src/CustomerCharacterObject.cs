@@ -1,5 +1,6 @@
 using System;
 using System.Collections;
+using System.Collections.Generic;
 using UnityEngine;
 
 /// <summary>
@@ -15,7 +16,6 @@ public class CustomerCharacterObject : CharacterObject
 	protected const float STREET_Y = -80f;
 	protected const float DOOR_Y = -56f;
 	protected const float DECISION_TIME = 2f;
-	protected const float LAST_MINUTE = 0.85f; // share of the day after which late sales happen
 
 	private GenericCallback<CharacterObject> _onNearShop;
 	private GenericCallback<CharacterObject> _onDestroy;
@@ -132,7 +132,7 @@ public class CustomerCharacterObject : CharacterObject
 
 		bool buys = UnityEngine.Random.Range(0, 100) < PlayerGlobals.Instance.GetPercentPurchaseRate();
 		// Late in the day, some of the undecided buy anyway.
-		if (!buys && GuiGlobals.Instance.GetDaytimePercent() >= LAST_MINUTE)
+		if (!buys && GuiGlobals.Instance.GetDaytimePercent() >= ShelfItemObject.LAST_MINUTE)
 			buys = UnityEngine.Random.Range(0, 100) < PlayerGlobals.Instance.GetLastMinuteSalePercent();
 		if (!buys || !_AcceptsPrice(item))
 		{
@@ -245,7 +245,7 @@ public class CustomerCharacterObject : CharacterObject
 		string pollId = (GetHeroClass() == Constants.HeroClass.Pollster) ? DataGlobals.Instance.GetUnansweredPollId() : null;
 		if (pollId == null)
 			return false;
-		System.Collections.Generic.List<string> poll = DataGlobals.Instance.GetPoll(pollId);
+		List<string> poll = DataGlobals.Instance.GetPoll(pollId);
 		GuiGlobals.Instance.ShowSimpleToggleMessage(pollId, poll[0], poll[1], poll[2], poll[3], poll[4], "Take a Poll!", _data.face_sprite, _OnPollClosed);
 		return true;
 	}
@@ -265,7 +265,7 @@ public class CustomerCharacterObject : CharacterObject
 		if (missionId == null || PlayerGlobals.Instance.IsHeroOnQuest(_id) || PlayerGlobals.Instance.IsHeroManaging(_id))
 			return false;
 		string reward = string.Empty;
-		foreach (System.Collections.Generic.KeyValuePair<string, int> entry in DataGlobals.Instance.GetMissionById(missionId).RewardTable)
+		foreach (KeyValuePair<string, int> entry in DataGlobals.Instance.GetMissionById(missionId).RewardTable)
 			reward += string.Format("{0}{1} x{2}", (reward.Length > 0) ? ", " : string.Empty, DataGlobals.Instance.GetEquipmentById(entry.Key).name, entry.Value);
 		GuiGlobals.Instance.ShowMissionMessage(missionId, _data.face_sprite, reward, () => {
 			if (PlayerGlobals.Instance.SendHeroOnMission(_id, missionId))

@@ -9,7 +9,7 @@ using UnityEngine;
 public class ShelfItemObject : MonoBehaviour
 {
 	private const float FRAMES_PER_SECOND = 30f; // the polish decay is a rate a frame
-	private const float LAST_MINUTE = 0.85f; // share of the day after which late prices apply
+	public const float LAST_MINUTE = 0.85f; // share of the day after which late prices and sales apply
 
 	private ShelfObject _shelf;
 	private PointInt _pos;
