@@ -502,7 +502,7 @@ public class ButtonTownMap : BaseWindow
                 GuiGlobals.Instance.ShowTransition(_ShowCutscene);
             }
             // The queen comes back once the 500,000 gold for her ship has been amassed.
-            else if (!PlayerGlobals.Instance.IsQuestUnlocked(Constants.UnlockId.finish_queens_quest) && PlayerGlobals.Instance.IsQuestUnlocked(Constants.UnlockId.unlock_spaceship_info) && PlayerGlobals.Instance.GetGold() >= 500000)
+            else if (!PlayerGlobals.Instance.IsQuestUnlocked(Constants.UnlockId.finish_queens_quest) && PlayerGlobals.Instance.IsQuestUnlocked(Constants.UnlockId.unlock_spaceship_info) && PlayerGlobals.Instance.HasEnoughGold(500000L))
             {
                 PlayerGlobals.Instance.ResetCompanionId("queen00");
                 GuiGlobals.Instance.ShowTransition(_ShowCutscene);

@@ -69,8 +69,6 @@ public class SettingsWindow : BaseWindow {
 		_Caption(_toggleMusic, "Music");
 		_Caption(_backButton, "Close");
 		_Caption(_okButton, "OK");
-		_Caption(_panelSettings.transform.Find("BackButton"), "Back");
-		_Caption(_panelSettings.transform.Find("OkButton"), "OK");
 		
 		// base
 		base._OnAwake();

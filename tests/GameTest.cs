@@ -51,11 +51,11 @@ public abstract class GameTest : IDisposable
 	/// </summary>
 	private static void _ClearGameStatics()
 	{
-		foreach (Type type in typeof(PlayerGlobals).Assembly.GetTypes().Where(t => !t.Name.Contains("<")))
+		foreach (Type type in typeof(PlayerGlobals).Assembly.GetTypes())
 		{
 			foreach (FieldInfo field in type.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic))
 			{
-				if (!field.IsLiteral && !field.IsInitOnly && !field.Name.Contains("<"))
+				if (!field.IsLiteral && !field.IsInitOnly)
 				{
 					field.SetValue(null, field.FieldType.IsValueType ? Activator.CreateInstance(field.FieldType) : null);
 				}
