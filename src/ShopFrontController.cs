@@ -6,7 +6,7 @@ using UnityEngine;
 
 /// <summary>
 /// Reads the first local save slot and draws the player's shop front and character from it; hidden
-/// when no save exists or loading fails.
+/// when no save exists, the save holds no shop yet, or loading fails.
 /// </summary>
 public class ShopFrontController : MonoBehaviour {
     private Transform _shopfront;
@@ -137,8 +137,13 @@ public class ShopFrontController : MonoBehaviour {
     }
 
     private void _AdjustShopFront(PlayerGlobals loadedData) {
+        // A save from before the first shop has no shop front to draw.
+        if (loadedData._listWorldShelves.Count == 0) {
+            gameObject.SetActive(false);
+            return;
+        }
         //Change shopfront dimensions based on the first shop's level, 20 per grid column as in WorldController
-        int shopWidth = 20 * (4 + (loadedData._listWorldShelves.Count > 0 ? loadedData._listWorldShelves[0].worldLevel : 1) * 2);
+        int shopWidth = 20 * (4 + loadedData._listWorldShelves[0].worldLevel * 2);
         int shopHeight = 120;
 
         //Outline + main-sprite change
@@ -196,7 +201,7 @@ public class ShopFrontController : MonoBehaviour {
         _leftProp.transform.localPosition = new Vector3(_leftFence.transform.localPosition.x - _leftFence.dimensions.x, _leftProp.transform.localPosition.y, _leftProp.transform.localPosition.z);
         _rightProp.transform.localPosition = new Vector3(_rightFence.transform.localPosition.x + _rightFence.dimensions.x, _rightProp.transform.localPosition.y, _rightProp.transform.localPosition.z);
 
-        // Styles come only from the first world shelf entry; an empty list throws here.
+        // Styles come only from the first world shelf entry.
         if (_UpdateAllTheStyles(loadedData._listWorldShelves[0])) {
             gameObject.SetActive(true);
         }
@@ -225,6 +230,11 @@ public class ShopFrontController : MonoBehaviour {
         if (wsData.Fence != null) {
             _leftFence.SetSprite(_leftFence.GetSpriteIdByName(wsData.Fence));
             _rightFence.SetSprite(_rightFence.GetSpriteIdByName(wsData.Fence));
+        }
+
+        if (wsData.Doors != null) {
+            _leftDoor.SetSprite(_leftDoor.GetSpriteIdByName(wsData.Doors));
+            _rightDoor.SetSprite(_rightDoor.GetSpriteIdByName(wsData.Doors));
         }
 
         if (wsData.Carpet != null) {

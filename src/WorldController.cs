@@ -553,6 +553,11 @@ public class WorldController : MonoBehaviour
 			_leftFence.SetSprite(_leftFence.GetSpriteIdByName(_currentStyle.Fence));
 			_rightFence.SetSprite(_rightFence.GetSpriteIdByName(_currentStyle.Fence));
 		}
+		if (_currentStyle.Doors != null)
+		{
+			_rightDoor.SetSprite(_rightDoor.GetSpriteIdByName(_currentStyle.Doors));
+			_leftDoor.SetSprite(_leftDoor.GetSpriteIdByName(_currentStyle.Doors));
+		}
 		if (_currentStyle.Carpet != null)
 		{
 			_carpet.SetSprite(_carpet.GetSpriteIdByName(_currentStyle.Carpet));

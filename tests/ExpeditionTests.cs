@@ -94,6 +94,21 @@ public class ExpeditionTests : GameTest
 	}
 
 	[Fact]
+	public void AnAutosaveFromBeforeTheFirstShopStartsOnTheTitleWithoutABackdrop()
+	{
+		NewGame();
+		ToForest();
+		Enter(Town + "DungeonButtons/dungeon00");
+		Play("wait 16", "click " + Battle + "PaneTreasure/ChestButton", "wait 4", "click " + Battle + "PaneRewards/BackButton", "wait 1");
+
+		Restart();
+		Assert.True(Shows(StartMenu + "NewGame"));
+		Assert.False(Shows("Title Shopfront"));
+		Assert.False(Shows("Container_SimpleMessage"));
+		Assert.Empty(Engine.Errors);
+	}
+
+	[Fact]
 	public void ThePreparedBeltWeaponAndBuffAreUsedInTheBattle()
 	{
 		NewGame(Constants.UnlockId.Merchant_Selling);

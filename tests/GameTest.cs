@@ -63,6 +63,14 @@ public abstract class GameTest : IDisposable
 		}
 	}
 
+	/// <summary>Quits and starts the game again on the same data folder, as a new process would.</summary>
+	protected void Restart()
+	{
+		Engine.Reset();
+		_ClearGameStatics();
+		new GameHost(Output).Start();
+	}
+
 	/// <summary>Runs typed commands, one a line, and returns what they printed.</summary>
 	protected string Play(params string[] commands)
 	{

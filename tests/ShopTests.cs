@@ -237,6 +237,26 @@ public class ShopTests : GameTest
 	}
 
 	[Fact]
+	public void ChosenDoorsComeBackWhenTheShopAndTheTitleAreLoadedAgain()
+	{
+		OpenShop(Constants.UnlockId.Merchant_Selling, Constants.UnlockId.Decorate_Shops);
+		Play("click " + Bottom + "Merchant", "click " + Center + "Container_MerchantMenu/Panel_MerchantScrollview/Grid/door00",
+			"click " + Center + "Container_MerchantMenu/BackButton");
+		string decor = Center + "Container_DecorateMenu/";
+		Play("click " + Bottom + "Decorate", "click " + decor + "Table/Doors", "click " + decor + "Panel_DecorateScrollview/Grid/New Game Object");
+		LeaveShop();
+		Play("click " + Map + "Panel_Mapscroll/WorldMap/world00", "click " + Town + "YourShop", "wait 2");
+		Assert.True(Shows("World/New Game Object/Decoration/LeftDoor: [door00]"));
+		Assert.True(Shows("World/New Game Object/Decoration/RightDoor: [door00]"));
+
+		LeaveShop();
+		Restart();
+		Assert.True(Shows("Title Shopfront/Decoration/LeftDoor: [door00]"));
+		Assert.True(Shows("Title Shopfront/Decoration/RightDoor: [door00]"));
+		Assert.Empty(Engine.Errors);
+	}
+
+	[Fact]
 	public void StoredItemsGoOnShelvesArePricedReplacedAndTakenBack()
 	{
 		OpenShop();
