@@ -26,6 +26,12 @@ public class ContainerStartMenu : BaseWindow
 		base._OnOpen();
 	}
 
+	private void Update()
+	{
+		// The slot list's Back shows the top panel, which waits for a game.
+		GuiGlobals.Instance.HideTopPanel();
+	}
+
 	private void _OnNewGameClick()
 	{
 		GuiGlobals.Instance.RemoveFromStack(this);

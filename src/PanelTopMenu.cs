@@ -17,6 +17,8 @@ public class PanelTopMenu : BaseWindow
 	private UILabel _phaseLabel;
 	// special buttons by the unlock that shows them
 	private Dictionary<Constants.UnlockId, UIButton> _specialButtons;
+	// the game time the date and payment line were last refreshed for
+	private float _shownTimestamp = -1f;
 
 	public override void _OnAwake()
 	{
@@ -52,6 +54,18 @@ public class PanelTopMenu : BaseWindow
 		foreach (Constants.UnlockId id in _specialButtons.Keys)
 		{
 			UpdateSpecialButtons(id);
+		}
+	}
+
+	private void Update()
+	{
+		// However a day ends (its clock, leaving the shop early, an expedition), the date and the
+		// payment line follow it.
+		if (_shownTimestamp != PlayerGlobals.Instance.GetTimestamp())
+		{
+			_shownTimestamp = PlayerGlobals.Instance.GetTimestamp();
+			UpdateDateDisplay();
+			_UpdateOwed();
 		}
 	}
 

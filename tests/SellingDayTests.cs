@@ -288,6 +288,21 @@ public class SellingDayTests : GameTest
 		Assert.True(Shows("Container_Start/Grid/NewGame"));
 	}
 
+	[Fact]
+	public void TheTopPanelFollowsTheDayOnAnEventDay()
+	{
+		NewGame();
+		// day 7 is payment day, a calendar event
+		Player.PassDays(6);
+		Play("wait 0.1");
+		Assert.Contains("Sun 7 January", Text(Top + "Date/Label"));
+		Assert.Contains("No payment due", Text(Top + "Owed/Label"));
+		Player.PassDays(1);
+		Play("wait 0.1");
+		Assert.Contains("Mon 8 January", Text(Top + "Date/Label"));
+		Assert.Contains("Payment due: [ffcc33]100[-] G", Text(Top + "Owed/Label"));
+	}
+
 	/// <summary>The first starred customer's hint holds the clock; its Close button lets the day run on.</summary>
 	[Fact]
 	public void TheStarredCustomerHintHoldsTheClockUntilClosed()

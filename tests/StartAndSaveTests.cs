@@ -180,6 +180,7 @@ public class StartAndSaveTests : GameTest
 		Assert.False(Shows(Create));
 		Play("click " + StartMenu + "LoadGame", "click " + GameData + "BackButton");
 		Assert.False(Shows(GameData));
+		Assert.False(Shows(Top));
 		Assert.True(Shows(StartMenu + "LoadGame"));
 		Assert.Empty(Engine.Errors);
 	}
