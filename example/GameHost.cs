@@ -58,14 +58,17 @@ public class GameHost
 
 	/// <summary>
 	/// The training menu walks the toggles under TrainButtons, each named after what it trains,
-	/// rather than looking them up, so nothing else creates them; strength starts chosen.
+	/// rather than looking them up, so nothing else creates them; they are one group, and strength
+	/// starts chosen.
 	/// </summary>
 	private static void _BuildTrainButtons(Transform buttons)
 	{
 		foreach (string stat in new[] { "Strength", "Cardio", "Random" }) {
 			Transform toggle = buttons.Find(stat);
 			toggle.Find("Label").gameObject.AddComponent<UILabel>().text = stat;
-			toggle.gameObject.AddComponent<UIToggle>().value = stat == "Strength";
+			UIToggle t = toggle.gameObject.AddComponent<UIToggle>();
+			t.group = 1;
+			t.value = stat == "Strength";
 		}
 	}
 
@@ -421,13 +424,15 @@ public class GameHost
 	}
 
 	/// <summary>
-	/// What the object's enabled widgets show, e.g. "Start" [btn_bg] (button enabled).
+	/// What the object's enabled widgets show, e.g. "Start" [btn_bg] (button enabled); a text or
+	/// sprite faded to alpha 0 shows nothing.
 	/// </summary>
 	public static string Shows(GameObject go)
 	{
 		List<string> parts = new List<string>();
 		foreach (MonoBehaviour c in go.GetComponents<MonoBehaviour>()) {
-			if (!c.enabled) {
+			Color? color = c is UIWidget ? ((UIWidget)c).color : c is tk2dTextMesh ? ((tk2dTextMesh)c).color : c is tk2dBaseSprite ? ((tk2dBaseSprite)c).color : (Color?)null;
+			if (!c.enabled || (color.HasValue && color.Value.a == 0f)) {
 				continue;
 			}
 			if (c is UILabel) {

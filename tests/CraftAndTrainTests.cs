@@ -215,6 +215,22 @@ public class CraftAndTrainTests : GameTest
 	}
 
 	[Fact]
+	public void TheTrainingTogglesAreOneGroupAndCardioTrainsDefence()
+	{
+		OpenShop();
+		Unlock(Constants.UnlockId.Training_Grounds);
+		Play("click " + Bottom + "Training", "click " + Training + "TrainButtons/Cardio");
+		Assert.Equal("(toggle off)", Text(Training + "TrainButtons/Strength"));
+		// the one that is on stays on
+		Play("click " + Training + "TrainButtons/Cardio");
+		Assert.Equal("(toggle on)", Text(Training + "TrainButtons/Cardio"));
+		Play("click " + Training + "TrainButton", "wait 4");
+		Assert.True(Player.GetDefBonusRaw() > 0);
+		Assert.Equal(0, Player.GetStrBonusRaw());
+		Assert.Equal("(button enabled)", Text(Training + "TrainButton"));
+	}
+
+	[Fact]
 	public void ALevelThatCannotBePaidKeepsTheMenuUsableAndLevelTwentyIsTheCap()
 	{
 		OpenShop();

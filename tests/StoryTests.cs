@@ -146,7 +146,8 @@ public class StoryTests : GameTest
 		Assert.Contains("Go with Sir Rowan", Text("UI 2D Root/Tooltip"));
 		Assert.Equal(1f, GameHost.Find("UI 2D Root/Tooltip").GetComponent<tk2dTextMesh>().color.a);
 		Play("click " + Town + "CharButtons/warrior00", "wait 2");
-		Assert.Equal(0f, GameHost.Find("UI 2D Root/Tooltip").GetComponent<tk2dTextMesh>().color.a);
+		// faded out, the tooltip is off the screen
+		Assert.False(Shows("UI 2D Root/Tooltip"));
 		Assert.Equal("[warrior00]", Text("Cutscene/GenericCustomer"));
 		Assert.Equal("\"You had an enjoyable enough time\"", Text(Front + "Container_MessageOverlay/Message"));
 		Assert.True(WaitFor(() => Shows("Container_SimpleMessage/Message"), 15));
