@@ -49,8 +49,7 @@ public class PanelTopMenu : BaseWindow
 		{
 			return;
 		}
-		UpdateDateDisplay();
-		_UpdateOwed();
+		_UpdateDay();
 		foreach (Constants.UnlockId id in _specialButtons.Keys)
 		{
 			UpdateSpecialButtons(id);
@@ -63,10 +62,15 @@ public class PanelTopMenu : BaseWindow
 		// payment line follow it.
 		if (_shownTimestamp != PlayerGlobals.Instance.GetTimestamp())
 		{
-			_shownTimestamp = PlayerGlobals.Instance.GetTimestamp();
-			UpdateDateDisplay();
-			_UpdateOwed();
+			_UpdateDay();
 		}
+	}
+
+	private void _UpdateDay()
+	{
+		_shownTimestamp = PlayerGlobals.Instance.GetTimestamp();
+		UpdateDateDisplay();
+		_UpdateOwed();
 	}
 
 	public void SetGold(long n, int change)
