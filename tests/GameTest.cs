@@ -14,7 +14,7 @@ using Xunit;
 /// </summary>
 public abstract class GameTest : IDisposable
 {
-	protected readonly GameHost Host;
+	protected GameHost Host;
 	protected readonly StringWriter Output = new StringWriter();
 	protected readonly string DataFolder;
 
@@ -36,13 +36,10 @@ public abstract class GameTest : IDisposable
 
 	protected GameTest()
 	{
-		Engine.Reset();
-		_ClearGameStatics();
 		DataFolder = Path.Combine(Path.GetTempPath(), "game-test-" + Guid.NewGuid().ToString("N"));
 		Engine.DataPath = DataFolder;
 		Engine.Seed(1);
-		Host = new GameHost(Output);
-		Host.Start();
+		Restart();
 	}
 
 	/// <summary>
@@ -63,12 +60,13 @@ public abstract class GameTest : IDisposable
 		}
 	}
 
-	/// <summary>Quits and starts the game again on the same data folder, as a new process would.</summary>
+	/// <summary>Starts the game (again, after a quit) on the test's data folder, as a new process would.</summary>
 	protected void Restart()
 	{
 		Engine.Reset();
 		_ClearGameStatics();
-		new GameHost(Output).Start();
+		Host = new GameHost(Output);
+		Host.Start();
 	}
 
 	/// <summary>Runs typed commands, one a line, and returns what they printed.</summary>
