@@ -328,8 +328,8 @@ public class BattleManager : MonoBehaviour
 		if( _particles != null )
 		{
 			ParticleSystem _particle = GameObject.Instantiate( _particles, thisLocation, Quaternion.identity ) as ParticleSystem;
-			// The particle copy is destroyed after 2 seconds.
-			GameObject.Destroy( _particle, 2.0f );
+			// The particle copy's object is destroyed after 2 seconds.
+			GameObject.Destroy( _particle.gameObject, 2.0f );
 		}
 	}
 

@@ -213,6 +213,8 @@ public class ButtonCrop : MonoBehaviour
 	protected void _ResetCrop()
 	{
 		SetGraphic(null);
+		// The emptied plot is dry again, so the next seed starts unwatered.
+		WaterPlant(false);
 		_cropInfo = new CropStruct();
 	}
 	

@@ -274,10 +274,10 @@ public class ButtonObjectBuildItem : MonoBehaviour
 		}
 		else
 		{
-			// In shop mode the highlight and tooltip stay up after the pointer leaves.
+			_btnBg.color = Color.white;
+			// In shop mode the build info stays up after the pointer leaves; only the highlight goes.
 			if(GuiGlobals.Instance.GetMode() == Constants.SelnofenMode.Shop) return;
 
-			_btnBg.color = Color.white;
 			GuiGlobals.Instance.ForceHide2DTooltip();
 		}
 	}

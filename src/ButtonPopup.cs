@@ -52,17 +52,19 @@ public class ButtonPopup : ButtonReveal
 				else if(data.GetCategory() == Constants.RewardCategory.Equipment)
 				{
 					EquipmentData c = DataGlobals.Instance.GetEquipmentById(data.GetId());
-					// A missing equipment is only reported; the next line still reads it.
+					// A missing equipment is only reported, and nothing is given.
 					if(c == null)
 					{
 						HelperGlobals.Instance.SendMessage(string.Format("Equipment data NULL for {0}", data.GetId()), Constants.DebugType.Error);
 					}
-					
-					name = c.name;
-					
-					PlayerGlobals.Instance.AddItemToStorage(data.GetId(), amount);
-					
-					_amount.text = string.Format("[FFD035]{0}[-] x{1} Received", name, amount);
+					else
+					{
+						name = c.name;
+						
+						PlayerGlobals.Instance.AddItemToStorage(data.GetId(), amount);
+						
+						_amount.text = string.Format("[FFD035]{0}[-] x{1} Received", name, amount);
+					}
 				}
 				else if(data.GetCategory() == Constants.RewardCategory.Fixture)
 				{

@@ -947,11 +947,15 @@ public class ButtonTownMap : BaseWindow
 		else
 		{
 		    // player doesn't need to prepare for the dungeon
+		    // The fee is checked before _OnFinishedPrepareClick takes it, so that no points come
+		    // with an entry that fails for lack of gold.
+		    DungeonData dungeonData = DataGlobals.Instance.GetDungeonDataById(dungeonId);
+		    bool canEnter = dungeonData != null && PlayerGlobals.Instance.HasEnoughGold(PlayerGlobals.Instance.GetUpdatedDungeonCost(dungeonData.GetCost()));
 			_OnFinishedPrepareClick();
             // Only reached on the no-prepare path, so exploration points are granted only for
-            // dungeons entered directly. The tier passed in gives 2, 4 or 6 points, and they are
-            // added even when _OnFinishedPrepareClick returned early for lack of gold.
-            PlayerGlobals.Instance.AddExplorationPoints(arbitrary * 2);
+            // dungeons entered directly. The tier passed in gives 2, 4 or 6 points.
+            if (canEnter)
+                PlayerGlobals.Instance.AddExplorationPoints(arbitrary * 2);
 		}
 	}
 		

@@ -136,6 +136,8 @@ public class ContainerDayEnd : BaseWindow
         _otherSummary = string.Empty;
 
         _availableClasses.Clear();
+        // Every report opens on this shop's summary, so the button offers the other one.
+        _buttonSummaryLabel.text = OTHER_SHOPS;
 
         _thisSummary = "[ff9900]~End of Day Report~[-]\n";
 
@@ -262,6 +264,7 @@ public class ContainerDayEnd : BaseWindow
             //gold stuffs
             int curG = 0;
             int allG = 0;
+            int allDrops = 0;
 
             CharacterData manager;
             SkillData skill;
@@ -271,8 +274,7 @@ public class ContainerDayEnd : BaseWindow
             {
                 //set counters to 0
                 curG = 0;
-                // Drops are cleared per world, so the item count on the profit label reflects only
-                // the last world visited.
+                // Drops are cleared per world; allDrops counts them for the profit label.
                 itemDrops.Clear();
 
                 // Skips the current world and unmanaged worlds in the report, but popularity below
@@ -286,6 +288,16 @@ public class ContainerDayEnd : BaseWindow
                     curG = PlayerGlobals.Instance.GetProfitFromWorld(world.worldId, ref RegItems);
                     _otherSummary += string.Format("Earnings: [B8FFC1]{0:n0}[-] Gold\n", curG);
                     allG += curG;
+                    if (RegItems.Count > 0)
+                    {
+                        _otherSummary += string.Format("\n[B8FFC1]Sold Items[-]: [E68F8F]{0}[-]", RegItems[0]);
+                    }
+                    //start at 1 since the first item is already listed
+                    for (int i = 1; i < RegItems.Count; i++)
+                    {
+                        _otherSummary += string.Format(", [E68F8F]{0}[-]", RegItems[i]);
+                    }
+                    _otherSummary += "\n";
 
                     skill = DataGlobals.Instance.GetSkillData(manager.GetSellSkill());
                     if (skill.category == "get_extra_stuff")
@@ -303,18 +315,9 @@ public class ContainerDayEnd : BaseWindow
                             // Drop count is random in [0, worldLevel * 7]; for example, level 2
                             // gives 0 to 14.
                             itemDrops = PlayerGlobals.Instance.GetDroppablesByCategory(skill.GetVariables()[0], Random.Range(0, world.worldLevel * 7 + 1));
+                            allDrops += itemDrops.Count;
                             if (itemDrops.Count > 0)//do items
                             {
-                                if (RegItems.Count > 0)
-                                {
-                                    _otherSummary += string.Format("\n[B8FFC1]Sold Items[-]: [E68F8F]{0}[-]", RegItems[0]);
-                                }
-                                //start at 1 since the first item is already listed
-                                for (int i = 1; i < RegItems.Count; i++)
-                                {
-                                    _otherSummary += string.Format(", [E68F8F]{0}[-]", RegItems[i]);
-                                }
-                                _otherSummary += "\n";
                                 _otherSummary += (int)manager.gender == 0 ? "He " : "She ";
                                 _otherSummary += string.Format("also found you some extra items! You received: ");
                                 foreach (KeyValuePair<string, int> entry in itemDrops)
@@ -346,10 +349,10 @@ public class ContainerDayEnd : BaseWindow
                 GuiGlobals.Instance.PlaySoundEffect(Constants.SoundEffect.KACHING);
             }
             _profit.text = string.Format("[B8FFC1]{0:n0} G[-]", allG);
-            if (itemDrops.Count > 0)
+            if (allDrops > 0)
             {
-                _profit.text += string.Format("\n+[FFD035]{0}[-] ITEM", itemDrops.Count);
-                if (itemDrops.Count > 1)
+                _profit.text += string.Format("\n+[FFD035]{0}[-] ITEM", allDrops);
+                if (allDrops > 1)
                 {
                     _profit.text += "S";
                 }

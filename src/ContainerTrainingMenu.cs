@@ -634,8 +634,7 @@ public class ContainerTrainingMenu : BaseWindow
 		_expBar.gameObject.SetActive(true);
 		int trainBonus = 0;
 		int exp = 0;
-		// The item is removed before gold is checked, so a failed gold payment still consumes the
-		// chosen item.
+		// The item is removed before gold is checked; a failed gold payment puts it back.
 		if (_itemToUse != null && PlayerGlobals.Instance.RemoveItemFromStorage(_itemToUse, 1))
 		{
 			trainBonus = _GetBonusScore(_itemToUse);
@@ -643,7 +642,8 @@ public class ContainerTrainingMenu : BaseWindow
 		else if (_itemToUse != null && !PlayerGlobals.Instance.RemoveItemFromStorage(_itemToUse, 1))
 		{
 			GuiGlobals.Instance.ShowSimpleMessage("Cannot use that item", true, null);
-			_backButton.isEnabled = true;
+			// The item is gone, so it is cleared and the menu is usable again.
+			_ResetItem();
 			return;
 		}
 
@@ -683,7 +683,13 @@ public class ContainerTrainingMenu : BaseWindow
 		else
 		{
 			GuiGlobals.Instance.ShowSimpleMessage("You don't have enough money :(", true, null);
-			_backButton.isEnabled = true;
+			if (_itemToUse != null)
+			{
+				PlayerGlobals.Instance.AddItemToStorage(_itemToUse, 1);
+			}
+			// Nothing was trained: the bar goes and the buttons come back.
+			_expBar.gameObject.SetActive(false);
+			_EnableButtons(true);
 		}
 	}
 }

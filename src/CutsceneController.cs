@@ -189,43 +189,47 @@ public class CutsceneController : MonoBehaviour
         GuiGlobals.Instance.ShowMessageOverlay(string.Empty, false);
         GuiGlobals.Instance.ShowWorldMap();
     	
-        // Gives an int from 0 to 99. Each branch below takes about 20 values, except the first
-        // with 19 (81 to 99).
-        int threshold = UnityEngine.Random.Range(0, 100);
+        // With no companion there is nobody to give a reward, so only the popularity below is gained.
+        if (_companionData != null)
+        {
+            // Gives an int from 0 to 99. Each branch below takes about 20 values, except the first
+            // with 19 (81 to 99).
+            int threshold = UnityEngine.Random.Range(0, 100);
 
-        string gifty = PlayerGlobals.Instance.GetGiftableItem(_companionData.hero_class);
+            string gifty = PlayerGlobals.Instance.GetGiftableItem(_companionData.hero_class);
 
-        // With no giftable item, a roll above 80 falls through to the EXP branch.
-        if (threshold > 80 && gifty != null)
-        {
-            // The upper bound is exclusive, so the count is 1 to 4.
-            int count = UnityEngine.Random.Range(1, 5);
-            if (PlayerGlobals.Instance.AddItemToStorage(gifty, count))
-            { GuiGlobals.Instance.ShowSimpleMessage(string.Format("[E68F8F]{0}[-] gave you x[B8FFC1]{1}[-] [E68F8F]{2}[-]!", _companionData.name, count, DataGlobals.Instance.GetEquipmentById(gifty).name)); }
-        }
-        else if (threshold > 60)
-        {
-            GuiGlobals.Instance.ShowSimpleMessage(string.Format("Hanging out with [E68F8F]{0}[-] gave you EXP in [B8FFC1]{1}[-]!", _companionData.name, PlayerGlobals.Instance.IncreaseRandomExp(1)));
-        }
-        else if (threshold > 40)
-        {
-            GuiGlobals.Instance.ShowSimpleMessage(string.Format("The time you spent with [E68F8F]{0}[-] gave you a popularity boost!", _companionData.name));
-            PlayerGlobals.Instance.AddPopularityPoints(3);
-        }
-        else if (threshold > 20)
-        {
-            string item = PlayerGlobals.Instance.GetRandomDroppable();
-            // The count is 1 to 9.
-            int count = UnityEngine.Random.Range(1, 10);
-            if (PlayerGlobals.Instance.AddItemToStorage(item, count))
-            { GuiGlobals.Instance.ShowSimpleMessage(string.Format("[E68F8F]{0}[-] gave you x[B8FFC1]{1}[-] [E68F8F]{2}[-]!", _companionData.name, count, DataGlobals.Instance.GetEquipmentById(item).name)); }
+            // With no giftable item, a roll above 80 falls through to the EXP branch.
+            if (threshold > 80 && gifty != null)
+            {
+                // The upper bound is exclusive, so the count is 1 to 4.
+                int count = UnityEngine.Random.Range(1, 5);
+                if (PlayerGlobals.Instance.AddItemToStorage(gifty, count))
+                { GuiGlobals.Instance.ShowSimpleMessage(string.Format("[E68F8F]{0}[-] gave you x[B8FFC1]{1}[-] [E68F8F]{2}[-]!", _companionData.name, count, DataGlobals.Instance.GetEquipmentById(gifty).name)); }
+            }
+            else if (threshold > 60)
+            {
+                GuiGlobals.Instance.ShowSimpleMessage(string.Format("Hanging out with [E68F8F]{0}[-] gave you EXP in [B8FFC1]{1}[-]!", _companionData.name, PlayerGlobals.Instance.IncreaseRandomExp(1)));
+            }
+            else if (threshold > 40)
+            {
+                GuiGlobals.Instance.ShowSimpleMessage(string.Format("The time you spent with [E68F8F]{0}[-] gave you a popularity boost!", _companionData.name));
+                PlayerGlobals.Instance.AddPopularityPoints(3);
+            }
+            else if (threshold > 20)
+            {
+                string item = PlayerGlobals.Instance.GetRandomDroppable();
+                // The count is 1 to 9.
+                int count = UnityEngine.Random.Range(1, 10);
+                if (PlayerGlobals.Instance.AddItemToStorage(item, count))
+                { GuiGlobals.Instance.ShowSimpleMessage(string.Format("[E68F8F]{0}[-] gave you x[B8FFC1]{1}[-] [E68F8F]{2}[-]!", _companionData.name, count, DataGlobals.Instance.GetEquipmentById(item).name)); }
+                else
+                { GuiGlobals.Instance.ShowSimpleMessage(string.Format("Your affinity with [E68F8F]{0}[-] increased a little bit", _companionData.name)); }
+            }
             else
-            { GuiGlobals.Instance.ShowSimpleMessage(string.Format("Your affinity with [E68F8F]{0}[-] increased a little bit", _companionData.name)); }
-        }
-        else
-        {
-            GuiGlobals.Instance.ShowSimpleMessage(string.Format("Your affinity with [E68F8F]{0}[-] grew even stronger!", _companionData.name));
-            PlayerGlobals.Instance.AddAffinityPoints(_companionId, 1);
+            {
+                GuiGlobals.Instance.ShowSimpleMessage(string.Format("Your affinity with [E68F8F]{0}[-] grew even stronger!", _companionData.name));
+                PlayerGlobals.Instance.AddAffinityPoints(_companionId, 1);
+            }
         }
 
         // Given on every hangout, on top of any random reward.
@@ -429,8 +433,9 @@ public class CutsceneController : MonoBehaviour
     void OnDisable()
     { 
         // The king and queen are left out so that their affinity only comes from the quest
-        // rewards.
-        if (_companionId != "king00" && 
+        // rewards, and a scene with no companion has nobody to gain it.
+        if (_companionId != null &&
+            _companionId != "king00" && 
             _companionId != "queen00")
         {
             // Increase affection 

@@ -57,7 +57,7 @@ public class EnemyScript : MonoBehaviour {
 				ParticleSystem slashParticle = BattleObjectManager.Instance.m_Particles["Slash_00"];
 				if (slashParticle != null) {
 					ParticleSystem emitter = (ParticleSystem) GameObject.Instantiate(slashParticle, transform.position, Quaternion.identity);
-					Destroy(emitter, 2f);
+					Destroy(emitter.gameObject, 2f);
 				}
 				// Rounded and clamped to 1..9999, so every hit removes at least one life.
 				int tempDamage = Mathf.RoundToInt(HeroScript.Instance.GetTotalDamage());
@@ -127,7 +127,7 @@ public class EnemyScript : MonoBehaviour {
 					ParticleSystem slashParticle = BattleObjectManager.Instance.m_Particles["Slash_00"];
 					if (slashParticle != null) {
 						ParticleSystem emitter = (ParticleSystem) GameObject.Instantiate(slashParticle, transform.position, Quaternion.identity);
-						Destroy(emitter, 2f);
+						Destroy(emitter.gameObject, 2f);
 					}
 					
 					// Follower hits use the hero's total damage, not the follower's own m_Damage.

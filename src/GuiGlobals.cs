@@ -642,7 +642,7 @@ public class GuiGlobals
 		//
 		// set mode to select/sell mode
 		ShowSellPhase();
-		SetMode(Constants.MenuButton.None);
+		SetMode(Constants.MenuButton.Sell);
 		RefreshBottomPanel();
 		ShowTopPanel();
 		ShowOverlayUI(true);

@@ -383,16 +383,20 @@ public class HelperGlobals
         foreach(string s in dData.drops)
         {
             e = DataGlobals.Instance.GetEquipmentById(s);
-            // A drop is skipped when its name already appears anywhere in the text built so far;
-            // this is how repeated drops are listed once.
-            if (e == null ||itemString.Contains(e.name))
+            // A drop is skipped when its name is already a line of the text built so far; this is
+            // how repeated drops are listed once.
+            if (e == null || (itemString + "\n").Contains(string.Format("\n  -{0}\n", e.name)))
             {
                 continue;
             }
-            // Unseen drops are left out entirely rather than shown as "???".
+            // Unseen drops are shown as "???" only when asked for, and otherwise left out.
             if (PlayerGlobals.Instance.HasSeenEquipment(s))
             {     
                 itemString += string.Format("\n  -{0}", e.name);
+            }
+            else if (showUndiscovered)
+            {
+                itemString += string.Format("\n  -???");
             }
         }
         return itemString;
@@ -430,8 +434,9 @@ public class HelperGlobals
     }
     public Vector3 GetLocalShopWorldToScreen(Transform t)
     {
+        // The local position is in the parent's space, so the parent takes it to world space.
         Vector3 local = t.localPosition;
-        local = t.TransformPoint(local);
+        local = t.parent.TransformPoint(local);
         local = Camera.main.WorldToScreenPoint(local);
         // Depth is dropped so the result is a flat screen position.
         local.z = 0;

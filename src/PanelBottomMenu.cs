@@ -141,14 +141,9 @@ public class PanelBottomMenu : BaseWindow
 		GuiGlobals.Instance.ShowCollectionsMenu(Constants.CollectionButton.Pets);
 	}
 
-	/// <summary>
-	/// StartWorld opens the shop in mode None, where UnpauseShop refuses; the selling mode lets
-	/// EndBuildPhase set the customers going.
-	/// </summary>
 	private void _OnStartSellingClick()
 	{
 		GuiGlobals.Instance.StartWorld();
-		GuiGlobals.Instance.SetMode(Constants.MenuButton.Sell);
 		GuiGlobals.Instance.EndBuildPhase();
 	}
 

@@ -1020,8 +1020,8 @@ public class PlayerGlobals
     /// <param name="nNum">opens specific slot number</param>
     public void LoadSaveData(string exeFile, int nNum = 0)
     {
-        // exeFile is the full path that is read. The outer handler catches only UnityException, so
-        // IO errors such as a missing file reach the caller.
+        // exeFile is the full path that is read. The outer handler reports any error, IO errors
+        // such as a missing file included, and the screen stays as it was.
         try
         {
             string encodedJSON = string.Empty;
@@ -1047,7 +1047,12 @@ public class PlayerGlobals
                 return;
             }
             encodedJSON = reader.ReadToEnd();
-            encodedJSON = encodedJSON.TrimStart(save.ToCharArray());
+            reader.Close();
+            // A copy of the thumbnail line at the start of the body is stripped as a whole.
+            if (encodedJSON.StartsWith(save, StringComparison.Ordinal))
+            {
+                encodedJSON = encodedJSON.Substring(save.Length);
+            }
             
 
             // correct the string cut-off from QA issue
@@ -1056,7 +1061,6 @@ public class PlayerGlobals
             {
                 encodedJSON = "{" + encodedJSON;
             }
-            reader.Close();
             try
             {
                 // Any failure while parsing or applying the data is reported to the player here.
@@ -1080,7 +1084,7 @@ public class PlayerGlobals
 
             GuiGlobals.Instance.UpdateDateDisplay();
         }
-        catch (UnityException ex)
+        catch (Exception ex)
         {
             HelperGlobals.Instance.SendMessage(
                                 "Cannot load save file: "
@@ -4092,8 +4096,8 @@ public class PlayerGlobals
     }
 
     /// <summary>
-    /// 60 seconds before the world starts. Otherwise 60 plus skills plus today's day-length events,
-    /// kept within 20..180. Example: longer_days 30 → 90.
+    /// 60 seconds before the world starts. Otherwise 60 plus skills plus today's day-length events
+    /// (shorter_days rolls a negative value), kept within 20..180. Example: longer_days 30 → 90.
     /// </summary>
     public int GetDayLengthInSeconds()
     {
@@ -4101,7 +4105,7 @@ public class PlayerGlobals
         {
             return 60;
         }
-        int skillSecondsBonus = this._ReturnApplicableSkillValue("day_length_increase", "seconds_increase") + this.CheckSpecialEventPrices("longer_days") - this.CheckSpecialEventPrices("shorter_days");
+        int skillSecondsBonus = this._ReturnApplicableSkillValue("day_length_increase", "seconds_increase") + this.CheckSpecialEventPrices("longer_days") + this.CheckSpecialEventPrices("shorter_days");
 
         return Mathf.Clamp(60 + skillSecondsBonus, 20, 180);// you can have endlessly long days, but must have at LEAST 20 seconds
     }
@@ -5366,7 +5370,8 @@ public class PlayerGlobals
 
     public float GetAffinityPoints(string heroClass)
     {
-        if (!this._affinityPoints.ContainsKey(heroClass))
+        // No companion (a null id) has no points, as a class with no record.
+        if (heroClass == null || !this._affinityPoints.ContainsKey(heroClass))
         {
             return 0;
         }

@@ -9,6 +9,7 @@ public class PopupWave : BaseWindow {
 	private string _id;
 	private bool _hasStarted = false;
 	private float newTimeScale;
+	private bool _stepsSlowed = false;
 	
 	//----------------------------------------------------------
 	// Unity 
@@ -33,14 +34,20 @@ public class PopupWave : BaseWindow {
 
 	private void _UpdateTimeScale(){
 		Time.timeScale = newTimeScale;
+		// The steps are shortened once a spin, however often the scale is set again.
+		if (_stepsSlowed) return;
+		_stepsSlowed = true;
 		Time.fixedDeltaTime /= PlayerGlobals.Instance.GetSlotSlowdownRate();
 		Time.maximumDeltaTime /= PlayerGlobals.Instance.GetSlotSlowdownRate();
 	}
 	private void _ResetTimeScale(){
-		// Only undoes the slowdown if it is still the one applied, so the deltas are not
-		// multiplied twice or after another script reset the scale.
+		// Only undoes the slowdown if it is still the one applied, so a scale another script set
+		// is kept; the shortened steps are put back once either way.
 		if (Time.timeScale == newTimeScale) {
 			Time.timeScale = 1;
+		}
+		if (_stepsSlowed) {
+			_stepsSlowed = false;
 			Time.fixedDeltaTime *= PlayerGlobals.Instance.GetSlotSlowdownRate();
 			Time.maximumDeltaTime *= PlayerGlobals.Instance.GetSlotSlowdownRate();
 		}

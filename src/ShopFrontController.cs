@@ -90,22 +90,22 @@ public class ShopFrontController : MonoBehaviour {
                 return;
             }
             jsonString = rtSR.ReadToEnd();
-            // TrimStart removes any leading characters that occur anywhere in the key, not the key
-            // as a whole string, so it can also eat decoded content that starts with those
-            // characters.
-            jsonString = jsonString.TrimStart(key.ToCharArray());
+            rtSR.Close();
+            // A copy of the key at the start of the text is stripped as a whole.
+            if (jsonString.StartsWith(key, StringComparison.Ordinal)) {
+                jsonString = jsonString.Substring(key.Length);
+            }
             jsonString = HelperGlobals.Instance.SimpleEncryptDecrypt(jsonString);
 
-            // The leading brace can be lost by the trim above, so it is put back before parsing.
-            // An empty body makes this index throw.
+            // A missing leading brace is put back before parsing. An empty body makes this index
+            // throw, and the catch below hides the backdrop.
             if (jsonString[0] != '{') {
                 //shenanigans
                 jsonString = "{" + jsonString;
             }
-            rtSR.Close();
 
             StartCoroutine(_ShowPersonalShop(jsonString));
-        } catch (UnityException ex) {
+        } catch (Exception ex) {
             HelperGlobals.Instance.SendMessage("Cannot load save file: " + ex.Message, Constants.DebugType.Error);
             gameObject.SetActive(false);
         }

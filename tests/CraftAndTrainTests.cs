@@ -235,12 +235,23 @@ public class CraftAndTrainTests : GameTest
 	{
 		OpenShop();
 		Unlock(Constants.UnlockId.Training_Grounds);
+		Player.AddItemToStorage("gem00");
+		Dismiss();
 		Player.SubtractGold(Player.GetGold() - 50);
 		Play("click " + Bottom + "Training", "click " + Training + "LevelButton", "wait 1");
 		Assert.Contains("You don't have enough money", Text(Front + "Container_SimpleMessage/Message"));
 		Assert.Equal(1, Player.GetCharacterLevel());
 		Assert.Equal(50, Player.GetGold());
 		Assert.Equal("(button enabled)", Text(Training + "BackButton"));
+
+		// so is training: the chosen item is kept and the menu stays usable
+		Play("click " + Front + "Container_SimpleMessage/OkButton", "click " + Training + "Item", "click " + Items + "gem00",
+			"click " + Training + "TrainButton", "wait 1");
+		Assert.Contains("You don't have enough money", Text(Front + "Container_SimpleMessage/Message"));
+		Assert.Equal(1, Player.GetStoredItemAmount("gem00"));
+		Assert.Equal("(button enabled)", Text(Training + "TrainButton"));
+		Assert.Equal("(button enabled)", Text(Training + "LevelButton"));
+		Assert.False(Shows(Training + "ProgressBar"));
 
 		Play("click " + Front + "Container_SimpleMessage/OkButton", "click " + Training + "BackButton");
 		Assert.Equal(20, Player.IncreaseCharacterLevel(30));

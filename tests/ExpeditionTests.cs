@@ -82,8 +82,19 @@ public class ExpeditionTests : GameTest
 		Assert.Null(Player.GetCurrentDungeonId());
 		Assert.Equal(day + 1, Player.GetGameTime().Day);
 
-		// the next expedition rebuilds the battle, and its chest pays once
+		// an entry fee that cannot be paid keeps the player out and earns no exploration points
+		Unlock(Constants.UnlockId.Unlock_Desert_Area);
 		ToForest();
+		int points = Player.GetExplorationPoints();
+		gold = Player.GetGold();
+		Player.SubtractGold(gold - 50);
+		Play("click " + Town + "DungeonButtons/dungeon01", "wait 1");
+		Assert.Contains("You don't have enough money", Text(Front + "Container_SimpleMessage/Message"));
+		Assert.Equal(points, Player.GetExplorationPoints());
+		Player.AddGold(gold - 50);
+		Dismiss();
+
+		// the next expedition rebuilds the battle, and its chest pays once
 		Enter(Town + "DungeonButtons/dungeon00");
 		Play("wait 16", "click " + Battle + "PaneTreasure/ChestButton", "wait 4");
 		rewards = Text(Battle + "PaneRewards/Panel_PuzzleRewardsScrollview/Label");

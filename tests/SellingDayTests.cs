@@ -113,6 +113,13 @@ public class SellingDayTests : GameTest
 		Assert.Contains("You harvested [66ffff]Turnip[-]", Text(Front + "Container_Reveal/Auto/Message"));
 		Assert.True(Player.GetStoredItemAmount("turnip00") >= 2);
 		Assert.False(Shows(Plot + "/Sprite"));
+
+		// a crop harvested while still watered leaves the plot dry for the next seed
+		Play("wait 2", "click " + Plot, "wait 1", "click " + Items + "seed00", "wait 1", "click " + Plot);
+		Player.PassDays(2);
+		Assert.True(Shows(Plot + "/Water"));
+		Play("click " + Plot, "wait 1");
+		Assert.False(Shows(Plot + "/Water"));
 		Assert.Empty(Engine.Errors);
 	}
 
@@ -161,6 +168,11 @@ public class SellingDayTests : GameTest
 		Assert.True(GuiGlobals.Instance.IsPolishMode());
 		Assert.Equal(gold - 2 * Player.GetPolishCost(), Player.GetGold());
 		Assert.True(Shows(_shelf + "Slot0_0/Shine"));
+		// the cost rises from where the item stands on screen
+		Vector3 item = Camera.main.WorldToScreenPoint(GameHost.Find(_shelf + "Slot0_0").transform.position);
+		Vector3 cost = GuiGlobals.Instance.GetExtraCamera().WorldToScreenPoint(GameHost.Find("UI 2D Root/Text").transform.position);
+		Assert.Equal(item.x, cost.x);
+		Assert.InRange(cost.y - item.y, 0f, 5f);
 
 		Play("click World/SelfGraphic");
 		Assert.Contains("Stop polishing", Text(Actions + "PolishButton/Label"));

@@ -109,10 +109,17 @@ public class ShopTests : GameTest
 
 		Play("rightclick " + Fixtures + shelf);
 		Assert.True(Shows(RightClick + "Title: \"Wooden Shelf Lv. 1 (empty)\\nSells for 50G\""));
+		// one cell over, onto half of its own footprint
 		Play("click " + RightClick + "MoveButton");
-		DragTo(shelf, 3, 5);
+		DragTo(shelf, 3, 3);
 		Play("click " + Overlap + "OkButton");
 		Assert.Null(Occupant(2, 3));
+		Assert.Equal(shelf, Occupant(3, 3));
+		Assert.Equal(shelf, Occupant(4, 3));
+		Play("rightclick " + Fixtures + shelf, "click " + RightClick + "MoveButton");
+		DragTo(shelf, 3, 5);
+		Play("click " + Overlap + "OkButton");
+		Assert.Null(Occupant(3, 3));
 		Assert.Equal(shelf, Occupant(4, 5));
 
 		Play("rightclick " + Fixtures + shelf, "click " + RightClick + "StoreButton");

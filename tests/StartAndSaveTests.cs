@@ -76,6 +76,9 @@ public class StartAndSaveTests : GameTest
 	public void ASavedGameLoadsBackEqualAfterARestart()
 	{
 		OwnFirstShop();
+		string shop = Player.GetWorldName("world00");
+		// letters that the encoded body begins with may stand in the name
+		Player._characterData.name = "Ġorġ Ÿvon";
 		string name = Player._characterData.name;
 		Player.PassDays(3);
 		Player.AddGold(1234);
@@ -107,7 +110,7 @@ public class StartAndSaveTests : GameTest
 		Assert.Equal(gold, Player.GetGold());
 		Assert.Equal(timestamp, Player.GetTimestamp());
 		Assert.Equal(name, Player._characterData.name);
-		Assert.Equal(name + "'s Shop", Player.GetWorldName("world00"));
+		Assert.Equal(shop, Player.GetWorldName("world00"));
 		Assert.True(Player.IsQuestUnlocked(Constants.UnlockId.First_Time_Shop));
 		Assert.Contains(string.Format("{0:n0} G", gold), Text(Top + "Gold/Label"));
 		Assert.Contains(date, Text(Top + "Date/Label"));
@@ -182,6 +185,13 @@ public class StartAndSaveTests : GameTest
 		Assert.False(Shows(GameData));
 		Assert.False(Shows(Top));
 		Assert.True(Shows(StartMenu + "LoadGame"));
+
+		// an autosave with nothing after its thumbnail line leaves the title bare and does not load
+		File.WriteAllText(Path.Combine(SaveFolder, "_SaveFile_0"), "Ada;Mon 1 January, Year 1;skin00_0;hair00;3B2417;clothing00\n");
+		Restart();
+		Assert.False(Shows("Title Shopfront"));
+		Play("click " + StartMenu + "LoadGame", "click " + Slot(0));
+		Assert.True(Shows(GameData));
 		Assert.Empty(Engine.Errors);
 	}
 

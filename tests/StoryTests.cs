@@ -159,6 +159,13 @@ public class StoryTests : GameTest
 		Play("click " + Front + "Container_SimpleMessage/OkButton", "click " + Map + "Panel_Mapscroll/WorldMap/commons00", "wait 1",
 			"click " + Town + "CharButtons/warrior00", "wait 1");
 		Assert.Equal("\"You just visited recently, try again next weekend\"", Text(Front + "Container_SimpleMessage/Message"));
+		// a second click while the scene fades in plays one more scene, with nobody, and returns to the map
+		Dismiss();
+		Player.PassDays(7);
+		Play("click " + Town + "CharButtons/warrior00", "wait 0.2", "click " + Town + "CharButtons/warrior00", "wait 1");
+		Assert.True(Shows("Cutscene/"));
+		Assert.True(WaitFor(() => !Shows("Cutscene/"), 20));
+		Assert.True(Shows("Container_Map/Panel_Mapscroll"));
 		Assert.Empty(Engine.Errors);
 	}
 
@@ -300,6 +307,12 @@ public class StoryTests : GameTest
 		Assert.True(days < 20);
 		Assert.True(GuiGlobals.Instance.IsEventEvaluated());
 		Assert.Contains("!", Text("UI Root/Camera/Container_Top/PanelTopMenu/Event/Label"));
+		// a shorter day closes the shop early
+		while (Player.CheckSpecialEventPrices("shorter_days") == 0)
+		{
+			Player.RandomizeSpecialEvent();
+		}
+		Assert.True(Player.GetDayLengthInSeconds() < 60);
 		Assert.Empty(Engine.Errors);
 	}
 }
