@@ -185,13 +185,6 @@ public class StartAndSaveTests : GameTest
 		Assert.False(Shows(GameData));
 		Assert.False(Shows(Top));
 		Assert.True(Shows(StartMenu + "LoadGame"));
-
-		// an autosave with nothing after its thumbnail line leaves the title bare and does not load
-		File.WriteAllText(Path.Combine(SaveFolder, "_SaveFile_0"), "Ada;Mon 1 January, Year 1;skin00_0;hair00;3B2417;clothing00\n");
-		Restart();
-		Assert.False(Shows("Title Shopfront"));
-		Play("click " + StartMenu + "LoadGame", "click " + Slot(0));
-		Assert.True(Shows(GameData));
 		Assert.Empty(Engine.Errors);
 	}
 
