@@ -1459,7 +1459,7 @@ public class PlayerGlobals
             }
             else
             {
-                percent = (float)newTotal / (float)expCurve[i];
+                percent = (float)newTotal / expCurve[i];
                 break;
             }
         }
@@ -1653,7 +1653,7 @@ public class PlayerGlobals
 
         int rangeMax = baseAmt;
 
-        baseAmt = Mathf.RoundToInt((float)UnityEngine.Random.Range((float)baseAmt / 3f, (float)baseAmt * 1.5f));
+        baseAmt = Mathf.RoundToInt(UnityEngine.Random.Range(baseAmt / 3f, baseAmt * 1.5f));
 
         baseAmt = Mathf.Clamp(baseAmt, 1, rangeMax);
 
@@ -1679,7 +1679,7 @@ public class PlayerGlobals
 
         int rangeMax = baseAmt;
 
-        baseAmt = Mathf.RoundToInt((float)UnityEngine.Random.Range((float)baseAmt / 3f, (float)baseAmt * 1.5f));
+        baseAmt = Mathf.RoundToInt(UnityEngine.Random.Range(baseAmt / 3f, baseAmt * 1.5f));
 
         baseAmt = Mathf.Clamp(baseAmt, 1, rangeMax);
 
@@ -1705,7 +1705,7 @@ public class PlayerGlobals
 
         int rangeMax = baseAmt;
 
-        baseAmt = Mathf.RoundToInt((float)UnityEngine.Random.Range((float)baseAmt / 3f, (float)baseAmt * 1.5f));
+        baseAmt = Mathf.RoundToInt(UnityEngine.Random.Range(baseAmt / 3f, baseAmt * 1.5f));
 
         baseAmt = Mathf.Clamp(baseAmt, 1, rangeMax);
 
@@ -1731,7 +1731,7 @@ public class PlayerGlobals
 
         int rangeMax = baseAmt;
 
-        baseAmt = Mathf.RoundToInt((float)UnityEngine.Random.Range((float)baseAmt / 3f, (float)baseAmt * 1.25f));
+        baseAmt = Mathf.RoundToInt(UnityEngine.Random.Range(baseAmt / 3f, baseAmt * 1.25f));
 
         baseAmt = Mathf.Clamp(baseAmt, 1, rangeMax);
 
@@ -1893,7 +1893,7 @@ public class PlayerGlobals
             return 0;
         }
 
-        return Mathf.RoundToInt(Mathf.Pow((float)newLevel, 1.956f)) - 1;
+        return Mathf.RoundToInt(Mathf.Pow(newLevel, 1.956f)) - 1;
     }
 
     public int GetNextLevelHP()
@@ -3912,7 +3912,7 @@ public class PlayerGlobals
 		} else if (GuiGlobals.Instance.GetCurrentWorldLevel () <= 2) {
 			return 5;
 		} 
-        int basePrice = 5 * Mathf.RoundToInt(Mathf.Pow(1.4f, (float)GuiGlobals.Instance.GetCurrentWorldLevel()));
+        int basePrice = 5 * Mathf.RoundToInt(Mathf.Pow(1.4f, GuiGlobals.Instance.GetCurrentWorldLevel()));
         return basePrice;
     }
 
