@@ -1524,8 +1524,7 @@ public class PlayerGlobals
     /// </summary>
     public int GetGoldBonus()
     {
-        int baseValue = _CalculateLevelFromExperience(GetGoldBonusRaw()) + DataGlobals.Instance.GetDecorationData(DataGlobals.Instance.FindOutfitIdBySprite(this._characterData.clothingId)).GetGoldPoints();
-        return baseValue;
+        return _CalculateLevelFromExperience(GetGoldBonusRaw()) + DataGlobals.Instance.GetDecorationData(DataGlobals.Instance.FindOutfitIdBySprite(this._characterData.clothingId)).GetGoldPoints();
     }
     public int GetDefBonusFlat()
     {
@@ -1573,8 +1572,7 @@ public class PlayerGlobals
         if (diff > 0)
         {
             AddStrBonus(diff);
-            int checkLevel = _CalculateLevelFromExperience(GetStrBonusRaw());
-            return checkLevel;
+            return _CalculateLevelFromExperience(GetStrBonusRaw());
         }
 
         return newLevel;
@@ -1628,8 +1626,7 @@ public class PlayerGlobals
         if (diff > 0)
         {
             AddCharmBonus(diff);
-            int checkLevel = _CalculateLevelFromExperience(GetCharmBonusRaw());
-            return checkLevel;
+            return _CalculateLevelFromExperience(GetCharmBonusRaw());
         }
 
         return newLevel;
@@ -2352,10 +2349,7 @@ public class PlayerGlobals
     {
         float decayFactor = Mathf.Pow(2.25f, GuiGlobals.Instance.GetCurrentWorldLevel() - 1);
 
-        int cost = Mathf.RoundToInt(decayFactor) * 500;
-
-
-        return cost;
+        return Mathf.RoundToInt(decayFactor) * 500;
     }
 
     public int GetSeenShelves()
@@ -3912,8 +3906,7 @@ public class PlayerGlobals
 		} else if (GuiGlobals.Instance.GetCurrentWorldLevel () <= 2) {
 			return 5;
 		} 
-        int basePrice = 5 * Mathf.RoundToInt(Mathf.Pow(1.4f, GuiGlobals.Instance.GetCurrentWorldLevel()));
-        return basePrice;
+        return 5 * Mathf.RoundToInt(Mathf.Pow(1.4f, GuiGlobals.Instance.GetCurrentWorldLevel()));
     }
 
     /// <summary>
@@ -3921,8 +3914,7 @@ public class PlayerGlobals
     /// </summary>
     public int GetCallCost()
     {
-        int basePrice = 4 * Mathf.Max(1, GuiGlobals.Instance.GetCurrentWorldLevel());
-        return basePrice;
+        return 4 * Mathf.Max(1, GuiGlobals.Instance.GetCurrentWorldLevel());
     }
 
     /// <summary>
@@ -3942,8 +3934,7 @@ public class PlayerGlobals
         {
             basePrice = 250;
         }
-        int waveCost = basePrice * Mathf.Max(1, currentWorld);
-        return waveCost;
+        return basePrice * Mathf.Max(1, currentWorld);
     }
 
     /// <summary>
