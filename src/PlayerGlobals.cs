@@ -1565,9 +1565,9 @@ public class PlayerGlobals
     /// </summary>
     public int IncreaseFlatStr(int nStep = 1)
     {
-        int newLevel = _CalculateLevelFromExperience(GetStrBonusRaw());
+        int currentLevel = _CalculateLevelFromExperience(GetStrBonusRaw());
 
-        int diff = DataGlobals.Instance.GetExperienceCurveAtLevel(newLevel + nStep) - DataGlobals.Instance.GetExperienceCurveAtLevel(newLevel);
+        int diff = DataGlobals.Instance.GetExperienceCurveAtLevel(currentLevel + nStep) - DataGlobals.Instance.GetExperienceCurveAtLevel(currentLevel);
 
         if (diff > 0)
         {
@@ -1575,7 +1575,7 @@ public class PlayerGlobals
             return _CalculateLevelFromExperience(GetStrBonusRaw());
         }
 
-        return newLevel;
+        return currentLevel;
     }
 
     /// <summary>
@@ -1583,9 +1583,9 @@ public class PlayerGlobals
     /// </summary>
     public int IncreaseFlatDef(int nStep = 1)
     {
-        int newLevel = _CalculateLevelFromExperience(GetDefBonusRaw());
+        int currentLevel = _CalculateLevelFromExperience(GetDefBonusRaw());
 
-        int diff = DataGlobals.Instance.GetExperienceCurveAtLevel(newLevel + nStep) - DataGlobals.Instance.GetExperienceCurveAtLevel(newLevel);
+        int diff = DataGlobals.Instance.GetExperienceCurveAtLevel(currentLevel + nStep) - DataGlobals.Instance.GetExperienceCurveAtLevel(currentLevel);
 
         if (diff > 0)
         {
@@ -1593,7 +1593,7 @@ public class PlayerGlobals
             return _CalculateLevelFromExperience(GetDefBonusRaw());
         }
 
-        return newLevel;
+        return currentLevel;
     }
 
     /// <summary>
@@ -1601,9 +1601,9 @@ public class PlayerGlobals
     /// </summary>
     public int IncreaseFlatGold(int nStep = 1)
     {
-        int newLevel = _CalculateLevelFromExperience(GetGoldBonusRaw());
+        int currentLevel = _CalculateLevelFromExperience(GetGoldBonusRaw());
 
-        int diff = DataGlobals.Instance.GetExperienceCurveAtLevel(newLevel + nStep) - DataGlobals.Instance.GetExperienceCurveAtLevel(newLevel);
+        int diff = DataGlobals.Instance.GetExperienceCurveAtLevel(currentLevel + nStep) - DataGlobals.Instance.GetExperienceCurveAtLevel(currentLevel);
 
         if (diff > 0)
         {
@@ -1611,7 +1611,7 @@ public class PlayerGlobals
             return _CalculateLevelFromExperience(GetGoldBonusRaw());
         }
 
-        return newLevel;
+        return currentLevel;
     }
 
     /// <summary>
@@ -1619,9 +1619,9 @@ public class PlayerGlobals
     /// </summary>
     public int IncreaseFlatCharm(int nStep = 1)
     {
-        int newLevel = _CalculateLevelFromExperience(GetCharmBonusRaw());
+        int currentLevel = _CalculateLevelFromExperience(GetCharmBonusRaw());
 
-        int diff = DataGlobals.Instance.GetExperienceCurveAtLevel(newLevel + nStep) - DataGlobals.Instance.GetExperienceCurveAtLevel(newLevel);
+        int diff = DataGlobals.Instance.GetExperienceCurveAtLevel(currentLevel + nStep) - DataGlobals.Instance.GetExperienceCurveAtLevel(currentLevel);
 
         if (diff > 0)
         {
@@ -1629,7 +1629,7 @@ public class PlayerGlobals
             return _CalculateLevelFromExperience(GetCharmBonusRaw());
         }
 
-        return newLevel;
+        return currentLevel;
     }
 
     /// <summary>
@@ -1641,12 +1641,12 @@ public class PlayerGlobals
     /// </summary>
     public int IncreaseRandExpStr(int nStep = 1)
     {
-        int newLevel = _CalculateLevelFromExperience(GetStrBonusRaw());
+        int currentLevel = _CalculateLevelFromExperience(GetStrBonusRaw());
 
         if (nStep == 0)
-            return newLevel;
+            return currentLevel;
 
-        int baseAmt = DataGlobals.Instance.GetExperienceCurveAtLevel(newLevel + (nStep - 1)) - DataGlobals.Instance.GetExperienceCurveAtLevel(newLevel - 1);
+        int baseAmt = DataGlobals.Instance.GetExperienceCurveAtLevel(currentLevel + (nStep - 1)) - DataGlobals.Instance.GetExperienceCurveAtLevel(currentLevel - 1);
 
         int rangeMax = baseAmt;
 
@@ -1659,7 +1659,7 @@ public class PlayerGlobals
             return AddStrBonus(baseAmt);
         }
 
-        return newLevel;
+        return currentLevel;
     }
 
     /// <summary>
@@ -1667,12 +1667,12 @@ public class PlayerGlobals
     /// </summary>
     public int IncreaseRandExpDef(int nStep = 1)
     {
-        int newLevel = _CalculateLevelFromExperience(GetDefBonusRaw());
+        int currentLevel = _CalculateLevelFromExperience(GetDefBonusRaw());
 
         if (nStep == 0)
-            return newLevel;
+            return currentLevel;
 
-        int baseAmt = DataGlobals.Instance.GetExperienceCurveAtLevel(newLevel + nStep) - DataGlobals.Instance.GetExperienceCurveAtLevel(newLevel - 1);
+        int baseAmt = DataGlobals.Instance.GetExperienceCurveAtLevel(currentLevel + nStep) - DataGlobals.Instance.GetExperienceCurveAtLevel(currentLevel - 1);
 
         int rangeMax = baseAmt;
 
@@ -1685,7 +1685,7 @@ public class PlayerGlobals
             return AddDefBonus(baseAmt);
         }
 
-        return newLevel;
+        return currentLevel;
     }
 
     /// <summary>
@@ -1693,12 +1693,12 @@ public class PlayerGlobals
     /// </summary>
     public int IncreaseRandExpGold(int nStep = 1)
     {
-        int newLevel = _CalculateLevelFromExperience(GetGoldBonusRaw());
+        int currentLevel = _CalculateLevelFromExperience(GetGoldBonusRaw());
 
         if (nStep == 0)
-            return newLevel;
+            return currentLevel;
 
-        int baseAmt = DataGlobals.Instance.GetExperienceCurveAtLevel(newLevel + nStep) - DataGlobals.Instance.GetExperienceCurveAtLevel(newLevel - 1);
+        int baseAmt = DataGlobals.Instance.GetExperienceCurveAtLevel(currentLevel + nStep) - DataGlobals.Instance.GetExperienceCurveAtLevel(currentLevel - 1);
 
         int rangeMax = baseAmt;
 
@@ -1711,7 +1711,7 @@ public class PlayerGlobals
             return AddGoldBonus(baseAmt);
         }
 
-        return newLevel;
+        return currentLevel;
     }
 
     /// <summary>
@@ -1719,12 +1719,12 @@ public class PlayerGlobals
     /// </summary>
     public int IncreaseRandExpCharm(int nStep = 1)
     {
-        int newLevel = _CalculateLevelFromExperience(GetCharmBonusRaw());
+        int currentLevel = _CalculateLevelFromExperience(GetCharmBonusRaw());
 
         if (nStep == 0)
-            return newLevel;
+            return currentLevel;
 
-        int baseAmt = DataGlobals.Instance.GetExperienceCurveAtLevel(newLevel + nStep) - DataGlobals.Instance.GetExperienceCurveAtLevel(newLevel - 1);
+        int baseAmt = DataGlobals.Instance.GetExperienceCurveAtLevel(currentLevel + nStep) - DataGlobals.Instance.GetExperienceCurveAtLevel(currentLevel - 1);
 
         int rangeMax = baseAmt;
 
@@ -1737,7 +1737,7 @@ public class PlayerGlobals
             return AddCharmBonus(baseAmt);
         }
 
-        return newLevel;
+        return currentLevel;
     }
 
 
@@ -1883,14 +1883,14 @@ public class PlayerGlobals
     /// round(level^1.956) - 1. Examples: level 10 → round(90.36) - 1 = 89; level 20 → 350. Levels
     /// above 20 add nothing.
     /// </summary>
-    public int GetLevelHPIncrease(int newLevel)
+    public int GetLevelHPIncrease(int level)
     {
-        if (newLevel > 20)
+        if (level > 20)
         {
             return 0;
         }
 
-        return Mathf.RoundToInt(Mathf.Pow(newLevel, 1.956f)) - 1;
+        return Mathf.RoundToInt(Mathf.Pow(level, 1.956f)) - 1;
     }
 
     public int GetNextLevelHP()
