@@ -2347,9 +2347,9 @@ public class PlayerGlobals
     /// </summary>
     public int GetExpansionCost()
     {
-        float decayFactor = Mathf.Pow(2.25f, GuiGlobals.Instance.GetCurrentWorldLevel() - 1);
+        float growthFactor = Mathf.Pow(2.25f, GuiGlobals.Instance.GetCurrentWorldLevel() - 1);
 
-        return Mathf.RoundToInt(decayFactor) * 500;
+        return Mathf.RoundToInt(growthFactor) * 500;
     }
 
     public int GetSeenShelves()
@@ -3859,9 +3859,9 @@ public class PlayerGlobals
 
     public float GetPolishRate()
     {
-        int petRate = this._ReturnApplicableSkillValue("polish_rate_boost", "polish_all");
+        int skillRate = this._ReturnApplicableSkillValue("polish_rate_boost", "polish_all");
 
-        return Mathf.Min(99, 20 + this._bonusPolishRate + petRate); // much greater chance to polish overall
+        return Mathf.Min(99, 20 + this._bonusPolishRate + skillRate); // much greater chance to polish overall
     }
 
     /// <summary>
@@ -3942,9 +3942,9 @@ public class PlayerGlobals
     /// </summary>
     public float GetLastMinutePriceRateChange(float percent = 0.25f)
     {
-        int petRate = this._ReturnApplicableSkillValue("last_minute_price_increase", "percent_rate");
+        int skillRate = this._ReturnApplicableSkillValue("last_minute_price_increase", "percent_rate");
 
-        return Mathf.Clamp(petRate * 0.01f, 0f, 2f);
+        return Mathf.Clamp(skillRate * 0.01f, 0f, 2f);
     }
 
     /// <summary>
@@ -3958,9 +3958,9 @@ public class PlayerGlobals
             return 0;
         }
 
-        int petRate = this._ReturnGlobalSkillValue("special_event_bonus", "percent_rate");
+        int skillRate = this._ReturnGlobalSkillValue("special_event_bonus", "percent_rate");
 
-        return Mathf.Clamp(petRate + 15, 15, 55);
+        return Mathf.Clamp(skillRate + 15, 15, 55);
     }
 
     /// <summary>
@@ -4468,9 +4468,9 @@ public class PlayerGlobals
     /// </summary>
     public int GetProfitFromWorld(string worldId, ref List<string> soldItemNames)
     {
-        List<ShelfItemStruct> matchingShelves = new List<ShelfItemStruct>();
+        List<ShelfItemStruct> soldShelfItems = new List<ShelfItemStruct>();
 
-        int nShelvesSold = 0;
+        int nItemSales = 0;
         int nShelvesCost = 0;
         int affinityPoints = 0;
         foreach (WorldDataObject shop in this._listWorldShelves)
@@ -4499,8 +4499,8 @@ public class PlayerGlobals
                             }
 
                             EquipmentData data = DataGlobals.Instance.GetEquipmentById(item.itemId);
-                            nShelvesSold += Mathf.Max(data.GetCost(), Mathf.RoundToInt((data.GetCost() * (affinityPoints / 2f))));
-                            matchingShelves.Add(item);
+                            nItemSales += Mathf.Max(data.GetCost(), Mathf.RoundToInt((data.GetCost() * (affinityPoints / 2f))));
+                            soldShelfItems.Add(item);
 
                             soldItemNames.Add(data.name);
                         }
@@ -4510,7 +4510,7 @@ public class PlayerGlobals
 
                 foreach (ShelfStruct shelf in shop.listShelves)
                 {
-                    foreach (ShelfItemStruct item in matchingShelves)
+                    foreach (ShelfItemStruct item in soldShelfItems)
                     {
                         if (shelf.shelfItems.Contains(item))
                         {
@@ -4533,7 +4533,7 @@ public class PlayerGlobals
         }
         nShelvesCost = Mathf.RoundToInt(Mathf.Clamp(UnityEngine.Random.Range(nShelvesCost/10f, nShelvesCost*(affinityPoints/3f)), 0, 9999));
 
-        return nShelvesCost + nShelvesSold;
+        return nShelvesCost + nItemSales;
     }
 
     public void ClearHeroesOnScreen()
@@ -5118,8 +5118,8 @@ public class PlayerGlobals
             HelperGlobals.Instance.SendMessage("There is no category " + secCat, Constants.DebugType.Error);
             return null;
         }
-        List<string> droppureCategories = this._categorizedDroppables[secCat];
-        return droppureCategories[UnityEngine.Random.Range(0, droppureCategories.Count)];
+        List<string> categoryItems = this._categorizedDroppables[secCat];
+        return categoryItems[UnityEngine.Random.Range(0, categoryItems.Count)];
     }
 
     /// <summary>
@@ -5131,44 +5131,44 @@ public class PlayerGlobals
     {
         int itemCount = 0;
         int escapeCount = 0;
-        string newCrit;
+        string dropId;
         Dictionary<string, int> retDict = new Dictionary<string, int>();
         while (itemCount < nNum)
         {
-            newCrit = this.GetRandomDroppableByCategory(cat);
-            if (newCrit == null)
+            dropId = this.GetRandomDroppableByCategory(cat);
+            if (dropId == null)
             {
-                newCrit = this.GetRandomGiftForClickable();
+                dropId = this.GetRandomGiftForClickable();
             }
-            if (!retDict.ContainsKey(newCrit))
+            if (!retDict.ContainsKey(dropId))
             {
-                retDict.Add(newCrit, 0);
+                retDict.Add(dropId, 0);
             }
-            retDict[newCrit]++;
+            retDict[dropId]++;
 
 
             if (UnityEngine.Random.Range(0, 100) < 10)
             {
-                newCrit = this.GetRandomDroppableByCategory("armor");
-                if (newCrit != null)
+                dropId = this.GetRandomDroppableByCategory("armor");
+                if (dropId != null)
                 {
-                    if (!retDict.ContainsKey(newCrit))
+                    if (!retDict.ContainsKey(dropId))
                     {
-                        retDict.Add(newCrit, 0);
+                        retDict.Add(dropId, 0);
                     }
-                    retDict[newCrit]++;
+                    retDict[dropId]++;
                 }
             }
             else if (UnityEngine.Random.Range(0, 100) < 10)
             {
-                newCrit = this.GetRandomDroppableByCategory("weapon");
-                if (newCrit != null)
+                dropId = this.GetRandomDroppableByCategory("weapon");
+                if (dropId != null)
                 {
-                    if (!retDict.ContainsKey(newCrit))
+                    if (!retDict.ContainsKey(dropId))
                     {
-                        retDict.Add(newCrit, 0);
+                        retDict.Add(dropId, 0);
                     }
-                    retDict[newCrit]++;
+                    retDict[dropId]++;
                 }
             }
             escapeCount++;
@@ -5943,13 +5943,13 @@ public class PlayerGlobals
     public List<DecorationData> GetOwnedDecorations(Constants.DecorationCategory category)
     {
         List<DecorationData> retList = new List<DecorationData>();
-        DecorationData dataList;
+        DecorationData data;
         foreach (string id in this._ownedDecorations)
         {
-            dataList = DataGlobals.Instance.GetDecorationData(id);
-            if(dataList.Type == category)
+            data = DataGlobals.Instance.GetDecorationData(id);
+            if(data.Type == category)
             {
-                retList.Add(dataList);
+                retList.Add(data);
             }
         }
         return retList;
