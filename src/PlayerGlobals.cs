@@ -4560,10 +4560,10 @@ public class PlayerGlobals
 
 
 
-    public void ReturnDisplayItemToStorage(ShelfItemObject id, int count = 1)
+    public void ReturnDisplayItemToStorage(ShelfItemObject item, int count = 1)
     {
-        this.AddItemToStorage(id.GetItemId(), count);
-        this.SubtractItemFromDisplay(id, count);
+        this.AddItemToStorage(item.GetItemId(), count);
+        this.SubtractItemFromDisplay(item, count);
     }
 
     /// <summary>
@@ -4831,12 +4831,12 @@ public class PlayerGlobals
     /// If the held reference has left the display, swaps in another display item with the same id
     /// through the ref parameter.
     /// </summary>
-    public bool DoesDisplayItemStillExist(ref ShelfItemObject id, string idName)
+    public bool DoesDisplayItemStillExist(ref ShelfItemObject item, string itemId)
     {
-        if (!this._displayItems.Contains(id))
+        if (!this._displayItems.Contains(item))
         {
-            id = this._FindAlternateItem(idName);
-            if (id == null)
+            item = this._FindAlternateItem(itemId);
+            if (item == null)
             {
                 return false;
             }
@@ -4946,13 +4946,13 @@ public class PlayerGlobals
         return null;
     }
 
-    public bool DoesAlternateItemExist(ref ShelfItemObject id, string idName)
+    public bool DoesAlternateItemExist(ref ShelfItemObject item, string itemId)
     {
         foreach (ShelfItemObject obj in this._displayItems)
         {
-            if (obj.GetItemId() == idName)
+            if (obj.GetItemId() == itemId)
             {
-                id = obj;
+                item = obj;
                 return true;
             }
         }
@@ -5876,26 +5876,26 @@ public class PlayerGlobals
     }
 
 
-    public bool SubtractItemFromDisplay(ShelfItemObject id, int count = 1)
+    public bool SubtractItemFromDisplay(ShelfItemObject item, int count = 1)
     {
-        if (this._displayItems.Contains(id))
+        if (this._displayItems.Contains(item))
         {
-            id.DestroyItem();
-            this._displayItems.Remove(id);
+            item.DestroyItem();
+            this._displayItems.Remove(item);
             this._displayItems.TrimExcess();
             return true;
         }
         return false;
     }
 
-    public bool AddStoredItemToDisplay(ShelfItemObject key, int amt = 1)
+    public bool AddStoredItemToDisplay(ShelfItemObject item, int amt = 1)
     {
-        if (this._storedItems.ContainsKey(key.GetItemId()) && this._storedItems[key.GetItemId()] - amt >= 0)
+        if (this._storedItems.ContainsKey(item.GetItemId()) && this._storedItems[item.GetItemId()] - amt >= 0)
         {
             try
             {
-                this._displayItems.Add(key);
-                this._storedItems[key.GetItemId()] -= amt;
+                this._displayItems.Add(item);
+                this._storedItems[item.GetItemId()] -= amt;
                 if (this.Unlock(Constants.UnlockId.Place_Item))
                 {
                     GuiGlobals.Instance.RefreshBottomPanel();
@@ -5909,11 +5909,11 @@ public class PlayerGlobals
         return false;
     }
 
-    public bool AddLoadedItemToDisplay(ShelfItemObject key)
+    public bool AddLoadedItemToDisplay(ShelfItemObject item)
     {
         try
         {
-            this._displayItems.Add(key);
+            this._displayItems.Add(item);
             return true;
         }
         catch (UnityException ex)
