@@ -1027,14 +1027,6 @@ public class PlayerGlobals
             string encodedJSON = string.Empty;
             string save = string.Empty;
 
-            int steamId = HelperGlobals.Instance.GetSteamIdInt();
-            string rootDir = String.Format("{0}/SaveData/", Application.dataPath);
-            if (SteamRemoteStorage.IsCloudEnabledForAccount())
-            {
-                rootDir = String.Format("{0}/SaveData/{1}/", Application.dataPath, steamId);
-            }
-
-            string fileName = "_SaveFile_" + nNum.ToString();
             StreamReader reader = new StreamReader(exeFile);
             //read the save thumbnail
             save = reader.ReadLine();
@@ -2877,8 +2869,6 @@ public class PlayerGlobals
         int nFort = this._characterData.fortunePoints;
         int nPop = this._characterData.popularityPoints;
 
-        int nYear = this.GetGameTime().Year == 0 ? 1 : this.GetGameTime().Year;
-
         // Adventurer is the result when no branch below matches, for example when all three totals
         // are equal.
         Constants.Badge badge = Constants.Badge.Adventurer;
@@ -4149,7 +4139,6 @@ public class PlayerGlobals
 
     public ShelfStruct ConvertFixtureToStruct(string id, int level=1)
     {
-        FixtureData data = DataGlobals.Instance.GetFixtureById(id);
         ShelfStruct retStruct = new ShelfStruct();
 
         retStruct.shelfId = id;
@@ -4546,7 +4535,6 @@ public class PlayerGlobals
     /// </summary>
     public WorldDataObject GetCurrentWorldShopData()
     {
-        WorldDataObject worldData = new WorldDataObject();
         foreach (WorldDataObject shop in this._listWorldShelves)
         {
             if (shop.worldId == this._currentWorld)
@@ -5692,7 +5680,7 @@ public class PlayerGlobals
         }
         else if (nowTotal >= 32)
         {
-            hasUnlock = hasUnlock = this.Unlock(Constants.UnlockId.Unlock_Customer_Wave);
+            hasUnlock = this.Unlock(Constants.UnlockId.Unlock_Customer_Wave);
         }
         else if (nowTotal >= 22)
         {
