@@ -836,8 +836,7 @@ public class GuiGlobals
     {
         // The scene must contain a root object named World with a WorldController. It is looked up
         // again on every shop start.
-        Transform worldController = GameObject.Find("/World").transform;
-        _worldController = worldController.GetComponent<WorldController>();
+        _worldController = GameObject.Find("/World").transform.GetComponent<WorldController>();
         _worldController.Initialize(PlayerGlobals.Instance.GetCurrentWorld(), shopName);
         // The controller is initialised first because StopWorld drives it straight away. This
         // enters setup with the shop paused.
@@ -848,8 +847,7 @@ public class GuiGlobals
     {
         Instance.PlayMusic(Constants.Music.MENU);
 
-		Transform worldController = GameObject.Find("/World").transform;
-		_worldController = worldController.GetComponent<WorldController>();
+		_worldController = GameObject.Find("/World").transform.GetComponent<WorldController>();
 		_worldController.Initialize(PlayerGlobals.Instance.GetCurrentWorld(), PlayerGlobals.Instance.GetWorldName());
 		SuspendWorldForEndings();
 
@@ -858,8 +856,7 @@ public class GuiGlobals
 	{
 		Instance.PlayMusic(Constants.Music.MENU);
 
-		Transform worldController = GameObject.Find("/World").transform;
-		_worldController = worldController.GetComponent<WorldController>();
+		_worldController = GameObject.Find("/World").transform.GetComponent<WorldController>();
 		_worldController.Initialize(PlayerGlobals.Instance.GetCurrentWorld(), PlayerGlobals.Instance.GetWorldName());
 		SuspendWorldForContest();
 	}
@@ -1442,9 +1439,7 @@ public class GuiGlobals
 	//prototyping
 	public ShelfObject CreateFixtureFromStorage(string id, int level, float dur)
 	{
-		ShelfObject ret = _worldController.CreateFixtureFromStorage(id, level, dur);
-
-		return ret;
+		return _worldController.CreateFixtureFromStorage(id, level, dur);
 	}
 	public string GetCurrentBuildItemId()
 	{
@@ -1666,9 +1661,7 @@ public class GuiGlobals
 			// first match found is reported.
 			if( item.Key > nDay && item.Key <= nDay + daysFromToday )
 			{
-				EventStruct evt = item.Value;//day event
-
-                HelperGlobals.Instance.SendMessage(string.Format("Fired future event (Reminder?): {0} is on {1} {2}. Today is day {3}", evt.GetId(), Constants.GetMonthName(nMonth), item.Key + 1, nDay + 1), Constants.DebugType.ToDo);
+                HelperGlobals.Instance.SendMessage(string.Format("Fired future event (Reminder?): {0} is on {1} {2}. Today is day {3}", item.Value.GetId(), Constants.GetMonthName(nMonth), item.Key + 1, nDay + 1), Constants.DebugType.ToDo);
 				return true;
 			}
 		}
