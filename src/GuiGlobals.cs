@@ -1915,9 +1915,9 @@ public class GuiGlobals
 
 	// furnish icons
 	// set player focus
-	public void ShowFurnishMenu(ShelfObject shelf, ShelfItemObject shelfObj, PointInt clickPos)
+	public void ShowFurnishMenu(ShelfObject shelf, ShelfItemObject shelfItem, PointInt clickPos)
 	{
-		_containerFurnishMenu.SetShelfAndItem(shelf, shelfObj, clickPos);
+		_containerFurnishMenu.SetShelfAndItem(shelf, shelfItem, clickPos);
 	}
 
 	public void HideFurnishMenu()
