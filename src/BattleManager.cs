@@ -106,7 +106,7 @@ public class BattleManager : MonoBehaviour
 		if (m_CurrentSpawnTimer > m_SpawnerDelay && m_MaxEnemyWaveCount >= m_enemyWaveCount)
         {
             var count = 1;
-            var boss = false;
+            var spawned = false;
             if (m_MaxEnemyWaveCount == m_enemyWaveCount)
             {//boss part
                 EnemyScript _enemyScript = BattleObjectManager.Instance.GetFreeEnemy(); 
@@ -128,7 +128,7 @@ public class BattleManager : MonoBehaviour
                     ts.color = bossData.TintColor;
                     anim.Play(bossData.animator);
 
-                    boss = true;
+                    spawned = true;
 					// Boss health skips _UpdateEnemyHP, so dungeon-item HP reductions do not apply
 					// to bosses.
 					_enemyScript.m_Life = bossData.hp;
@@ -150,10 +150,9 @@ public class BattleManager : MonoBehaviour
                         _enemyScript.transform.position = m_LastPositionSpawned;
                         _enemyScript.transform.Translate(0, -5, 0);
 
-                        // The flag here means that an enemy was spawned. The wave counter advances
-                        // only when the pool had a free enemy; otherwise the same wave retries
-                        // after the next delay.
-                        boss = true;
+                        // The wave counter advances only when the pool had a free enemy; otherwise
+                        // the same wave retries after the next delay.
+                        spawned = true;
 
                         tk2dSprite ts = _enemyScript.GetComponent<tk2dSprite>();
                         tk2dSpriteAnimator anim = _enemyScript.GetComponent<tk2dSpriteAnimator>();
@@ -170,7 +169,7 @@ public class BattleManager : MonoBehaviour
                     }
                 }
             }
-            if (boss)
+            if (spawned)
             {
                 m_enemyWaveCount++;
             }
