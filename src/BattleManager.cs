@@ -38,7 +38,7 @@ public class BattleManager : MonoBehaviour
 		// this pool and skips a spawn when GetFreeEnemy returns null.
 		for( int i = 0; i < m_MaxEnemyNumber; i++ )
 		{
-			EnemyScript _enemyScript = (EnemyScript)GameObject.Instantiate( m_EnemyTemplate, new Vector3( -1000, -1050, 0 ), Quaternion.identity ); 
+			EnemyScript _enemyScript = GameObject.Instantiate( m_EnemyTemplate, new Vector3( -1000, -1050, 0 ), Quaternion.identity ); 
 			BattleObjectManager.Instance.ReturnFreeEnemy( _enemyScript );
 		}
        
@@ -257,7 +257,7 @@ public class BattleManager : MonoBehaviour
     {
         // Kills are divided by the wave maximum, e.g. 1 kill with a maximum of 2 gives 0.5. A
         // maximum of 0 gives infinity or NaN.
-        return (float)_enemiesKilled / (float)m_MaxEnemyWaveCount;
+        return (float)_enemiesKilled / m_MaxEnemyWaveCount;
     }
 
     ///<summary>
@@ -322,11 +322,11 @@ public class BattleManager : MonoBehaviour
 	public void CreateChest( Vector3 thisLocation )
 	{
         GuiGlobals.Instance.PlaySoundEffect(Constants.SoundEffect.POSITIVE, 1);
-		GameObject _chestgo = GameObject.Instantiate( m_ChestTemplate, thisLocation, Quaternion.identity ) as GameObject; 
-		ParticleSystem _particles =(ParticleSystem)BattleObjectManager.Instance.m_Particles["Explosion"];
+		GameObject _chestgo = GameObject.Instantiate( m_ChestTemplate, thisLocation, Quaternion.identity ); 
+		ParticleSystem _particles = BattleObjectManager.Instance.m_Particles["Explosion"];
 		if( _particles != null )
 		{
-			ParticleSystem _particle = GameObject.Instantiate( _particles, thisLocation, Quaternion.identity ) as ParticleSystem;
+			ParticleSystem _particle = GameObject.Instantiate( _particles, thisLocation, Quaternion.identity );
 			// The particle copy's object is destroyed after 2 seconds.
 			GameObject.Destroy( _particle.gameObject, 2.0f );
 		}

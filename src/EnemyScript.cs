@@ -56,7 +56,7 @@ public class EnemyScript : MonoBehaviour {
 				// BattleObjectManager.
 				ParticleSystem slashParticle = BattleObjectManager.Instance.m_Particles["Slash_00"];
 				if (slashParticle != null) {
-					ParticleSystem emitter = (ParticleSystem) GameObject.Instantiate(slashParticle, transform.position, Quaternion.identity);
+					ParticleSystem emitter = GameObject.Instantiate(slashParticle, transform.position, Quaternion.identity);
 					Destroy(emitter.gameObject, 2f);
 				}
 				// Rounded and clamped to 1..9999, so every hit removes at least one life.
@@ -126,7 +126,7 @@ public class EnemyScript : MonoBehaviour {
 					followerScript.SwingSword();
 					ParticleSystem slashParticle = BattleObjectManager.Instance.m_Particles["Slash_00"];
 					if (slashParticle != null) {
-						ParticleSystem emitter = (ParticleSystem) GameObject.Instantiate(slashParticle, transform.position, Quaternion.identity);
+						ParticleSystem emitter = GameObject.Instantiate(slashParticle, transform.position, Quaternion.identity);
 						Destroy(emitter.gameObject, 2f);
 					}
 					

@@ -100,7 +100,7 @@ public class FollowerScript : MonoBehaviour {
 		if(currentSpinner != null) {
 			GameObject.Destroy(currentSpinner.gameObject);
 		}
-		currentSpinner = GameObject.Instantiate(m_WeaponPivotTemplate,new Vector3(0f,0f,0f),Quaternion.identity) as WeaponSpinner;
+		currentSpinner = GameObject.Instantiate(m_WeaponPivotTemplate,new Vector3(0f,0f,0f),Quaternion.identity);
 		currentSpinner.transform.parent = gameObject.transform;
 		currentSpinner.transform.localPosition = new Vector3(0,6f,0);
 		currentSpinner.transform.localEulerAngles = new Vector3(0,0,0);

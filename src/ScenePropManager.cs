@@ -74,7 +74,7 @@ public class ScenePropManager : MonoBehaviour {
 				// Depth is spread around 60 while height stays fixed at -30.
 				varianceZ += 60;
 				
-				tk2dSprite propInstance = (tk2dSprite) GameObject.Instantiate(m_PropPrefab, new Vector3(startCursor + varianceX, -30, varianceZ), Quaternion.identity);
+				tk2dSprite propInstance = GameObject.Instantiate(m_PropPrefab, new Vector3(startCursor + varianceX, -30, varianceZ), Quaternion.identity);
 				propInstance.SetSprite(propInstance.GetSpriteIdByName(prop.m_SpriteName));
 				
 				startCursor += prop.m_IntervalSpace;
