@@ -60,11 +60,11 @@ public class WorldController : MonoBehaviour
 		public CustomerCharacterObject character;
 		public ShelfItemObject item;
 
-		public PurchaseItem (string id, CustomerCharacterObject x, ShelfItemObject y)
+		public PurchaseItem (string id, CustomerCharacterObject character, ShelfItemObject item)
 		{
 			this.id = id;
-			this.character = x;
-			this.item = y;
+			this.character = character;
+			this.item = item;
 		}
 	}
 
@@ -2054,9 +2054,9 @@ public class WorldController : MonoBehaviour
 		return id;
 	}
 
-	public void QueuePurchase(string id, ShelfItemObject shelfItemId, CustomerCharacterObject characterId)
+	public void QueuePurchase(string id, ShelfItemObject shelfItem, CustomerCharacterObject character)
 	{
-		PurchaseItem item = new PurchaseItem(id, characterId, shelfItemId);
+		PurchaseItem item = new PurchaseItem(id, character, shelfItem);
 
 		// Purchases go straight through only when nothing is pending, which keeps them in arrival
 		// order.
