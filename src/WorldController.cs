@@ -171,10 +171,10 @@ public class WorldController : MonoBehaviour
 		_listClickables.Clear();
 	}
 
-	public void SetShopStyle(string name, WorldDataStyle style)
+	public void SetShopStyle(string worldName, WorldDataStyle style)
 	{
 		_currentStyle = style;
-		InitializeGrid(name);
+		InitializeGrid(worldName);
 		// Changing the style rebuilds the grid and discards any locally held crops.
 		_listCrops.Clear();
 	}
@@ -182,9 +182,9 @@ public class WorldController : MonoBehaviour
 	/// <summary>
 	/// Create prefab instances and snap then to appropriate positions.
 	/// </summary>
-	public void InitializeGrid(string name)
+	public void InitializeGrid(string worldName)
 	{
-		_AdjustShopFront(name);
+		_AdjustShopFront(worldName);
 	}
 
 	public float Get2dCameraX()
