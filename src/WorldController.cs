@@ -99,7 +99,7 @@ public class WorldController : MonoBehaviour
 
 	private int _level = 1; // room width level
 	private float _timestamp;
-	private float _timestamp2;
+	private float _reviewTimestamp;
 
 	#region Start
 
@@ -1649,18 +1649,18 @@ public class WorldController : MonoBehaviour
 			_timestamp = 0;
 			_GenerateRandomCharacter();
 			// once customers appear in the shop, the less rare clickables are
-			int rand = (_level < 3) ? 50 : 15;
-			if (UnityEngine.Random.Range(0, 100) < PlayerGlobals.Instance.GetClickableAppearance(rand))
+			int baseChance = (_level < 3) ? 50 : 15;
+			if (UnityEngine.Random.Range(0, 100) < PlayerGlobals.Instance.GetClickableAppearance(baseChance))
 				_GenerateClickable(DataGlobals.Instance.GetRandomClickableId());
 		}
 
 		// update reviews every 10 seconds
-		_timestamp2 += Time.deltaTime;
+		_reviewTimestamp += Time.deltaTime;
 		// Reviews are refreshed roughly every 10 seconds of unpaused time.
-		if (_timestamp2 > 10f)
+		if (_reviewTimestamp > 10f)
 		{
 			GuiGlobals.Instance.UpdateReviews(_level, true);
-			_timestamp2 = 0;
+			_reviewTimestamp = 0;
 		}
 	}
 
@@ -1686,10 +1686,10 @@ public class WorldController : MonoBehaviour
 
 	public void GenerateCharacterWave(int numChars = 4, float intervalMin = 0.1f, float intervalMax = 5.0f)
 	{
-		int rand = PlayerGlobals.Instance.CheckSpecialEventPrices("customer_influx");
+		int influx = PlayerGlobals.Instance.CheckSpecialEventPrices("customer_influx");
 		// A special event can add extra characters to the wave.
-		if (rand > 0)
-			numChars += rand;
+		if (influx > 0)
+			numChars += influx;
 		StartCoroutine(this._GenerateCharacterWave(numChars, intervalMin, intervalMax));
 
 		// Each scripted visitor appears only between its trigger unlock and its completion unlock.
