@@ -482,7 +482,7 @@ public class WorldController : MonoBehaviour
 		// Until the bulk bin is unlocked, it is hidden. Once it is unlocked, the saved toggle is
 		// applied, and the bin shows when no preference has been stored yet.
 		if (!PlayerGlobals.Instance.IsQuestUnlocked(Constants.UnlockId.Unlock_Bulk_Bin))
-			_BulkBinGet(false);
+			_SetBulkBinActive(false);
 		else
 		{
 			bool b = true;
@@ -517,7 +517,7 @@ public class WorldController : MonoBehaviour
 		GuiGlobals.Instance.ShowBulkBinMenu();
 	}
 
-	private void _BulkBinGet(bool b)
+	private void _SetBulkBinActive(bool b)
     {
 		_bulkBin.gameObject.SetActive(b);
 	}
@@ -530,14 +530,14 @@ public class WorldController : MonoBehaviour
 			_bulkBin.Find("Full").gameObject.SetActive(false);
 
 		_bulkBin.Find("Cover").gameObject.SetActive(false);
-		_BulkBinGet(true);
+		_SetBulkBinActive(true);
 	}
 
 	public void HideBulkBin()
 	{
 		_bulkBin.Find("Full").gameObject.SetActive(false);
 		_bulkBin.Find("Cover").gameObject.SetActive(true);
-		_BulkBinGet(true);
+		_SetBulkBinActive(true);
 	}
 
 	private bool _UpdateAllTheStyles()
