@@ -947,8 +947,7 @@ public class WorldController : MonoBehaviour
 
 	protected PointInt _FindClosestAllowableGrid()
 	{
-		PointInt p = new PointInt(0, 0);
-		return p;
+		return new PointInt(0, 0);
 	}
 
 	/// <summary>
@@ -1321,8 +1320,7 @@ public class WorldController : MonoBehaviour
 
 	public void _OnShopColliderTriggerEnter(Collider collider)
 	{
-		GameObject _item = collider.gameObject;
-		HelperGlobals.Instance.SendMessage(_item + " is within shop vicinity!", Constants.DebugType.Message);
+		HelperGlobals.Instance.SendMessage(collider.gameObject + " is within shop vicinity!", Constants.DebugType.Message);
 	}
 
 	/// <summary>
