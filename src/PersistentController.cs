@@ -115,13 +115,11 @@ public class PersistentController : MonoBehaviour {
 		//ws
 		if (_currSW != Screen.currentResolution.width) {
 			_currSW = Screen.currentResolution.width;
-			float ff = 9f / 16f;
-			_currSH = _currSW * ff;
+			_currSH = _currSW * (9f / 16f);
 		} else //hs
 		if (_currSH != Screen.currentResolution.height) {
 			_currSH = Screen.currentResolution.height;
-			float ff = 16f / 9f;
-			_currSW = _currSH * ff;
+			_currSW = _currSH * (16f / 9f);
 		}
 
 		// Rounding because the derived side is fractional, e.g. 1366 * 9/16 = 768.375 becomes 768.
