@@ -145,7 +145,7 @@ public class HeroScript : MonoBehaviour {
 	/// by 25. Health is capped at max only.
 	/// </summary>
 	public void ChangeHealth(float amount) {
-		float newHp = amount;
+		float adjustedAmount = amount;
 		float multiplier = 0;
 		float flatAddition = 0;
 		
@@ -172,13 +172,13 @@ public class HeroScript : MonoBehaviour {
 		if (amount < 0){
 			// A multiplier of 0 means no Health_Multiplier entry, so the amount is kept unscaled.
 			if (multiplier != 0){
-				newHp = newHp * Mathf.Clamp(multiplier, -99, 99);
+				adjustedAmount = adjustedAmount * Mathf.Clamp(multiplier, -99, 99);
 			}
 			
-			newHp += Mathf.Clamp(flatAddition, -999, 999);
+			adjustedAmount += Mathf.Clamp(flatAddition, -999, 999);
 		}
 		
-		m_Health -= newHp;
+		m_Health -= adjustedAmount;
 		if (m_Health >= m_MaxHealth) m_Health = m_MaxHealth;
 		GuiGlobals.Instance.UpdateHealth(m_Health / m_MaxHealth);
 		
