@@ -8,9 +8,9 @@ public class SortingLayerSet : MonoBehaviour {
 	// Use this for initialization
 	void Start () {
 		// Needs a TrailRenderer on the same object; the values apply once in Start.
-		TrailRenderer particle = GetComponent<TrailRenderer>();
-		particle.sortingLayerName = m_SortingLayerName;
-		particle.sortingOrder = m_SortingOrder;
+		TrailRenderer trail = GetComponent<TrailRenderer>();
+		trail.sortingLayerName = m_SortingLayerName;
+		trail.sortingOrder = m_SortingOrder;
 	}
 	
 	// Update is called once per frame
