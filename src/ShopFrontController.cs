@@ -270,14 +270,14 @@ public class ShopFrontController : MonoBehaviour {
     /// hackCloth is used to find the outfit, and hair is drawn fully transparent (alpha 0) when
     /// that outfit hides hair.
     /// </summary>
-    private void SetHair(string hairId, Color32 colorId, string hackCloth) {
+    private void SetHair(string hairId, Color32 hairColor, string hackCloth) {
         _hackCloth = hackCloth;
         _hair.SetSprite(_hair.GetSpriteIdByName(hairId));
         string oId = DataGlobals.Instance.FindOutfitIdBySprite(_hackCloth);
         if (DataGlobals.Instance.GetDecorationData(oId).HideHair()) {
-            _hair.color = new Color32(colorId.r, colorId.g, colorId.b, 0);
+            _hair.color = new Color32(hairColor.r, hairColor.g, hairColor.b, 0);
         } else {
-            _hair.color = new Color32(colorId.r, colorId.g, colorId.b, 255);
+            _hair.color = new Color32(hairColor.r, hairColor.g, hairColor.b, 255);
         }
     }
 
