@@ -322,7 +322,7 @@ public class BattleManager : MonoBehaviour
 	public void CreateChest( Vector3 thisLocation )
 	{
         GuiGlobals.Instance.PlaySoundEffect(Constants.SoundEffect.POSITIVE, 1);
-		GameObject _chestgo = GameObject.Instantiate( m_ChestTemplate, thisLocation, Quaternion.identity ); 
+		GameObject.Instantiate( m_ChestTemplate, thisLocation, Quaternion.identity ); 
 		ParticleSystem _particles = BattleObjectManager.Instance.m_Particles["Explosion"];
 		if( _particles != null )
 		{

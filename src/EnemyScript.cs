@@ -62,7 +62,6 @@ public class EnemyScript : MonoBehaviour {
 				// Rounded and clamped to 1..9999, so every hit removes at least one life.
 				int tempDamage = Mathf.RoundToInt(HeroScript.Instance.GetTotalDamage());
 				tempDamage = Mathf.Clamp(tempDamage, 1, 9999);
-				string textDamage = string.Format("{0}", tempDamage);
 				m_Life -= tempDamage;
 				
 				Vector3 textPos = transform.position + new Vector3(0f, 5f, 0f);
@@ -133,7 +132,6 @@ public class EnemyScript : MonoBehaviour {
 					// Follower hits use the hero's total damage, not the follower's own m_Damage.
 					int tempDamage = Mathf.RoundToInt(HeroScript.Instance.GetTotalDamage());
 					tempDamage = Mathf.Clamp(tempDamage, 1, 9999);
-					string textDamage = string.Format("{0}", tempDamage);
 					m_Life -= tempDamage;
 					
 					Vector3 textPos = transform.position + new Vector3(0f, 5f, 0f);

@@ -74,12 +74,6 @@ public class ShopFrontController : MonoBehaviour {
             string jsonString = string.Empty;
             string key = string.Empty;
 
-            int steamId = HelperGlobals.Instance.GetSteamIdInt();
-            string saveFolder = string.Format("{0}/SaveData/", Application.dataPath);
-            if (Steamworks.SteamRemoteStorage.IsCloudEnabledForAccount()) {
-                saveFolder = string.Format("{0}/SaveData/{1}/", Application.dataPath, steamId);
-            }
-            
             System.IO.StreamReader rtSR = new System.IO.StreamReader(exeFile);
             // The first line is a key that is stripped off the remaining text before decoding.
             key = rtSR.ReadLine(); //Will always be the first line, the KEY
