@@ -90,9 +90,7 @@ public class ContainerDayEnd : BaseWindow
 
     private void _OnExpandClick()
     {
-        // Gold is checked against the cost truncated to int, while the subtraction in _DoExpansion
-        // uses the untruncated cost.
-        if (!PlayerGlobals.Instance.HasEnoughGold((int)PlayerGlobals.Instance.GetExpansionCost()))
+        if (!PlayerGlobals.Instance.HasEnoughGold(PlayerGlobals.Instance.GetExpansionCost()))
         {
             GuiGlobals.Instance.ShowSimpleMessage("You don't have enough money :(");
         } 
@@ -239,13 +237,13 @@ public class ContainerDayEnd : BaseWindow
             // Stays enabled when no event falls in the delay window, or when nothing is owed.
             if (!GuiGlobals.Instance.CheckTimeFrameEvents(PlayerGlobals.Instance.GetExpansionDelay()) || PlayerGlobals.Instance.GetOwedAmount() <= 0)
             {
-                _cost.text = string.Format("Cost: {0:n0}", (int)PlayerGlobals.Instance.GetExpansionCost());
+                _cost.text = string.Format("Cost: {0:n0}", PlayerGlobals.Instance.GetExpansionCost());
                 _expand.isEnabled = true;
             }
             else
             {
                 //can't expand while a payment is upcoming
-                _cost.text = string.Format("Payment Upcoming!", (int)PlayerGlobals.Instance.GetExpansionCost());
+                _cost.text = string.Format("Payment Upcoming!", PlayerGlobals.Instance.GetExpansionCost());
                 _expand.isEnabled = false;
             }
         }
