@@ -302,7 +302,7 @@ public class ContainerDayEnd : BaseWindow
                     {
                         if (skill.GetVariables()[0] == "money")
                         {
-                            _otherSummary += (int)manager.gender == 0 ? "His " : "Her ";
+                            _otherSummary += manager.gender == Constants.Gender.Male ? "His " : "Her ";
                             // The tip is added to allG, which is paid out below.
                             int tip = Random.Range(100, 500 * world.worldLevel);
                             allG += tip;
@@ -316,7 +316,7 @@ public class ContainerDayEnd : BaseWindow
                             allDrops += itemDrops.Count;
                             if (itemDrops.Count > 0)//do items
                             {
-                                _otherSummary += (int)manager.gender == 0 ? "He " : "She ";
+                                _otherSummary += manager.gender == Constants.Gender.Male ? "He " : "She ";
                                 _otherSummary += string.Format("also found you some extra items! You received: ");
                                 foreach (KeyValuePair<string, int> entry in itemDrops)
                                 {
