@@ -282,18 +282,18 @@ public class ContainerDayEnd : BaseWindow
                     manager = DataGlobals.Instance.GetCharacterDataById(world.manager);
                     _otherSummary += string.Format("\n[E68F8FFF]{0}[-] ({1})\nManaged by [F2D8CD]{2}[-]\n", world.displayName, DataGlobals.Instance.GetWorldDataById(world.worldId).name, manager.name);
 
-                    List<string> RegItems = new List<string>();
-                    curG = PlayerGlobals.Instance.GetProfitFromWorld(world.worldId, ref RegItems);
+                    List<string> soldItemNames = new List<string>();
+                    curG = PlayerGlobals.Instance.GetProfitFromWorld(world.worldId, ref soldItemNames);
                     _otherSummary += string.Format("Earnings: [B8FFC1]{0:n0}[-] Gold\n", curG);
                     allG += curG;
-                    if (RegItems.Count > 0)
+                    if (soldItemNames.Count > 0)
                     {
-                        _otherSummary += string.Format("\n[B8FFC1]Sold Items[-]: [E68F8F]{0}[-]", RegItems[0]);
+                        _otherSummary += string.Format("\n[B8FFC1]Sold Items[-]: [E68F8F]{0}[-]", soldItemNames[0]);
                     }
                     //start at 1 since the first item is already listed
-                    for (int i = 1; i < RegItems.Count; i++)
+                    for (int i = 1; i < soldItemNames.Count; i++)
                     {
-                        _otherSummary += string.Format(", [E68F8F]{0}[-]", RegItems[i]);
+                        _otherSummary += string.Format(", [E68F8F]{0}[-]", soldItemNames[i]);
                     }
                     _otherSummary += "\n";
 
