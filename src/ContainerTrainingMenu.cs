@@ -297,7 +297,7 @@ public class ContainerTrainingMenu : BaseWindow
 		int doFunc = Mathf.FloorToInt(vecParams.y);
 		float to = vecParams.y;
 		if (doFunc > 0)
-			to = vecParams.y % (int)doFunc;
+			to = vecParams.y % doFunc;
 		if (doFunc > 0)
 		{
 			var callParams = new Hashtable();
@@ -415,9 +415,7 @@ public class ContainerTrainingMenu : BaseWindow
 
 	private int _GetBonusScore(string item)
 	{
-		int retVal = 0;
-		retVal = DataGlobals.Instance.GetEquipmentById(item).rarity;
-		return retVal;
+		return DataGlobals.Instance.GetEquipmentById(item).rarity;
 	}
 
 	private IEnumerator _LevelUpCoroutine()
