@@ -119,19 +119,19 @@ public class ContainerTrainingMenu : BaseWindow
 		base._OnOpen();
 	}
 
-	private void _EnableButtons(bool b = true)
+	private void _EnableButtons(bool enable = true)
 	{
-		// From level 20 both training and levelling stay disabled whatever b is.
+		// From level 20 both training and levelling stay disabled whatever enable is.
 		if (PlayerGlobals.Instance.GetCharacterLevel() >= 20)
 		{
 			_buttonTrain.isEnabled = false;
 		}
 		else
 		{
-			_buttonTrain.isEnabled = b;
+			_buttonTrain.isEnabled = enable;
 		}
-		_buttonItem.isEnabled = b;
-		_backButton.isEnabled = b;
+		_buttonItem.isEnabled = enable;
+		_backButton.isEnabled = enable;
 
 		if (PlayerGlobals.Instance.GetCharacterLevel() >= 20)
 		{
@@ -141,7 +141,7 @@ public class ContainerTrainingMenu : BaseWindow
 		}
 		else
 		{
-			_buttonLevel.isEnabled = b;
+			_buttonLevel.isEnabled = enable;
 		}
 		
 	}
@@ -185,16 +185,16 @@ public class ContainerTrainingMenu : BaseWindow
 	}
 	public void RefreshArmor()
 	{
-		string wepRef = PlayerGlobals.Instance.GetSelfArmor();
+		string armorRef = PlayerGlobals.Instance.GetSelfArmor();
 		
-		if (wepRef == null)
+		if (armorRef == null)
 		{
 			_armorSprite.SetSprite("qmark00");
 		}
 		else
 		{
 			
-			_armorSprite.SetSprite(DataGlobals.Instance.GetEquipmentById(wepRef).sprite);
+			_armorSprite.SetSprite(DataGlobals.Instance.GetEquipmentById(armorRef).sprite);
 			_armorSprite.gameObject.SetActive(true);
 		}
 	}
@@ -294,11 +294,11 @@ public class ContainerTrainingMenu : BaseWindow
 	private void _UpdateExpBar(Vector3 vecParams)
 	{
 		// x = from, y = to;
-		int doFunc = Mathf.FloorToInt(vecParams.y);
+		int fullWraps = Mathf.FloorToInt(vecParams.y);
 		float to = vecParams.y;
-		if (doFunc > 0)
-			to = vecParams.y % doFunc;
-		if (doFunc > 0)
+		if (fullWraps > 0)
+			to = vecParams.y % fullWraps;
+		if (fullWraps > 0)
 		{
 			var callParams = new Hashtable();
 			callParams.Add("from", vecParams.x);
