@@ -417,7 +417,7 @@ public class ButtonTownMap : BaseWindow
 					nameLabel.text					= dungeonData.name;
 					HoverScript hover     			= go.GetComponent<HoverScript>();
 					hover.SetHoverCallbacks(go.name, new GenericCallback<string>(_OnHoverDungeonButton), new GenericCallback<string>(_OnHoverOutDungeonButton));
-					Transform pars					= go.transform.Find("Circles");
+					Transform circles				= go.transform.Find("Circles");
 					
 					int temp_pow					= PlayerGlobals.Instance.GetStrBonus() + PlayerGlobals.Instance.GetDefBonus() + PlayerGlobals.Instance.GetSelfWeaponAttack() + PlayerGlobals.Instance.GetSelfArmorDefense();
 					// Rates the dungeon into three tiers by comparing combined player power with
@@ -434,31 +434,31 @@ public class ButtonTownMap : BaseWindow
                     else
                         temp_pow                    = 2;
 
-					GameObject sub					= null;
+					GameObject circle				= null;
 					// Circles "1" to "3" must all exist under "Circles". The first temp_pow
 					// circles take the tier colour (green, yellow or red) and the rest are reset
 					// to white, so a button always shows exactly as many coloured circles as its
 					// tier.
 					for (int i=1; i<=3; i++)
 					{
-						sub							= pars.Find(i.ToString()).gameObject;
+						circle						= circles.Find(i.ToString()).gameObject;
 						if (temp_pow == 1 && i <= temp_pow)
 						{
-							sub.GetComponent<UISprite>().color = Color.green;
+							circle.GetComponent<UISprite>().color = Color.green;
 						}
 						else if (temp_pow == 2 && i <= temp_pow)
 						{
-							sub.GetComponent<UISprite>().color = Color.yellow;
+							circle.GetComponent<UISprite>().color = Color.yellow;
 						}
 						else if (temp_pow == 3 && i <= temp_pow)
 						{
-							sub.GetComponent<UISprite>().color = Color.red;
+							circle.GetComponent<UISprite>().color = Color.red;
 						}
 						else
 						{
-							sub.GetComponent<UISprite>().color = Color.white;
+							circle.GetComponent<UISprite>().color = Color.white;
 						}
-                        sub.gameObject.SetActive(true);
+                        circle.gameObject.SetActive(true);
 					}
 
 					// NGUI binds this delegate to the method by its string name, so renaming
