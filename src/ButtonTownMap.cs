@@ -143,9 +143,9 @@ public class ButtonTownMap : BaseWindow
         _rightInfo						= _paneInfo.Find("InfoRight").GetComponent<UILabel>();
     }
     
-    private void ShowInfoPane(bool b=true)    
+    private void ShowInfoPane(bool show=true)    
     {
-        _paneInfo.gameObject.SetActive(b);
+        _paneInfo.gameObject.SetActive(show);
     }
     
     private void _OnBeltCallbackClicked(string id)
@@ -922,7 +922,7 @@ public class ButtonTownMap : BaseWindow
 		_LoadPuzzle();
     }
 
-	protected void _OnDungeonClick(string dungeonId, int arbitrary)
+	protected void _OnDungeonClick(string dungeonId, int tier)
 	{
         GuiGlobals.Instance.ShowMessageOverlay(string.Empty,false);
 		GuiGlobals.Instance.SetMode(Constants.MenuButton.Dungeon);
@@ -955,7 +955,7 @@ public class ButtonTownMap : BaseWindow
             // Only reached on the no-prepare path, so exploration points are granted only for
             // dungeons entered directly. The tier passed in gives 2, 4 or 6 points.
             if (canEnter)
-                PlayerGlobals.Instance.AddExplorationPoints(arbitrary * 2);
+                PlayerGlobals.Instance.AddExplorationPoints(tier * 2);
 		}
 	}
 		
