@@ -52,14 +52,14 @@ public class ContainerPuzzleUI : BaseWindow
     private UISprite _treasureSprite2;
     private UISprite _treasureSprite3;
 
-    private List<DropObject> _itemScripts;
+    private List<DropObject> _drops;
 
     private UISlider _slider;
 
     public override void _OnAwake()
     {
         _tempDict = new Dictionary<string, int>();
-        _itemScripts = new List<DropObject>();
+        _drops = new List<DropObject>();
         base._OnAwake();
     }
 
@@ -117,9 +117,9 @@ public class ContainerPuzzleUI : BaseWindow
     /// </summary>
     private void Update()
     {
-        if (_itemScripts != null && _itemScripts.Count > 0)
+        if (_drops != null && _drops.Count > 0)
         {
-            foreach (DropObject drop in _itemScripts)
+            foreach (DropObject drop in _drops)
             {
                 if (drop != null)
                 {
@@ -227,7 +227,7 @@ public class ContainerPuzzleUI : BaseWindow
         GameObject child;
         tk2dSprite sprite;
         UIButton button;
-        int replaceIndex = 0;
+        int buttonCount = 0;
 
         foreach (string equipId in PlayerGlobals.Instance.GetItemsBrought())
         {
@@ -245,7 +245,7 @@ public class ContainerPuzzleUI : BaseWindow
 
             // The pre-increment stops the loop after the ninth button. Any further brought items
             // get no button.
-            if (++replaceIndex > 8)
+            if (++buttonCount > 8)
             {
                 break;
             }
@@ -446,11 +446,11 @@ public class ContainerPuzzleUI : BaseWindow
     /// <summary>
     /// Passing true (the default) disables all three chests; passing false re-enables them.
     /// </summary>
-    private void _DisableAllTreasures(bool b = true)
+    private void _DisableAllTreasures(bool disable = true)
     {
-        _treasureButton.isEnabled = !b;
-        _treasureButton3.isEnabled = !b;
-        _treasureButton2.isEnabled = !b;
+        _treasureButton.isEnabled = !disable;
+        _treasureButton3.isEnabled = !disable;
+        _treasureButton2.isEnabled = !disable;
     }
 
     /// <summary>
@@ -468,7 +468,7 @@ public class ContainerPuzzleUI : BaseWindow
         string showText = "[FFD035]Treasure Reward";
         List<string> idList = new List<string>();
 
-        _itemScripts.Clear();
+        _drops.Clear();
         //Special item reward?
         if (_specialRewardId != null && !PlayerGlobals.Instance.HasSeenTutorial(_specialRewardId))
         {
@@ -486,7 +486,7 @@ public class ContainerPuzzleUI : BaseWindow
             drop.startTime = Time.time;
             drop.yVelocity = Random.Range(0.85f, 2.0f);
             drop.xVelocity = Random.Range(-1.85f, 1.85f);
-            _itemScripts.Add(drop);
+            _drops.Add(drop);
 
             //Add the text;
             showText += string.Format("[-]\nx[B7FFC1]{0}[-] {1}", 1, DataGlobals.Instance.GetEquipmentById(_specialRewardId).name);
@@ -561,7 +561,7 @@ public class ContainerPuzzleUI : BaseWindow
                     drop.startTime = Time.time;
                     drop.yVelocity = Random.Range(0.85f, 2.0f);
                     drop.xVelocity = Random.Range(-1.85f, 1.85f);
-                    _itemScripts.Add(drop);
+                    _drops.Add(drop);
 
                     GuiGlobals.Instance.PlaySoundEffect(Constants.SoundEffect.PRIZE_SLOW, 1);
                 }
@@ -572,8 +572,8 @@ public class ContainerPuzzleUI : BaseWindow
         {
             // The gift count grows with the number of unlocked dungeons. For example, 6 dungeons
             // give round(3.0) = 3, so the roll is Range(2, 7), which gives 2..6.
-            int sharedReward = Mathf.RoundToInt(PlayerGlobals.Instance._unlockedDungeons.Count / 2.0f);
-            count = Random.Range(2, sharedReward + 4);
+            int dungeonBonus = Mathf.RoundToInt(PlayerGlobals.Instance._unlockedDungeons.Count / 2.0f);
+            count = Random.Range(2, dungeonBonus + 4);
 
             //Am clamping this now, because we don't wanna get spammed to death
             count = Mathf.Clamp(count, 1, 10);
@@ -627,7 +627,7 @@ public class ContainerPuzzleUI : BaseWindow
                     drop.startTime = Time.time;
                     drop.yVelocity = Random.Range(0.85f, 2.0f);
                     drop.xVelocity = Random.Range(-1.85f, 1.85f);
-                    _itemScripts.Add(drop);
+                    _drops.Add(drop);
 
                     GuiGlobals.Instance.PlaySoundEffect(Constants.SoundEffect.PRIZE_SLOW, 1);
                 }
@@ -988,7 +988,7 @@ public class ContainerPuzzleUI : BaseWindow
             HelperGlobals.Instance.DestroyAllChildren(_treasureSprite3.transform);
         }
 
-        _itemScripts.Clear();
+        _drops.Clear();
         base._OnClose();
     }
 }
