@@ -38,7 +38,7 @@ public class ButtonExtraTooltip : MonoBehaviour
 		_bg.dimensions += new Vector2(8f, 8f);
 	}
 
-	public void Show(string msg, Vector3 worldPos, float f = 0.1f, float d = 1f)
+	public void Show(string msg, Vector3 worldPos, float fadeTime = 0.1f, float delay = 1f)
 	{
 		if(msg == null) return;
 		
@@ -47,12 +47,12 @@ public class ButtonExtraTooltip : MonoBehaviour
 		// Stopping any running tween first prevents an older fade from overwriting this one.
 		iTween.Stop(this.gameObject);
 
-		// Fades from 0 to 1 over f seconds after d seconds. _UpdateTooltip and _CompleteTooltip
-		// are looked up by name, so renaming them breaks the fade.
+		// Fades from 0 to 1 over fadeTime seconds after delay seconds. _UpdateTooltip and
+		// _CompleteTooltip are looked up by name, so renaming them breaks the fade.
 		iTween.ValueTo(this.gameObject, iTween.Hash("from", 0f,
 		                                            "to", 1f,
-		                                            "time", f,
-		                                            "delay", d,
+		                                            "time", fadeTime,
+		                                            "delay", delay,
 		                                            "onupdatetarget", this.gameObject,
 		                                            "onupdate", "_UpdateTooltip",
 		                                            "oncomplete", "_CompleteTooltip"
