@@ -111,9 +111,9 @@ public class ButtonGameSlot : MonoBehaviour
 
 		Color32 c = HelperGlobals.Instance.HexToColor(d.HairColor);
 		
-		string o = DataGlobals.Instance.FindOutfitIdBySprite(d.Clothing);
+		string outfitId = DataGlobals.Instance.FindOutfitIdBySprite(d.Clothing);
 		// Outfits that hide the hair make it fully transparent but keep its tint.
-		if(DataGlobals.Instance.GetDecorationData(o).HideHair())
+		if(DataGlobals.Instance.GetDecorationData(outfitId).HideHair())
 		{
 			_hairSprite.color = new Color32(c.r, c.g, c.b, 0);
 		}
