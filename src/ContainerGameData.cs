@@ -12,7 +12,7 @@ public class ContainerGameData : BaseWindow
     private UIScrollView _scrollView;
     private UIGrid _grid;
     private List<ButtonGameSlot> _slots;
-    private UIButton _forceRestart;
+    private UIButton _panelBackButton;
     private UIButton _cancelButton;
 
     public void Open(Constants.GameData state)
@@ -93,7 +93,7 @@ public class ContainerGameData : BaseWindow
         // top.
         _scrollView.ResetPosition();
         _grid.repositionNow = true;
-        _forceRestart.gameObject.SetActive(false);
+        _panelBackButton.gameObject.SetActive(false);
     }
 
     /// <summary>
@@ -165,7 +165,7 @@ public class ContainerGameData : BaseWindow
 
         _scrollView.ResetPosition();
         _grid.repositionNow = true;
-        _forceRestart.gameObject.SetActive(true);
+        _panelBackButton.gameObject.SetActive(true);
     }
 
     protected void _OnSaveNumberedSlot(int index)
@@ -218,11 +218,10 @@ public class ContainerGameData : BaseWindow
         _scrollView = transform.Find("Panel_DataButtons").GetComponent<UIScrollView>();
         _grid = _scrollView.transform.Find("Grid").GetComponent<UIGrid>();
         _slots = new List<ButtonGameSlot>();
-        // This back button also stands for the force-restart control: it is hidden while loading
-        // and shown while saving.
-        _forceRestart = transform.Find("Panel/BackButton").GetComponent<UIButton>();
-        EventDelegate.Add(_forceRestart.onClick, _OnBack);
-        _forceRestart.transform.Find("Label").GetComponent<UILabel>().text = "Back";
+        // The back button is hidden while loading and shown while saving.
+        _panelBackButton = transform.Find("Panel/BackButton").GetComponent<UIButton>();
+        EventDelegate.Add(_panelBackButton.onClick, _OnBack);
+        _panelBackButton.transform.Find("Label").GetComponent<UILabel>().text = "Back";
         _AddButton("Panel/MainMenuButton", "Main Menu", OnClickMainMenu);
 
         base._OnStart();

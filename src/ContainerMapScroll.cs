@@ -265,7 +265,6 @@ public class ContainerMapScroll : BaseWindow
     /// </summary>
     public void OnClickLocked(string id)
     {
-        WorldData data = DataGlobals.Instance.GetWorldDataById(id);
         Transform town = _worldMap.Find(id);
         ButtonTown button = town.GetComponent<ButtonTown>();
         button.Close();

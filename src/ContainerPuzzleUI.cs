@@ -539,7 +539,7 @@ public class ContainerPuzzleUI : BaseWindow
             //Use the key
             foreach (KeyValuePair<string, int> entry in _tempDict)
             {
-                showText = showText += string.Format("[-]\n - x[B7FFC1]{0}[-] {1}", entry.Value, DataGlobals.Instance.GetEquipmentById(entry.Key).name);
+                showText += string.Format("[-]\n - x[B7FFC1]{0}[-] {1}", entry.Value, DataGlobals.Instance.GetEquipmentById(entry.Key).name);
             }
 
             GameObject graph;
@@ -605,7 +605,7 @@ public class ContainerPuzzleUI : BaseWindow
             //Use the key
             foreach (KeyValuePair<string, int> entry in _tempDict)
             {
-                showText = showText += string.Format("[-]\n - x[B7FFC1]{0}[-] {1}", entry.Value, DataGlobals.Instance.GetEquipmentById(entry.Key).name);
+                showText += string.Format("[-]\n - x[B7FFC1]{0}[-] {1}", entry.Value, DataGlobals.Instance.GetEquipmentById(entry.Key).name);
             }
 
             GameObject graph;
