@@ -3654,7 +3654,7 @@ public class PlayerGlobals
     /// </summary>
     public int GetPercentSpecialChar()
     {
-        if (GuiGlobals.Instance.GetDaytimePercent() > 0.85f)
+        if (GuiGlobals.Instance.GetDaytimePercent() > ShelfItemObject.LAST_MINUTE)
         {
             return 0;
         }

@@ -9,7 +9,7 @@ using UnityEngine;
 public class ShelfItemObject : MonoBehaviour
 {
 	private const float FRAMES_PER_SECOND = 30f; // the polish decay is a rate a frame
-	public const float LAST_MINUTE = 0.85f; // share of the day after which late prices and sales apply
+	public const float LAST_MINUTE = 0.85f; // share of the day after which late prices and sales apply and no special character comes
 
 	private ShelfObject _shelf;
 	private PointInt _pos;

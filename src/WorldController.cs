@@ -2010,7 +2010,7 @@ public class WorldController : MonoBehaviour
 		// if player is managing, don't spawn generic citizens to reduce clutter
 		// if player is on a quest, and not a workless hero do not spawn any citizens on screen
 		if (!PlayerGlobals.Instance.IsOnScreen(data.hero_class, data.gender) && !PlayerGlobals.Instance.IsHeroOnQuest(id) &&
-			!PlayerGlobals.Instance.IsHeroManaging(id) && (GuiGlobals.Instance.GetDaytimePercent() < 0.85f))
+			!PlayerGlobals.Instance.IsHeroManaging(id) && (GuiGlobals.Instance.GetDaytimePercent() < ShelfItemObject.LAST_MINUTE))
 		{
 			// if a tutorial has not been completed to introduce the player to the special character
 			if (!PlayerGlobals.Instance.IsQuestUnlocked(questId))
