@@ -1016,18 +1016,18 @@ public class PlayerGlobals
     /// <summary>
     /// Loads data from a file
     /// </summary>
-    /// <param name="exeFile">File Name</param>
+    /// <param name="saveFile">File Name</param>
     /// <param name="nNum">opens specific slot number</param>
-    public void LoadSaveData(string exeFile, int nNum = 0)
+    public void LoadSaveData(string saveFile, int nNum = 0)
     {
-        // exeFile is the full path that is read. The outer handler reports any error, IO errors
+        // saveFile is the full path that is read. The outer handler reports any error, IO errors
         // such as a missing file included, and the screen stays as it was.
         try
         {
             string encodedJSON = string.Empty;
             string save = string.Empty;
 
-            StreamReader reader = new StreamReader(exeFile);
+            StreamReader reader = new StreamReader(saveFile);
             //read the save thumbnail
             save = reader.ReadLine();
             // A file whose first line is empty is deleted, and the method returns without loading
@@ -1035,7 +1035,7 @@ public class PlayerGlobals
             if (save == null || save == string.Empty)
             {
                 reader.Close();
-                File.Delete(exeFile);
+                File.Delete(saveFile);
                 return;
             }
             encodedJSON = reader.ReadToEnd();

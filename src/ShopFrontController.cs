@@ -52,7 +52,7 @@ public class ShopFrontController : MonoBehaviour {
     }
 
     private void Start() {
-        string exeFile;
+        string saveFile;
         int steamId = HelperGlobals.Instance.GetSteamIdInt();
         // Saves are kept per Steam ID when Steam Cloud is enabled for the account, otherwise in a
         // shared folder; this must match the path the save writer uses.
@@ -61,30 +61,30 @@ public class ShopFrontController : MonoBehaviour {
             saveFolder = string.Format("{0}/SaveData/{1}/", Application.dataPath, steamId);
         }
         // Slot 0 is the only slot shown here.
-        exeFile = string.Format("{0}{1}{2}", saveFolder, "_SaveFile_", 0);
-        if (System.IO.File.Exists(exeFile)) {
-            _LoadPartially(exeFile);
+        saveFile = string.Format("{0}{1}{2}", saveFolder, "_SaveFile_", 0);
+        if (System.IO.File.Exists(saveFile)) {
+            _LoadPartially(saveFile);
         } else {
             gameObject.SetActive(false);
         }
     }
 
-    private void _LoadPartially(string exeFile) {
+    private void _LoadPartially(string saveFile) {
         try {
             string jsonString = string.Empty;
             string key = string.Empty;
 
-            System.IO.StreamReader rtSR = new System.IO.StreamReader(exeFile);
+            System.IO.StreamReader reader = new System.IO.StreamReader(saveFile);
             // The first line is a key that is stripped off the remaining text before decoding.
-            key = rtSR.ReadLine(); //Will always be the first line, the KEY
+            key = reader.ReadLine(); //Will always be the first line, the KEY
             //corrupted file check
             if (key == null || key == string.Empty) {
-                rtSR.Close();
-                System.IO.File.Delete(exeFile);
+                reader.Close();
+                System.IO.File.Delete(saveFile);
                 return;
             }
-            jsonString = rtSR.ReadToEnd();
-            rtSR.Close();
+            jsonString = reader.ReadToEnd();
+            reader.Close();
             // A copy of the key at the start of the text is stripped as a whole.
             if (jsonString.StartsWith(key, StringComparison.Ordinal)) {
                 jsonString = jsonString.Substring(key.Length);
